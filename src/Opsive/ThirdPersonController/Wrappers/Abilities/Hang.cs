@@ -1,0 +1,16 @@
+using Opsive.ThirdPersonController;
+using Opsive.ThirdPersonController.Abilities;
+using UnityEngine;
+
+
+namespace Opsive.ThirdPersonController.Wrappers.Abilities
+{
+    using com.FenteRel.KingOfSteering2;
+
+    /// <summary>
+    /// Hang ability from the controller, under the wrapper namespace.
+    /// </summary>
+    public class Hang : Opsive.ThirdPersonController.Abilities.Hang
+    {
+    }
+}

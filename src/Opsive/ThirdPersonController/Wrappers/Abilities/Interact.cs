@@ -1,0 +1,16 @@
+using Opsive.ThirdPersonController;
+using Opsive.ThirdPersonController.Abilities;
+using UnityEngine;
+
+
+namespace Opsive.ThirdPersonController.Wrappers.Abilities
+{
+    using com.FenteRel.KingOfSteering2;
+
+    /// <summary>
+    /// Interact ability from the controller, under the wrapper namespace.
+    /// </summary>
+    public class Interact : Opsive.ThirdPersonController.Abilities.Interact
+    {
+    }
+}

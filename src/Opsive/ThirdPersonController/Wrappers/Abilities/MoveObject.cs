@@ -1,0 +1,15 @@
+using Opsive.ThirdPersonController;
+using Opsive.ThirdPersonController.Abilities;
+using UnityEngine;
+
+
+namespace Opsive.ThirdPersonController.Wrappers.Abilities {
+    using com.FenteRel.KingOfSteering2;
+
+    /// <summary>
+    /// Move object ability from the controller, under the wrapper namespace.
+    /// </summary>
+    public class MoveObject : Opsive.ThirdPersonController.Abilities.MoveObject {
+
+    }
+}

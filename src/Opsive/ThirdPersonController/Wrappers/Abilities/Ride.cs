@@ -1,0 +1,17 @@
+using Opsive.ThirdPersonController;
+using Opsive.ThirdPersonController.Abilities;
+using UnityEngine;
+
+
+namespace Opsive.ThirdPersonController.Wrappers.Abilities
+{
+    using com.FenteRel.KingOfSteering2;
+
+    /// <summary>
+    /// Ride ability from the controller, under the wrapper namespace.
+    /// </summary>
+    public class Ride : Opsive.ThirdPersonController.Abilities.Ride
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using Opsive.ThirdPersonController.Input;
+
+namespace Opsive.ThirdPersonController.Wrappers.Abilities
+{
+    /// <summary>
+    /// Wrapper for the speed change ability.
+    /// </summary>
+    public class SpeedChange : Opsive.ThirdPersonController.Abilities.SpeedChange
+    {
+    }
+}
