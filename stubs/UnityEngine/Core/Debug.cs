@@ -1,0 +1,38 @@
+// Stand-in for Unity's Debug: each log is one line, on standard output, errors and exceptions on standard error.
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild => true;
+
+        static void Write(LogType type, object message)
+        {
+            string text = (message is Exception e ? e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim() : message?.ToString() ?? "Null")
+                .Replace("\r", "").Replace('\n', ' ');
+            string line = type switch { LogType.Warning => "Warning: ", LogType.Log => "", _ => type + ": " } + text;
+            if (type == LogType.Log || type == LogType.Warning) Console.Out.WriteLine(line);
+            else Console.Error.WriteLine(line);
+            Application.RaiseLog(text, type);
+        }
+
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception);
+        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
+    }
+}
