@@ -1,0 +1,64 @@
+// Stand-in for Unity's Animator: parameters, layer weights, IK goals and the state last crossfaded to are kept as state; no animation plays.
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+
+    public struct AnimatorStateInfo
+    {
+        public int fullPathHash { get; internal set; }
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly List<string> layers = new List<string> { "Base Layer" };
+        readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+        readonly Dictionary<int, int> states = new Dictionary<int, int>();
+        readonly Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
+        readonly Dictionary<AvatarIKGoal, Quaternion> ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
+        readonly Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>(), ikRotationWeights = new Dictionary<AvatarIKGoal, float>();
+        Vector3 lookAtPosition;
+        float lookAtWeight;
+
+        public float speed { get; set; } = 1f;
+
+        public static int StringToHash(string name) => (int)Png.Crc(Encoding.UTF8.GetBytes(name));
+
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        /// <summary>Moves the value toward the target, reaching it after about dampTime seconds.</summary>
+        public void SetFloat(string name, float value, float dampTime, float deltaTime)
+        {
+            float current = GetFloat(name);
+            parameters[name] = dampTime > 0 ? current + (value - current) * Mathf.Clamp01(deltaTime / dampTime) : value;
+        }
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public void SetTrigger(string name) => parameters[name] = true;
+        public void ResetTrigger(string name) => parameters[name] = false;
+
+        /// <summary>The controller is a blank placeholder: a layer asked for by name is added to it.</summary>
+        public int GetLayerIndex(string layerName)
+        {
+            if (!layers.Contains(layerName)) layers.Add(layerName);
+            return layers.IndexOf(layerName);
+        }
+        public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
+
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) =>
+            states[layer < 0 ? 0 : layer] = stateHashName;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo { fullPathHash = states.TryGetValue(layerIndex, out var h) ? h : 0 };
+
+        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) => ikPositions[goal] = goalPosition;
+        public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) => ikRotations[goal] = goalRotation;
+        public void SetIKPositionWeight(AvatarIKGoal goal, float value) => ikPositionWeights[goal] = value;
+        public void SetIKRotationWeight(AvatarIKGoal goal, float value) => ikRotationWeights[goal] = value;
+        public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
+        public void SetLookAtWeight(float weight) => lookAtWeight = weight;
+    }
+}

@@ -1,0 +1,49 @@
+// Stand-in helper (not a Unity type): sends a request to this machine only (localhost, 127.x.x.x or a file:// URL) on a background task and hands the answer back on a later frame; any other host fails.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    internal static class Http
+    {
+        static readonly HttpClient client = new HttpClient();
+
+        internal static void Send(string url, string method, byte[] body, Dictionary<string, string> headers, Action<long, byte[], string> done)
+        {
+            if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || !(uri.IsFile || uri.IsLoopback && uri.Scheme.StartsWith("http")))
+            {
+                EngineHost.Later(() => done(0, null, "Cannot resolve destination host"));
+                return;
+            }
+            Task.Run(async () =>
+            {
+                long code = 0; byte[] data = null; string error = null;
+                try
+                {
+                    if (uri.IsFile) { data = File.ReadAllBytes(uri.LocalPath); code = 200; }
+                    else
+                    {
+                        using var request = new HttpRequestMessage(new HttpMethod(method), uri);
+                        if (body != null) request.Content = new ByteArrayContent(body);
+                        request.Content?.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                        foreach (var h in headers ?? new Dictionary<string, string>())
+                            if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
+                            {
+                                request.Content.Headers.Remove(h.Key);
+                                request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                            }
+                        using var response = await client.SendAsync(request);
+                        code = (long)response.StatusCode;
+                        data = await response.Content.ReadAsByteArrayAsync();
+                        if (!response.IsSuccessStatusCode) error = code + " " + response.ReasonPhrase;
+                    }
+                }
+                catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
+                EngineHost.Later(() => done(code, data, error));
+            });
+        }
+    }
+}
