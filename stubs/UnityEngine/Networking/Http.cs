@@ -1,4 +1,4 @@
-// Stand-in helper (not a Unity type): sends a request to this machine only (localhost, 127.x.x.x or a file:// URL) on a background task and hands the answer back on a later frame; any other host fails.
+// Stand-in helper (not a Unity type): sends a request to this machine only (localhost, 127.x.x.x or a file:// URL) on a background task; the next frame waits for the answer and hands it back; any other host fails.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +18,7 @@ namespace UnityEngine.Networking
                 EngineHost.Later(() => done(0, null, "Cannot resolve destination host"));
                 return;
             }
-            Task.Run(async () =>
+            var task = Task.Run(async () =>
             {
                 long code = 0; byte[] data = null; string error = null;
                 try
@@ -42,7 +42,12 @@ namespace UnityEngine.Networking
                     }
                 }
                 catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
-                EngineHost.Later(() => done(code, data, error));
+                return (code, data, error);
+            });
+            EngineHost.Later(() =>
+            {
+                var (code, data, error) = task.Wait(TimeSpan.FromSeconds(30)) ? task.Result : (0, null, "Request timeout");
+                done(code, data, error);
             });
         }
     }
