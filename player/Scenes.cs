@@ -1,0 +1,85 @@
+using System;
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    /// <summary>The scenes of the game as the host builds them: the objects and components each scene holds; the
+    /// stand-in fills their serialized references, and what it cannot know is set here.</summary>
+    public static class Scenes
+    {
+        public const string First = "Initializer";
+
+        public static void Register()
+        {
+            SceneManager.Register(First, 0, Boot);
+            SceneManager.Register("CarGarage", 1, Garage);
+            SceneManager.Register("UserBanned", 2, () => Root("UserBannedView", "UserBannedView"));
+            SceneManager.Register("MultipleLogin", 3, () => Root("MultipleLoginFoundView", "MultipleLoginFoundView"));
+            SceneManager.Register("UserHacked", 4, () => Root("HeckDetectedView", "HeckDetectedView"));
+        }
+
+        /// <summary>Scene 0: the managers, kept across loads under one root, and the Initializer.</summary>
+        static void Boot()
+        {
+            var kept = Root("Managers");
+            Child(kept, "AdditiveUI", "AdditiveUIManager");
+            foreach (var manager in new[] { "DataManager", "ProfileManager", "PlayfabManager", "ContentManager", "PlayerManager",
+                "SceneController", "TextChatManager", "UnityIAPManager", "AnalyticsManager", "OneSignalManager", "PollfishManager",
+                "AdManager", "SMManager", "DataApiManager", "GalleryImagePicker", "GameRestartManager", "NetworkInitializer", "AudioController" })
+                Child(kept, manager, manager);
+            Set(kept, "NetworkInitializer", "networkSource", "PUN");
+            var profiles = Get(kept, "ProfileManager", "profiles") as IDictionary;
+            foreach (var type in new[] { "Guest", "GameService", "GameCenter", "Editor" })
+                if (profiles != null && Type(type + "Profile") is Type t) profiles[Enum.Parse(Type("ProfileType"), type)] = Activator.CreateInstance(t);
+            var initializer = Root("Initializer", "Initializer");
+            Set(initializer, "Initializer", "dontDestroyMeObj", kept);
+        }
+
+        static void Garage()
+        {
+            var ui = Root("GarageUI", "UIManager");
+            foreach (var view in new[] { "MainView", "CarSelectionView", "GarageCharacter", "CarPaintManager", "ShowcaseCamera" })
+                Child(ui, view, view);
+        }
+
+        // ---- building blocks ----
+
+        static Type Type(string name)
+        {
+            var type = System.Reflection.Assembly.Load("Assembly-CSharp").GetTypes()
+                .FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t) || t.Name == name && !t.IsNested);
+            if (type == null) Debug.LogWarning("not in the build yet: " + name);
+            return type;
+        }
+
+        static GameObject Root(string name, params string[] components)
+        {
+            var go = new GameObject(name);
+            foreach (var c in components) if (Type(c) is Type t) go.AddComponent(t);
+            return go;
+        }
+
+        static GameObject Child(GameObject parent, string name, params string[] components)
+        {
+            var go = Root(name, components);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        static Component Find(GameObject root, string component) =>
+            Type(component) is Type t ? root.GetComponentInChildren(t, true) : null;
+
+        static object Get(GameObject root, string component, string field) =>
+            Find(root, component) is Component c ? c.GetType().GetField(field).GetValue(c) : null;
+
+        static void Set(GameObject root, string component, string field, object value)
+        {
+            if (!(Find(root, component) is Component c)) return;
+            var f = c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            f.SetValue(c, value is string s && f.FieldType.IsEnum ? Enum.Parse(f.FieldType, s) : value);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Starts the game as the player does, in a fresh data folder, and runs typed commands, returning what they print.</summary>
+    static class Play
+    {
+        public static string DataDir { get; private set; }
+
+        public static string Start(string dataDir = null)
+        {
+            DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test-").FullName;
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            return Capture(Host.Start);
+        }
+
+        public static string Run(params string[] commands) => Capture(() => { foreach (var c in commands) Host.Run(c); });
+
+        static string Capture(Action action)
+        {
+            var old = Console.Out;
+            var writer = new StringWriter();
+            Console.SetOut(writer);
+            try { action(); }
+            finally { Console.SetOut(old); }
+            return writer.ToString();
+        }
+    }
+}
