@@ -1,4 +1,4 @@
-// Stand-in for PlayFab's error types: the error code and message a failed call reports.
+// Stand-in for PlayFab's error types: the error code and message a failed call reports (and the PlayFab.Json and PlayFab.DataModels namespaces the game imports).
 namespace PlayFab
 {
     public enum PlayFabErrorCode { Unknown, NotAuthenticated, InvalidParams, AccountNotFound, AccountBanned, InsufficientFunds, NameNotAvailable, LinkedAccountAlreadyClaimed, UsersAlreadyFriends, NotFriends, InvalidReceipt }
