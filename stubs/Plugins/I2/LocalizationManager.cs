@@ -1,0 +1,38 @@
+// Stand-in for I2 Localization: no language data ships, so a term translates to itself; the current language (English or Arabic) can be changed.
+using System;
+using System.Linq;
+
+namespace I2.Loc
+{
+    public static class LocalizationManager
+    {
+        static readonly (string name, string code)[] languages = { ("English", "en"), ("Arabic", "ar") };
+        static int current;
+
+        public static event Action OnLocalizeEvent;
+
+        public static string CurrentLanguage
+        {
+            get => languages[current].name;
+            set => Select(Array.FindIndex(languages, l => l.name == value));
+        }
+
+        public static string CurrentLanguageCode
+        {
+            get => languages[current].code;
+            set => Select(Array.FindIndex(languages, l => l.code == value));
+        }
+
+        static void Select(int index)
+        {
+            if (index < 0 || index == current) return;
+            current = index;
+            OnLocalizeEvent?.Invoke();
+        }
+
+        public static string GetTermTranslation(string Term) => Term;
+        public static string ApplyRTLfix(string line) => line;
+        public static string ApplyRTLfix(string line, int maxCharacters, bool ignoreNumbers) => line;
+        public static string FixRTL_IfNeeded(string text, int maxCharacters = 0, bool ignoreNumber = false) => text;
+    }
+}
