@@ -50,16 +50,17 @@ namespace UnityEngine
             bodies.RemoveAll(b => b.destroyed);
             colliders.RemoveAll(c => c.destroyed);
             foreach (var b in bodies.ToList()) if (!b.destroyed && b.gameObject.IsLive && b.gameObject.activeInHierarchy) b.Step(Time.fixedDeltaTime);
-            var live = colliders.Where(c => c.Live).ToList();
+            var live = colliders.Where(c => c.Live && !(c is WheelCollider)) // wheels touch the ground by their own rays
+                .Select(c => (c, bounds: c.bounds, body: c.attachedRigidbody)).ToList();
             var now = new Dictionary<(Collider, Collider), bool>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                 {
-                    Collider a = live[i], b = live[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if (a.gameObject == b.gameObject || ra != null && ra == rb || !a.bounds.Intersects(b.bounds)) continue;
+                    var (a, ba, ra) = live[i];
+                    var (b, bb, rb) = live[j];
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (trigger || ra != null && !ra.isKinematic || rb != null && !rb.isKinematic) now[(a, b)] = trigger;
+                    if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
+                    if (a.gameObject != b.gameObject && (ra == null || ra != rb) && ba.Intersects(bb)) now[(a, b)] = trigger;
                 }
             foreach (var pair in now)
                 Contact(pair.Key.Item1, pair.Key.Item2, pair.Value, touching.ContainsKey(pair.Key) ? "Stay" : "Enter");
