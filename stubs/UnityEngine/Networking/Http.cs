@@ -1,4 +1,4 @@
-// Stand-in helper (not a Unity type): sends a request to this machine only (localhost, 127.x.x.x or a file:// URL) on a background task; the next frame waits for the answer and hands it back; any other host fails.
+// Stand-in for Unity's web transport (not a Unity type): sends a request to this machine only (localhost, 127.x.x.x or a file:// URL) on a background task; the next frame waits for the answer and hands it back; any other host fails.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -23,6 +23,7 @@ namespace UnityEngine
 
     public class Texture : Object
     {
+        internal Texture() { }
         public int width { get; internal set; } = 8;
         public int height { get; internal set; } = 8;
     }

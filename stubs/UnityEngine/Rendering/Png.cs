@@ -1,4 +1,4 @@
-// Stand-in helper (not a Unity type): writes RGBA pixels as a PNG file's bytes and reads an image's size from a PNG header.
+// Stand-in for Unity's PNG encoding (not a Unity type): writes RGBA pixels as a PNG file's bytes and reads an image's size from its PNG header.
 using System.IO;
 using System.IO.Compression;
 using System.Text;
