@@ -7,7 +7,7 @@ namespace com.FenteRel.KingOfSteering2 {
     /// AdMob, choosing the network per placement from gameAdPriority and falling back through a
     /// fixed default order.
     /// </summary>
-    public class AdManagerOld : MonoBehaviour {
+    public class AdManager : MonoBehaviour {
 
         private string PLAY_BUTTON = "Play_Button";
         private string CREATE_JOIN = "Create_Join";
@@ -37,11 +37,13 @@ namespace com.FenteRel.KingOfSteering2 {
 
         public bool isDevelopmentBuild;
 
+        public bool isRemoveAdActive;
+
         /// <summary>
         /// Set in Awake with no duplicate check, so the last instance to wake replaces any earlier
         /// one.
         /// </summary>
-        public static AdManagerOld Instance;
+        public static AdManager Instance;
 
         public delegate void OnVideoAdFinish(VideoAdPurpose adPurpose);
         public static event OnVideoAdFinish onVideoAdFinish;
@@ -174,6 +176,24 @@ namespace com.FenteRel.KingOfSteering2 {
                 RaiseOnNoVideoAdAvailable();
             }
         }
+        public void OnVideoClosed()
+        {
+            RaiseOnVideoAdFinish(adRequestPurpose);
+        }
+
+        public void OnAdFailed()
+        {
+            RaiseOnFaileToFinishVideoAd(adRequestPurpose);
+        }
+
+        public void OnInterstitialClosed()
+        {
+            if (isInterstitialInstedVideo)
+            {
+                RaiseOnVideoAdFinish(adRequestPurpose);
+            }
+        }
+
         #region GOOGLE_BANNER_AD
 
         /// <summary>

@@ -1,0 +1,7 @@
+namespace FenteRel
+{
+    public enum CarStreamLevel
+    {
+        None, Input, TransformPos, All
+    }
+}

@@ -1,0 +1,8 @@
+namespace FenteRel
+{
+    public class DecalPreviewData
+    {
+        public string name;
+        public string resourcePath;
+    }
+}

@@ -1,0 +1,6 @@
+namespace FenteRel
+{
+    public enum DecalSource
+    {
+    }
+}

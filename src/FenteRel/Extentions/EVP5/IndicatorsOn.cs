@@ -1,0 +1,7 @@
+namespace FenteRel.Extentions.EVP5
+{
+    public enum IndicatorsOn
+    {
+        Off, Left, Right, All
+    }
+}

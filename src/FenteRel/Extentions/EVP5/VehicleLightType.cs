@@ -1,0 +1,7 @@
+namespace FenteRel.Extentions.EVP5
+{
+    public enum VehicleLightType
+    {
+        HeadLight, BrakeLight, ReverseLight, Indicator
+    }
+}

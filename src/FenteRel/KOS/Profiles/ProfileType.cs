@@ -1,0 +1,7 @@
+namespace FenteRel.KOS.Profiles
+{
+    public enum ProfileType
+    {
+        None, Guest, GameService, GameCenter, Editor, NotAssigned = None
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenteRel
+{
+    public enum PaintCameraMode
+    {
+        Left, Right, Top, Hood, Back, Front
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenteRel
+{
+    public enum PaintMode
+    {
+        Decal
+    }
+}

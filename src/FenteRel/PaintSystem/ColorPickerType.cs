@@ -1,0 +1,7 @@
+namespace FenteRel.PaintSystem
+{
+    public enum ColorPickerType
+    {
+        Body, WindShield, Rims, Decal
+    }
+}

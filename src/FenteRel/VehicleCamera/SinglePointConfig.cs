@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace FenteRel.VehicleCamera
+{
+    public class SinglePointConfig : MonoBehaviour
+    {
+        public Transform point;
+    }
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class MinMaxRange
+{
+    public float min;
+    public float max;
+}

@@ -1,0 +1,4 @@
+public enum PlayerControlType
+{
+    None, FreeRoam, Driving, Stop, Car, DRIVING = Driving
+}

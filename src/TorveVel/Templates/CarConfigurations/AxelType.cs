@@ -1,0 +1,7 @@
+namespace TorveVel.Templates.CarConfigurations
+{
+    public enum AxelType
+    {
+        Front, Rear, All, Extra, FRONT = Front
+    }
+}

@@ -1,0 +1,7 @@
+namespace TorveVel.Templates.CarConfigurations
+{
+    public enum TargetWheel
+    {
+        Both, Left, Right
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TorveVel.Templates.CarConfigurations
+{
+    [System.Serializable]
+    public class WeaponPoint
+    {
+        public string name;
+        public Transform weaponPoint;
+    }
+}

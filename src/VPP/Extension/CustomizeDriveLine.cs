@@ -1,0 +1,7 @@
+namespace VPP.Extension
+{
+    public enum CustomizeDriveLine
+    {
+        AWD, FWD, RWD
+    }
+}

@@ -1,0 +1,7 @@
+namespace VPP.Extension
+{
+    public enum DriftMode
+    {
+        ArabDrift, Sports, Offroad, Burnout, Drift, Customized
+    }
+}

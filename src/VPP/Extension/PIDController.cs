@@ -1,0 +1,7 @@
+namespace VPP.Extension
+{
+    [System.Serializable]
+    public class PIDController
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace com.FenteRel.KingOfSteering2
+{
+    public class AnimationControl : MonoBehaviour
+    {
+    }
+}

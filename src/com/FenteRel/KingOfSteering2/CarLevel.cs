@@ -1,0 +1,7 @@
+namespace com.FenteRel.KingOfSteering2
+{
+    public enum CarLevel
+    {
+        Normal, Exclusive
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.FenteRel.KingOfSteering2
+{
+    [System.Serializable]
+    public class CharacterPose
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace com.FenteRel.KingOfSteering2
+{
+    public enum LocalizationString
+    {
+    }
+}

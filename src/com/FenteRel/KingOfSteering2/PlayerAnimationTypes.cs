@@ -1,0 +1,7 @@
+namespace com.FenteRel.KingOfSteering2
+{
+    public enum PlayerAnimationTypes
+    {
+        Idle, SitOnGround, LieOnGround, Salute, Drink
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.FenteRel.Network
+{
+    public enum NetworkSource
+    {
+        UNet, PUN, SFS2X
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine.Events;
+
+namespace com.FenteRel.Utils
+{
+    [System.Serializable]
+    public class UnityEventBool : UnityEvent<bool> { }
+}

@@ -1,0 +1,7 @@
+namespace com.FenteRel.VehicleInput
+{
+    public enum ControlType
+    {
+        ButtonInput, SteeringInput, AccelerometerInput
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.FenteRel.VehicleInput
+{
+    public enum EngineState
+    {
+        READY, STALLED
+    }
+}

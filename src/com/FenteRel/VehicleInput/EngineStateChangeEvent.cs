@@ -1,0 +1,7 @@
+using UnityEngine.Events;
+
+namespace com.FenteRel.VehicleInput
+{
+    [System.Serializable]
+    public class EngineStateChangeEvent : UnityEvent<EngineState> { }
+}
