@@ -5,6 +5,7 @@ using com.FenteRel.KingOfSteering2;
 using TorveVel.Templates.CarConfigurations;
 using UnityEngine;
 using UnityEngine.UI;
+using VehiclePhysics;
 
 public partial class CarSelectionView : MonoBehaviour
 {

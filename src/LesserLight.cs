@@ -29,7 +29,7 @@ public partial class LesserLight : MonoBehaviour
     {
         StartCoroutine (RandomizePoints ());
 
-        if(DataManager.Instance.gameType == GameType.SINGLEPLAYER)
+        if(DataManager.Instance.gameType == DataManager.GameTye.Local)
         {
             if(GameManager.Instance.playerCar)
                 targetCar = GameManager.Instance.playerCar.transform;
@@ -47,7 +47,7 @@ public partial class LesserLight : MonoBehaviour
         // found.
         if(!targetCar)
         {
-            if(DataManager.Instance.gameType == GameType.SINGLEPLAYER)
+            if(DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 if(GameManager.Instance.playerCar)
                     targetCar = GameManager.Instance.playerCar.transform;

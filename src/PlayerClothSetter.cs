@@ -15,7 +15,7 @@ public class PlayerClothSetter : MonoBehaviour
     private void Start()
     {
         // Outfit is applied from saved data only in offline games.
-        if(DataManager.Instance.gameType == GameType.OffLine)
+        if(DataManager.Instance.gameType == DataManager.GameTye.Local)
         {
             SetCharacterCloth(PlayerManager.instance.playerData.PlayerClothID);
         }

@@ -1,6 +1,7 @@
 using Classic;
 using UnityEngine;
 using Sirenix.OdinInspector;
+using VehiclePhysics;
 public class SetEngineSpecs : MonoBehaviour
 {
     public float requiredSpeed; //mph

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using com.FenteRel.KingOfSteering2;
+using VehiclePhysics;
 
 namespace FenteRel.Extentions.EVP5
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using VehiclePhysics;
 
 namespace TorveVel.Templates.CarConfigurations
 {
@@ -152,7 +153,7 @@ namespace TorveVel.Templates.CarConfigurations
         {
             jointAxel = axel;
             // Any axle type other than FRONT selects the rear mesh name.
-            string mesh = (axel == AxelType.FRONT) ? "FR" : "RR";
+            string mesh = (axel == AxelType.Front) ? "FR" : "RR";
             leftTyreComponent.SendMessage("SetTireAxel", mesh);
             rightTyreComponent.SendMessage("SetTireAxel", mesh);
         }

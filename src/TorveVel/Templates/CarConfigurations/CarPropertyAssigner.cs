@@ -4,6 +4,7 @@ using com.FenteRel.KingOfSteering2;
 using FenteRel.Extentions.EVP5;
 using FenteRel.PaintSystem;
 using UnityEngine;
+using VehiclePhysics;
 
 namespace TorveVel.Templates.CarConfigurations
 {
@@ -410,7 +411,7 @@ namespace TorveVel.Templates.CarConfigurations
         public bool IsCarDoorLocked(Photon.Pun.PhotonView view)
         {
             // In single player, doors always report unlocked.
-            if (DataManager.Instance.gameType == GameType.SINGLE_PLAYER)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 return false;
             }
@@ -469,7 +470,7 @@ namespace TorveVel.Templates.CarConfigurations
             if (isPoliceCar)
             {
                 // For police cars, control is allowed only in DRIVING mode.
-                if (control == PlayerControlType.DRIVING)
+                if (control == PlayerControlType.Driving)
                 {
                     vehicleControllerHelper.CanControll = true;
                 }

@@ -3,6 +3,7 @@ using TorveVel.Templates.CarConfigurations.UI;
 using UnityEngine;
 using System.Collections.Generic;
 using com.FenteRel.KingOfSteering2;
+using VehiclePhysics;
 
 namespace TorveVel.Templates.CarConfigurations
 {

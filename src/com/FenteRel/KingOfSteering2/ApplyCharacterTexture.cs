@@ -56,7 +56,7 @@ namespace com.FenteRel.KingOfSteering2
             }
 
             // The unload and the forced collection run only in offline games.
-            if (DataManager.Instance.gameType == GameType.Offline)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 Resources.UnloadUnusedAssets();
                 System.GC.Collect();

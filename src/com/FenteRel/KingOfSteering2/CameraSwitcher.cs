@@ -17,7 +17,7 @@ namespace com.FenteRel.KingOfSteering2
         /// this object is destroyed.
         /// </summary>
         public static CameraSwitcher Instance;
-        public CameraController carCameraController;
+        public global::FenteRel.VehicleCamera.CameraController carCameraController;
         public Opsive.ThirdPersonController.Wrappers.CameraController playerCameraController;
 
         public AnimationCurve cameraMoveCurve;

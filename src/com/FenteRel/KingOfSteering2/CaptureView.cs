@@ -14,7 +14,7 @@ namespace com.FenteRel.KingOfSteering2
         /// </summary>
         private void OnEnable()
         {
-            if (DataManager.Instance.gameType == GameType.GAME)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 Time.timeScale = 0;
             }
@@ -40,7 +40,7 @@ namespace com.FenteRel.KingOfSteering2
             bottomBar.SetActive(true);
             InGameUIManager.Instance.gameplayView.gameObject.SetActive(true);
             InGameUIManager.Instance.gameplayView.SwitchCamToNormalMode();
-            if (DataManager.Instance.gameType == GameType.GAME)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 Time.timeScale = 1;
             }
@@ -76,7 +76,7 @@ namespace com.FenteRel.KingOfSteering2
 
         public void OnBack()
         {
-            if (DataManager.Instance.gameType == GameType.GAME)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 Time.timeScale = 1;
             }

@@ -38,7 +38,7 @@ namespace com.FenteRel.KingOfSteering2
             if (carType != CarType.Network)
             {
                 // Fuel and speed camera are added only for non-network cars in free roam.
-                if (SceneController.Instance.selectedSceneLevel == (LeveType.FreeRoam))
+                if (SceneController.Instance.selectedSceneLevel == (GameLevelScene.City))
                 {
                     AddFuelSystemScripts();                   
                 }

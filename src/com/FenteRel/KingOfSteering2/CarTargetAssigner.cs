@@ -19,7 +19,7 @@ namespace com.FenteRel.KingOfSteering2
                 GetComponent<FollowTarget>().target = Camera.main.transform;
                 Destroy(this);
             }
-            else if(DataManager.Instance.gameType == GameType.SinglePlayer)
+            else if(DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 // Single player waits for the local player; any other game type waits for the
                 // network character.

@@ -7,6 +7,7 @@ using FenteRel.Extentions.EVP5;
 using FenteRel.VehicleCamera;
 using TorveVel.Templates.CarConfigurations;
 using UnityEngine;
+using VehiclePhysics;
 
 namespace com.FenteRel.KingOfSteering2
 {
@@ -18,7 +19,7 @@ namespace com.FenteRel.KingOfSteering2
         /// Resolves the car for either game type. In multiplayer it reads the network character
         /// instead of the local player.
         /// </summary>
-        public CarPropertyAssigner AttachedCar { get { return DataManager.Instance.gameType == DataManager.GameTye.SinglePlayer ? player.GetAttachedCar() : MultiplayerGameManager.Instance.networkCharacter.GetAttachedCar(); } }
+        public CarPropertyAssigner AttachedCar { get { return DataManager.Instance.gameType == DataManager.GameTye.Local ? player.GetAttachedCar() : MultiplayerGameManager.Instance.networkCharacter.GetAttachedCar(); } }
         public List<AICharacterController> aiCops;
         public List<Transform> aiTargets;
 
@@ -150,7 +151,7 @@ namespace com.FenteRel.KingOfSteering2
             SetAdAndSurveyCounterForSelectedCar();
             InGameUIManager.Instance.pauseView.musicAudio.volume = PlayerManager.instance.playerData.MusicVol;
             
-            if (DataManager.Instance.gameType == DataManager.GameTye.SinglePlayer)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 if(SceneController.Instance.selectedSceneLevel == GameLevelScene.Cannel)
                     LoadPropsSceneAdditive();

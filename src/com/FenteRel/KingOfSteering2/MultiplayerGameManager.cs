@@ -10,6 +10,7 @@ using Opsive.ThirdPersonController;
 using TorveVel.Templates.CarConfigurations;
 using I2.Loc;
 using System.Collections;
+using VehiclePhysics;
 
 namespace com.FenteRel.KingOfSteering2
 {
@@ -19,7 +20,7 @@ namespace com.FenteRel.KingOfSteering2
         public Transform[] spawnPoints;
         private Dictionary<Player, CarPropertyAssigner> listPlayerCars;
         private Dictionary<Player, PlayerControlNetwork> listPlayerCharacters;
-        public CameraController carCamera;
+        public global::FenteRel.VehicleCamera.CameraController carCamera;
         public bl_MiniMap miniMap;
         public CarPropertyAssigner playerCar;
         public PlayerControlNetwork networkCharacter;
@@ -49,7 +50,7 @@ namespace com.FenteRel.KingOfSteering2
             // In single player the component disables itself, so OnDisable unsubscribes the
             // network callbacks right after OnEnable subscribed them. Start still runs on a
             // disabled component and spawns networked objects.
-            if (DataManager.Instance.gameType == GameState.SinglePlayer)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 enabled = false;
             }

@@ -273,7 +273,7 @@ namespace com.FenteRel.KingOfSteering2{
             // re-applies the lock.
             if (!contactedCarProperties.GetPhotonView().IsMine && isInHangoutMode)
             {
-                contactedCarProperties.SetHangOutState(0);
+                contactedCarProperties.SetHangOutState(0, null);
             }
 
             if (contactedCarProperties.GetPhotonView().IsMine)
@@ -1278,7 +1278,7 @@ namespace com.FenteRel.KingOfSteering2{
 
                 if (contactedCarProperties != null)
                 {
-                    contactedCarProperties.SetHangOutState(0);
+                    contactedCarProperties.SetHangOutState(0, null);
                 }
             }
             playerControlType = PlayerControlType.FreeRoam;
@@ -1291,7 +1291,7 @@ namespace com.FenteRel.KingOfSteering2{
 
             if (contactedCarProperties != null)
             {
-                contactedCarProperties.SetHangOutState(0);
+                contactedCarProperties.SetHangOutState(0, null);
             }
 
             ikHandler.SetForFreeRoam(door, 0, isHangout);

@@ -39,7 +39,7 @@ namespace com.FenteRel.KingOfSteering2
         {
             // Only single player freezes time; in multiplayer the match keeps running while the
             // menu is open.
-            if (DataManager.Instance.gameType == GameType.SINGLE_PLAYER)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
                 Time.timeScale = 0;
             gameObject.SetActive(true);
             panelTween.AnimatePanelIn();
@@ -50,7 +50,7 @@ namespace com.FenteRel.KingOfSteering2
             PlayerManager.instance.UpdateMusicVolume(musicVolume);
             PlayerManager.instance.UpdateSFXVolume(sfxVolume);
             // Must mirror ShowView so timeScale is restored only where it was set to 0.
-            if (DataManager.Instance.gameType == GameType.SINGLE_PLAYER)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
                 Time.timeScale = 1;
             panelTween.AnimatePanelOut();
         }

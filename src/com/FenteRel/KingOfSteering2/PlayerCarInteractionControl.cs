@@ -106,13 +106,13 @@ namespace com.FenteRel.KingOfSteering2
                     // Unparented before the exit coroutine so the character stops following the
                     // seat.
                     transform.parent = null;
-                    attachedCar.transform.GetComponent<FenteRel.Extentions.EVP5.EVPAIController>().enabled = false;
+                    attachedCar.transform.GetComponent<global::FenteRel.Extentions.EVP5.EVPAIController>().enabled = false;
                     SetReadyForFreeRoam();
                 }
                 else if (isContactWithCar)
                 {
 
-                    attachedCar.transform.GetComponent<FenteRel.Extentions.EVP5.EVPAIController>().enabled = true;
+                    attachedCar.transform.GetComponent<global::FenteRel.Extentions.EVP5.EVPAIController>().enabled = true;
                     ikHandler.ResetValues();
                     SetReadyForDrive();
                 }//Driving Mode

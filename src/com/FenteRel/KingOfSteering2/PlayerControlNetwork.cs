@@ -1,6 +1,7 @@
 using Eccentric.EVP;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
+using EventHandler = Opsive.ThirdPersonController.EventHandler;
 using Photon.Pun;
 using Photon.Pun.UtilityScripts;
 using FenteRel.CharacterController;

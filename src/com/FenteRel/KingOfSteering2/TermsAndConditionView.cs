@@ -2,6 +2,7 @@ using System.Collections;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
+using FenteRel.KOS.Profiles;
 
 namespace com.FenteRel.KingOfSteering2
 {
@@ -86,7 +87,7 @@ namespace com.FenteRel.KingOfSteering2
             // login follows.
             ProfileManager.Instance.IsTermsViewShown = true;
             if (ProfileManager.Instance.currentProfile == null ||
-                ProfileManager.Instance.currentProfile.ProfileType == ProfileType.NotAssigned)
+                ProfileManager.Instance.currentProfile.ProfileType == ProfileType.None)
             {
                 //show game login 
                 AdditiveUIManager.instance.gameLoginView.ShowView();

@@ -17,7 +17,7 @@ namespace com.FenteRel.KingOfSteering2
         private void OnEnable()
         {
             // Hidden on enable in single player.
-            if (DataManager.Instance.gameType==DataManager.GameTye.Singleplayer)
+            if (DataManager.Instance.gameType==DataManager.GameTye.Local)
             {
                 thisPanel.AnimatePanelOut();
             }

@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using com.FenteRel.KingOfSteering2;
+using VehiclePhysics;
 
 namespace com.FenteRel.VehicleInput
 {

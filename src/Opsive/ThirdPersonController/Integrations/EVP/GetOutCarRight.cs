@@ -243,7 +243,7 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             // In multiplayer the car's hang out state is set to 0 as the passenger leaves.
             if (DataManager.Instance.gameType == DataManager.GameTye.Multiplayer) {
                 if (contactedCarProperties != null) {
-                    contactedCarProperties.SetHangOutState(0);
+                    contactedCarProperties.SetHangOutState(0, null);
                 }
             }
             EventHandler.ExecuteEvent(m_GameObject, "OnGetOutFromRightSide");

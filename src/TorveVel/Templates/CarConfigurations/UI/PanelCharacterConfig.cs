@@ -233,11 +233,11 @@ namespace TorveVel.Templates.CarConfigurations.UI
                 // Example: 3 required ads and 1 watched leaves 2.
                 int remaining = weaponConfig.requiredVideoAdToUnlock - weaponConfig.watchedVideoAdCounter;
 
-                AdditiveUIManager.instance.confirmationView.ShowView(GetRemainingAdToUnlockGunString(remaining), OnWatchAdYesButton);
+                AdditiveUIManager.instance.confirmationView.ShowView(GetRemainingAdToUnlockGunString(remaining), OnWatchAdYesButton, null);
             }
             else
             {
-                AdditiveUIManager.instance.confirmationView.ShowView(I2.Loc.LocalizationManager.GetTermTranslation("WATCH_AD_AND_TAKE_GUN"), OnWatchAdYesButton);
+                AdditiveUIManager.instance.confirmationView.ShowView(I2.Loc.LocalizationManager.GetTermTranslation("WATCH_AD_AND_TAKE_GUN"), OnWatchAdYesButton, null);
             }
         }
 

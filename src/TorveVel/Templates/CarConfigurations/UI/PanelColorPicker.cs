@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using FenteRel.PaintSystem;
+using com.FenteRel.KingOfSteering2;
 using TorveVel.Templates.ColorPicker;
 namespace TorveVel.Templates.CarConfigurations.UI
 {

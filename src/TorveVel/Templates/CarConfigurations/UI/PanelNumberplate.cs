@@ -127,6 +127,12 @@ namespace TorveVel.Templates.CarConfigurations.UI
 
         public void OnApplyCarNumberPlate()
         {
+            string[] plateTexts = new string[carPlateInputfields.Length];
+            for (int i = 0; i < carPlateInputfields.Length; i++)
+            {
+                plateTexts[i] = carPlateInputfields[i].text;
+            }
+            RaiseOnCarPlateApplied(plateTexts);
         }
         private void OnCarPlateTextChanged(string value)
         {

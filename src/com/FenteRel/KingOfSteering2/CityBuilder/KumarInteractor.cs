@@ -42,7 +42,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         /// </summary>
         void Awake()
         {
-            if (DataManager.Instance.gameType == DataManager.GameTye.SinglePlayer)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 enabled = false;
             }

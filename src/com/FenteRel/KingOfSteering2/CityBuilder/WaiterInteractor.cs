@@ -50,7 +50,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
 
         private void Awake()
         {
-            if (DataManager.Instance.gameType == DataManager.GameTye.SinglePlayer)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 this.enabled = false;
                 return;
