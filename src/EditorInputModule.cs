@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class EditorInputModule : IUSerInput
 {
+    internal Vector3 prevMousePosition;
+    internal Vector3 targetFocusPoint;
     public bool UserInteraction()
     {
         if (Input.GetMouseButton(0) || IsPinching())

@@ -21,6 +21,7 @@ public partial class HangoutCamera : MonoBehaviour
     internal float targetZoomFactor;
     public Camera viewCamera;
     float defaulNearClipPlain;
+    Vector3 cameraOrbitAngularVelocity, targetRotation, targetFocusPoint;
 	
     void Awake()
     {

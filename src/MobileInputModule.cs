@@ -7,6 +7,7 @@ public partial class MobileInputModule : IUSerInput
     internal Vector2 startTouchLeft;
     internal Vector2 startTouchRight;
     internal float prevDistance;
+    internal Vector3 targetFocusPoint;
 
     public bool UserInteraction()
     {

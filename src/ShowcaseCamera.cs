@@ -43,6 +43,7 @@ public partial class ShowcaseCamera : MonoBehaviour {
     float _zDefault, _zDisplace, _upLookRotation;
     float tempStoreZoomFactor;
     private Quaternion initialLocalRotation;
+    private Vector3 cameraOrbitAngularVelocity, targetRotation, targetFocusPoint, previousPosition;
 
     void Awake() {
         thisTransform = transform;

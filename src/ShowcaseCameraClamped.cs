@@ -28,6 +28,7 @@ public partial class ShowcaseCameraClamped : MonoBehaviour
     private float _zDefault, _zDisplace, _upLookRotation;
     private Quaternion initialLocalRotation;
     private float tempStoreZoomFactor;
+    private Vector3 cameraOrbitAngularVelocity, targetRotation, targetFocusPoint, previousPosition;
 
     private void Awake()
     {

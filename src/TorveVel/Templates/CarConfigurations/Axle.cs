@@ -23,6 +23,9 @@ namespace TorveVel.Templates.CarConfigurations
         public float wheelWidth;
         public float wheelAlignment;
         public AxelType jointAxel;
+        public GameObject leftTyreComponent;
+        public GameObject rightTyreComponent;
+        public Vector3 wheelColliderCenter;
 
         /// <summary>
         /// Defaults apply before serialized values overwrite them; a suspension target of 0.1 and

@@ -21,6 +21,8 @@ namespace TorveVel.Templates.CarConfigurations
         public int unlockGoldPrice;
 
         public MeshRenderer mainBody;
+        public GameObject bodyCover;
+        [SerializeField] private GameObject playerCarBody;
         public Color defaultColor = Color.white;
 
         [Range(0.1f, 1)] public float defaultGlosiness = 0.5f;
@@ -46,16 +48,19 @@ namespace TorveVel.Templates.CarConfigurations
         public bool placeWheelMount = true;
 
         [Header("Mount")] public Vector3 wheelMountOffset = new Vector3(0.18f, 0, 0);
+        [SerializeField] private GameObject wheelMountPrefab;
 
         public Transform[] jumperMountPoints = new Transform[4];
         public MeshRenderer[] jumperMountMesh = new MeshRenderer[4];
 
         public bool liveUpdateJumper;
         public Vector3 jumperOffset = new Vector3(0.4f, 0.3f, 0);
+        [SerializeField] private GameObject jumperPrefab;
         private Transform[] jumpersTrans = new Transform[4];
 
         public bool hasDecalPresets;
         public bool hasSingleDecalMat;
+        public GameObject[] decalPresets;
 
         public List<HangoutPlayer> hangoutSlots = new List<HangoutPlayer>();
 
@@ -70,6 +75,7 @@ namespace TorveVel.Templates.CarConfigurations
         public Transform[] carWheelCameraView;
         public Transform centerOfMass;
         public Transform carEyesUIPositioner;
+        [SerializeField] private GameObject[] carEyesSet;
         private bool _isDoorLocked;
 
         public NetworkCarController attachedNetworkCarView;

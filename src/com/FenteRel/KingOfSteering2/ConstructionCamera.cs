@@ -26,6 +26,8 @@ namespace com.FenteRel.KingOfSteering2
 
         public MinMaxRange cameraZoomRange;
         public MinMaxRange zoomDisplaceRange;
+        public Vector3 minPositionClampValue;
+        public Vector3 maxPositionClampValue;
         #endregion
 
         #region private_var
@@ -41,6 +43,7 @@ namespace com.FenteRel.KingOfSteering2
         private float zoomDepth;
         private bool isInProcess;
         private float tempStoreZoomFactor;
+        private Vector3 cameraOrbitAngularVelocity, targetRotation;
         #endregion
 
         #region MonoBehaviour_Funcs

@@ -22,6 +22,8 @@ namespace com.FenteRel.KingOfSteering2
         public CarPropertyAssigner AttachedCar { get { return DataManager.Instance.gameType == DataManager.GameTye.Local ? player.GetAttachedCar() : MultiplayerGameManager.Instance.networkCharacter.GetAttachedCar(); } }
         public List<AICharacterController> aiCops;
         public List<Transform> aiTargets;
+        [SerializeField] private List<GameObject> aiCars;
+        public GameObject checkPointPolice;
 
         public CameraController raccCamera;
 
@@ -251,7 +253,7 @@ namespace com.FenteRel.KingOfSteering2
                     aiCar.GetComponent<EVPAIController>().carTargetIndex = targetIndexer;
                     targetIndexer++;
                     //add target things
-                    targetReset.SetTargets(aiCar.transform, player.transform,policeProbe);
+                    targetReset.SetTargets(aiCar.transform, player.transform);
                 }
 
                 EnableTheCops();

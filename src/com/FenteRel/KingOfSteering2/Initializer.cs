@@ -7,6 +7,7 @@ namespace com.FenteRel.KingOfSteering2
     public partial class Initializer : MonoBehaviour
     {
         private bool isInitializerLoaded;
+        [SerializeField] private GameObject dontDestroyMeObj;
 
         /// <summary>
         /// The flag is per instance and starts false, so it does not stop a second Initializer from

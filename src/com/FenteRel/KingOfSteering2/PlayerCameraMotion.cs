@@ -14,6 +14,8 @@ namespace com.FenteRel.KingOfSteering2
         public float zDefault;
         public float zDisplace;
         public float upLookRotation;
+        public Vector3 positionDisplace;
+        public Vector3 defaultAngle;
         public Transform cameraTarget;
         public AnimationCurve rotationCurve;
 
@@ -27,6 +29,7 @@ namespace com.FenteRel.KingOfSteering2
         internal bool isEnabled;
 
         private bool wantFollowRotation=true;
+        private Vector3 cameraOrbitAngularVelocity, targetRotation, prevCameraPos;
 		
 		void Start ()
         {  

@@ -48,6 +48,7 @@ namespace com.FenteRel.KingOfSteering2
         public GameListView gameListView;
         public GameStatView gameStatView;
         public GameNameView gameNameView;
+        public GameObject networkLoginView;
         public Color selectedColor;
         public Color normalColor;
 
@@ -79,6 +80,7 @@ namespace com.FenteRel.KingOfSteering2
         public Texture garageExr;
 
         public float unlockCarParticleTime;
+        [SerializeField] private GameObject unlockedCarParticles;
 
         // A pivot for animations
         public PanelCarModification carModificationView;
