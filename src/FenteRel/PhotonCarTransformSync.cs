@@ -42,6 +42,8 @@ namespace FenteRel
         private Rigidbody rb;
 
         private Quaternion correctPlayerRot; //We lerp towards this
+        private Vector3 correctPlayerPos;
+        private Vector3 currentVelocity;
         private float updateTime;
 
         private VehicleBase m_Vehicle; // Holds car component for VPP vehicles

@@ -18,6 +18,7 @@ namespace com.FenteRel.KingOfSteering2 {
         /// The animated arrow
         /// </summary>
         public Transform target;
+        public Vector3 fromPos, toPos;
 
         private void OnEnable() {
             // The arrow loops forever: each run restarts itself with the endpoints swapped, and

@@ -9,6 +9,7 @@ namespace com.FenteRel.KingOfSteering2
         public Transform rotator;
         public AnimationCurve inCurve;
         public AnimationCurve outCurve;
+        public Vector3 startAngle, endAngle;
 
         void OnEnable()
         {

@@ -34,6 +34,10 @@ namespace com.FenteRel.KingOfSteering2
         Opsive.ThirdPersonController.Integration.FinalIK.FinalIKControllerBridge ikController;
         NetworkItemHandler itemHandler;
         Quaternion m_correctPlayerRot;
+        Vector3 m_correctPlayerPos, m_Velocity;
+        Vector3 m_targetLookPosition;
+        Transform m_TargetLookPosition;
+        Vector3 currentVelocity, lastPos;
 
         float m_UpdateTime;
         float m_HorizontalMovement, m_ForwardMovement, m_YawValue;
@@ -47,6 +51,8 @@ namespace com.FenteRel.KingOfSteering2
         bool canSerializeView = false;
 
         internal Quaternion networkChairRotation;
+        internal Vector3 networkChairPosition;
+        internal Vector3 m_TargetLookDirectionLookPoint;
 
         public delegate void TogglePlayerControl(PlayerControlType control);
 

@@ -9,6 +9,8 @@ public partial class UIMotionTransitionTween : MonoBehaviour
 {
     public RectTransform targetObject;
     public RectTransform targetObjectForWidthAnim;
+    public Vector3 fromPosition;
+    public Vector3 toPosition;
     public bool autoAnimate = true;
     public bool autoDeactivate = true;
     public float animationTime;

@@ -12,6 +12,8 @@ public partial class UIMotionTween : MonoBehaviour
     public bool autoDeactivate = true;
     public RectTransform targetObject;
     public RectTransform targetObjectForWidthAnim;
+    public Vector3 fromPosition;
+    public Vector3 toPosition;
     public float animationTime;
     public AnimationCurve motionCurve;
     public AnimationCurve alphaCurve;

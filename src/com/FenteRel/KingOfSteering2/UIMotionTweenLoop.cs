@@ -7,6 +7,8 @@ public partial class UIMotionTweenLoop : MonoBehaviour
 {
     private RectTransform rect;
     public float damp;
+    public Vector2 fromPosition;
+    public Vector2 toPosition;
     // Start is called before the first frame update
     void Start()
     {

@@ -13,6 +13,7 @@ namespace com.FenteRel.KingOfSteering2
         /// </summary>
         public RectTransform targetObject;
         public RectTransform targetObjectForWidthAnim;
+        public Vector3 fromEuler, toEuler;
         public float animationTime;
         public AnimationCurve motionCurve, alphaCurve;
         public float delayTime;

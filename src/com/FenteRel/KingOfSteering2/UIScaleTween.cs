@@ -12,6 +12,7 @@ namespace com.FenteRel.KingOfSteering2
         /// </summary>
         public RectTransform targetObject;
         public RectTransform targetObjectForWidthAnim;
+        public Vector3 fromScale, toScale;
         public float animationTime;
         public AnimationCurve motionCurve, alphaCurve;
         public float delayTime;

@@ -21,6 +21,7 @@ namespace FenteRel.ThirdPersonController.Integration.Photon
 
         private PUNAnimatorMonitor m_animatorMonitor;
         private Quaternion m_correctPlayerRot;
+        private Vector3 m_targetLookPosition;
 
         private float m_HorizontalMovement;
         private float m_ForwardMovement;
