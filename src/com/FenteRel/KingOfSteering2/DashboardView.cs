@@ -38,6 +38,8 @@ namespace com.FenteRel.KingOfSteering2
         public float nosNeedleMaxRotation = 360f;
 
         public Transform engineStallNeedle;
+        [SerializeField] private GameObject engineStallNeedleObject;
+        [SerializeField] private GameObject engineStallWarningIcon;
         /// <summary>
         /// Stall needle sweep; stallAmount 0.5 puts it at 132.5 degrees, which is also where the
         /// warning icon turns on.
@@ -71,8 +73,12 @@ namespace com.FenteRel.KingOfSteering2
         [Header("Burnout components")]
         public Image leftWheelBurnoutSlider;
         public Image rightWheelBurnoutSlider;
+        [SerializeField] private GameObject tyreBurnoutSliderObject;
+        [SerializeField] private GameObject burnoutWarningIcon;
+        [SerializeField] private GameObject clickToRepairIcon;
 
         public Text currentGearNumberText;
+        [SerializeField] private GameObject engineStartButton;
 
 
         private Vector3 speedNeedleEuler = Vector3.zero;

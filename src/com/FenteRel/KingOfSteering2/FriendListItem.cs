@@ -11,6 +11,8 @@ namespace com.FenteRel.KingOfSteering2
         [SerializeField] public Text playerNameText;
         [SerializeField] public Image friendStatImage;
         [SerializeField] public Text totalMessagesCountText;
+        [SerializeField] private GameObject messageBadgeObj;
+        [SerializeField] private GameObject playWtihFriendButton;
 
         private PlayerFreind thisFriendInfo;
 

@@ -1,4 +1,5 @@
 using I2.Loc;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,6 +13,8 @@ namespace com.FenteRel.KingOfSteering2
         /// </summary>
         public LoopScrollRect loopableFriendListScrollRect;
         private PlayerFreind selectedPlyerInfo;
+        [SerializeField] private GameObject friendListMenuPopup;
+        private List<GameObject> friendListItemList = new List<GameObject>();
         
 
         public void ShowView()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,6 +7,7 @@ namespace com.FenteRel.KingOfSteering2
     public partial class FriendRequestTabView : MonoBehaviour
     {
         public LoopScrollRect loopableFriendRequestScrollRect;
+        private List<GameObject> friendRequestItemList = new List<GameObject>();
 
 
         public void ShowView()

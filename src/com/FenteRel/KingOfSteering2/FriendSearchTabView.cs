@@ -1,4 +1,5 @@
 using I2.Loc;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,6 +14,8 @@ namespace com.FenteRel.KingOfSteering2
         /// is made.
         /// </summary>
         public Text dummyText;
+        [SerializeField] private GameObject friendSearchItem;
+        private List<GameObject> friendSearchItemList = new List<GameObject>();
 
         public void ShowView()
         {

@@ -28,6 +28,8 @@ namespace com.FenteRel.KingOfSteering2
         // Message Badge(Counter)
         [SerializeField] public Text totalMessagesCountText;
         [SerializeField] public Text friendRequestCountText;
+        [SerializeField] private GameObject messageBadgeObj;
+        [SerializeField] private GameObject friendRequestBadgeObj;
 
         private int _messageCount = 0;
         private int _friendRequestCount = 0;

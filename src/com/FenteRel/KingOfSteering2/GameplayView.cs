@@ -49,6 +49,10 @@ namespace com.FenteRel.KingOfSteering2
         public Button saluteAnimationButton;
         public Button drinkAnimationButton;
         public VehicleCameraMode captureCam;
+        [SerializeField] private GameObject sitButton;
+        [SerializeField] private GameObject standUpFromChairButton;
+        [SerializeField] private GameObject policeChaseIndicator;
+        public GameObject refillAmmoButton;
         float signalStrength = 1;
 
         private string currentEnabledCamera;

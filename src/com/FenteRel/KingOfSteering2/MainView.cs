@@ -49,10 +49,12 @@ namespace com.FenteRel.KingOfSteering2
         public SpriteRenderer garageGraffiti;
 
         public UIMotionTween[] removeAdsPopups;
+        [SerializeField] private GameObject followUsObj, serveyObj, watchVideoAd;
 
 
         [FoldoutGroup("Chat")]
         public Text chattext, chatCounterText;
+        [SerializeField] private GameObject chatCounterObject, chatObj;
         /// <summary>
         /// Backing field. Write through ChatCounter so the label and badge stay in step.
         /// </summary>
@@ -71,6 +73,7 @@ namespace com.FenteRel.KingOfSteering2
 
         [FoldoutGroup("Friend")]
         public Text friendCounterText;
+        [SerializeField] private GameObject friendCounterObject;
         int friendCounter;
         public int FriendCounter
         {
@@ -85,6 +88,7 @@ namespace com.FenteRel.KingOfSteering2
 
         [FoldoutGroup("Shop")]
         public Text shopCounterText;
+        [SerializeField] private GameObject shopCounterObject;
         int shopCounter;
         public int ShopCounter
         {
