@@ -14,6 +14,7 @@ namespace FenteRel.PaintSystem
         public Toggle uniformScaleToggle;
         public Toggle horizontalScaleToggle;
         public Toggle verticalScaleToggle;
+        [SerializeField] private GameObject mirrorButton;
 
         private bool m_ScaleOn;
         private bool m_ColorOn;

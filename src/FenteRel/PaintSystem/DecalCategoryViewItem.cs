@@ -9,6 +9,7 @@ namespace FenteRel.PaintSystem
         public Text categoryNameText;
         public Image previewImage;
         public Image loaderImage;
+        [SerializeField] private GameObject loaderRotateObject;
         DecalPreviewData m_DecalPreviewData;
 
         private int m_Index = -1;

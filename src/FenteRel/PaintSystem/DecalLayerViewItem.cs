@@ -7,6 +7,8 @@ namespace FenteRel.PaintSystem
     public partial class DecalLayerViewItem : MonoBehaviour
     {
         public Image previewImage;
+        [SerializeField] private GameObject loaderRotateObject;
+        [SerializeField] private GameObject leftSortCanvasGroup, rightSortCanvasGroup;
         CarDecalsView m_CarDecalsView;
         public string m_DecalPreviewPath;
         public int m_Index = -1;

@@ -12,6 +12,8 @@ namespace FenteRel.PaintSystem
         /// </summary>
         public Image previewImage;
         public Text priceText;
+        [SerializeField] private GameObject loaderRotateObject;
+        [SerializeField] private GameObject freeTagCanvasGroup, priceCanvasGroup;
         private int m_Index = -1;
         private int m_Id = -1;
 

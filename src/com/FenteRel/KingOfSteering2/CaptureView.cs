@@ -8,6 +8,7 @@ namespace com.FenteRel.KingOfSteering2
     public partial class CaptureView : MonoBehaviour
     {
         public Texture2D captureTexture;
+        [SerializeField] private GameObject bottomBar, logo;
         /// <summary>
         /// Gameplay is frozen while this view is open, but only in GAME mode. Every exit path sets
         /// timeScale back to 1.

@@ -14,11 +14,13 @@ namespace com.FenteRel.KingOfSteering2
         public bool isMyView;
         public CarCollectionItem CarCollectionItem;
         public Transform collectionItemParent;
+        [SerializeField] private GameObject copyCarDataButton, copyPaintDataButton, removeCarFromCollectionButton;
 
         public string selectedItemKey;
         public Dictionary<string, CarConfig> playerCarData = new Dictionary<string, CarConfig>();
 
         private Dictionary<string, CarCollectionItem> collectionItemList = new Dictionary<string, CarCollectionItem>();
+        private GameObject selectedCarGo;
 
 
         public void ShowView(Dictionary<string, CarConfig> carData)

@@ -22,6 +22,7 @@ namespace com.FenteRel.KingOfSteering2
         public Image connectPlatformImage;
         public Image linkAccountPlatformImage;
         public Sprite playServiceSprite;
+        [SerializeField] private GameObject connectButton, linkAccountButton;
         private float musicVolume;
         private float sfxVolume;
 

@@ -13,6 +13,7 @@ namespace com.FenteRel.KingOfSteering2
         public string iOSProductId;
         public Text freeBonusKeyText;
         public Text freeBonusRemoveAdsText;
+        [SerializeField] private GameObject freeBonusKeyObject, freeBonusRemoveAdsObject;
 
         public bool isRemoveAdsItem;
 

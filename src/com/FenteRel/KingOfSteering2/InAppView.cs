@@ -12,10 +12,12 @@ namespace com.FenteRel.KingOfSteering2
         public UIMotionTween viewTween;
         public Text removeAdsText;
         public Text shopExclusiveCounterText;
+        [SerializeField] private GameObject removeAdsTextObj, shopExclusiveCounterObject;
         public Color unselectedColor;
         public Color selectedColor;
         public ShopViewType ShopViewType;
         public List<Image> tabButtonsImages;
+        [SerializeField] private List<GameObject> shopViews;
         private int shopCounter;
 
         public int ShopCounter

@@ -6,6 +6,7 @@ namespace com.FenteRel.KingOfSteering2
     public partial class InventoryItemView : MonoBehaviour
     {
         public int inventoryId;
+        public GameObject lockIcon;
 
         private void OnEnable()
         {

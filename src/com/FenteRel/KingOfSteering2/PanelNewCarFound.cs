@@ -20,6 +20,8 @@ namespace com.FenteRel.KingOfSteering2
         public RawImage rawImage;
         public RenderTexture photoRT;
         public Camera cam;
+        [SerializeField] private GameObject photoObj;
+        [SerializeField] private GameObject[] goToActivate;
 
         public delegate void OnFoundCarSentToGarage();
         public delegate void OnFoundCarDrive();

@@ -19,6 +19,7 @@ namespace com.FenteRel.KingOfSteering2
         /// </summary>
         public UIMotionTween panelTween;
         public Transform content;
+        [SerializeField] private GameObject playerListObject, startGameBtnObj, messageObj;
 
         private bool isRequestSender;
         private string _roomName;

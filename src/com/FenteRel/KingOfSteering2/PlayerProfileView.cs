@@ -35,6 +35,7 @@ namespace com.FenteRel.KingOfSteering2
 
         public Text carGalleryText;
         public Text giftBadgeCountText;
+        [SerializeField] private GameObject giftBadgeGo, changeProfileImageGo;
 
         public string friendPlayfabId;
         public string playerName;

@@ -24,6 +24,7 @@ namespace com.FenteRel.KingOfSteering2
 
         public Text discountedPriceText;
         public Text discountedCoinPriceText;
+        [SerializeField] private GameObject loadingRect, promoExpireRect, buyWithGoldRect, buyWithRealMoneyRect, redirectToPageRect, discountRect;
         
         
         public PromoProductClass currentPromoDetail;

@@ -13,6 +13,7 @@ namespace com.FenteRel.KingOfSteering2
         public Text keyAmountText;
         public Text removeAdAmountText;
         public Text unlimitedMessageAmountText;
+        [SerializeField] private GameObject coinObject, keyObject, removeAdObject, unlimitedMessageObject;
 
         private void SetAllObjectDisable()
         {

@@ -13,6 +13,8 @@ namespace com.FenteRel.KingOfSteering2
         public CustomHorizontalScrollsnap horizontalScrollSnap;
         public List<PromoItem> promoItemList=new List<PromoItem>();
         public Transform promoContainer;
+        [SerializeField] private GameObject promoItemPrefab;
+        [SerializeField] private GameObject nextButton, previousButton;
         /// <summary>
         /// Kept in step with the scroll snap by the buttons and its events; drives which arrow
         /// buttons are shown.

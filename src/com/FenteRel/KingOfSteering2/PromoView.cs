@@ -26,6 +26,7 @@ namespace com.FenteRel.KingOfSteering2
 
         public Text discountedPriceText;
         public Text discountedCoinPriceText;
+        [SerializeField] private GameObject promoExpireRect, buyWithGoldRect, buyWithRealMoneyRect, redirectToPageRect, discountRect;
         
         
         public PromoProductClass currentPromoDetail;

@@ -132,6 +132,7 @@ namespace com.FenteRel.KingOfSteering2
         public LoopScrollRect LoopableScrollRect;
         public Text titleText;
         public Text giftBadgeCountText;
+        [SerializeField] private GameObject giftBadgeGo;
 
         public List<UserLike> userLikesList = new List<UserLike>();
         public List<GoldGift> goldGiftList = new List<GoldGift>();

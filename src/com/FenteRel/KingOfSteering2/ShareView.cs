@@ -10,6 +10,7 @@ namespace com.FenteRel.KingOfSteering2
         public UIScaleTween viewTween;
         private Texture2D screenToShare;
         public Text sharingTextTitle;
+        [SerializeField] private GameObject facebookButton;
 
         void Start()
         {

@@ -22,6 +22,7 @@ namespace com.FenteRel.KingOfSteering2
         public Text arabicText;
         // Reference of English Text
         public Text englishText;
+        [SerializeField] private GameObject englishMoreInfoRect;
 
         public RectTransform contentRect;
         //Show the TermsAndCondition View

@@ -17,6 +17,7 @@ namespace com.FenteRel.KingOfSteering2
         public Text accountIDText;
         public Text playerNameText;
         public Text profileBadgeCountText;
+        [SerializeField] private GameObject accountInfoRect, profileBadgeGo;
 
         private void Start()
         {

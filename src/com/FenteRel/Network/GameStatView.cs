@@ -7,6 +7,7 @@ namespace com.FenteRel.Network {
     public partial class GameStatView : MonoBehaviour {
         public UIMotionTween panelTween;
         public Transform content;
+        [SerializeField] private GameObject playerListObject, startGameBtnObj, messageObj;
         List<PlayerView> playerElements = new List<PlayerView>();
 
         private void OnEnable()
