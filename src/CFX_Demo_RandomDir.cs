@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public partial class CFX_Demo_RandomDir : MonoBehaviour
 {
+    public Vector3 min, max;
     public CFX_Demo_RandomDir()
     {
         min = new Vector3(0, 0, 0);

@@ -7,6 +7,9 @@ public partial class CFX_Demo_Translate : MonoBehaviour
 {
 	public float speed;
 	public bool gravity;
+	public Vector3 rotation;
+	public Vector3 axis;
+	private Vector3 dir;
 
 	public CFX_Demo_Translate ()
 	{

@@ -21,6 +21,8 @@ public partial class CarSelectionView : MonoBehaviour
     public Text accelerationDetailValueText;
     public Slider performanceSlider;
     public Text performanceDetailValueText;
+    [SerializeField] private GameObject carItemObj;
+    [SerializeField] private GameObject carConfigView;
 
 
     private int prevSelectedIndex;

@@ -3,6 +3,9 @@ using UnityEngine;
 using Sirenix.OdinInspector;
 public partial class DemodoorLocationscript : MonoBehaviour
 {
+    public List<GameObject> allDoors;
+    public List<GameObject> leftdoors, rightdoors;
+    public List<GameObject> leftinnerTarget, leftouterTarget, rightinnerTarget, rightouterTarget;
 
     /// <summary>
     /// Rebuilds every list from empty, so repeated runs never pile up duplicates. Transform.Find

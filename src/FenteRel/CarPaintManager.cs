@@ -22,6 +22,7 @@ namespace FenteRel
         public Camera sceneCamera;
         public Camera canvasCamera;
         public Transform canvasBase;
+        [SerializeField] private GameObject paintLayer;
         public RenderTexture canvasTexture;
 
         public Material baseMaterial;
@@ -50,6 +51,7 @@ namespace FenteRel
 
         private bool m_MouseClicked;
         private SpriteRenderer m_CanvasBase;
+        private Dictionary<PaintCameraMode, Vector3> paintInitPositionList;
 
         public bool Enable
         {

@@ -6,6 +6,7 @@ namespace FenteRel.CharacterController
     public partial class ItemReseter : MonoBehaviour
     {
         private Quaternion defaultLocalRotation;
+        private Vector3 defaultLocalPosition;
         /// <summary>
         /// Awake runs before the first OnEnable, so the saved pose is the one set when the object
         /// was loaded.

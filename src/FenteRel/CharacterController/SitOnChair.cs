@@ -14,6 +14,7 @@ namespace FenteRel.CharacterController
         private SharedProperty<ChairConfig> m_TargetChair;
         private Inventory m_inventory;
         private CapsuleCollider m_CharacterCollider;
+        private Vector3 m_CharacterColiderCenter;
 
         public bool isPlayerSitOnChair = false;
         protected override void Awake()

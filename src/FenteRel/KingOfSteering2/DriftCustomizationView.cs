@@ -30,6 +30,7 @@ namespace FenteRel.KingOfSteering2
         public Slider totalGearsSlider;
         public Slider finalDriveSlider;
         public Slider[] gearSliders;
+        [SerializeField] private GameObject[] gearsParent;
 
         void OnEnable()
         {

@@ -20,6 +20,8 @@ namespace FenteRel.KingOfSteering2
         public List<Image> selectedWetherTextBGList = new List<Image>();
         public Color32 selectedWetherTextBGColor = Color.white;
         public Color32 deSelectedWetherTextBGColor = Color.white;
+        [SerializeField] private GameObject[] multiplayerLevels, offlineLevels;
+        [SerializeField] private GameObject driftModeSelectInstructions;
 
         void OnEnable()
         {

@@ -24,6 +24,7 @@ namespace FenteRel.PaintSystem
 
         private float m_Scale;
         private bool m_IsTouch;
+        private Vector3 m_SacleVector, m_SacleVectorRaw;
 
         [Header("Spin Rotate")]
         public float minSpinAngle;
@@ -37,6 +38,7 @@ namespace FenteRel.PaintSystem
         [Header("Pan Move")]
         public float panSpeed      = 1f;
         public float panSmoothing  = 8f;
+        private Vector3 m_PanPostion;
         private void Awake()
         {
             m_CarPaintManager = GetComponent<CarPaintManager>();

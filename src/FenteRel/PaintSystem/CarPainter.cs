@@ -35,6 +35,7 @@ namespace FenteRel.PaintSystem
         private Color m_WindshieldColor;
 
         private CarPropertyAssigner m_CarPropertyAssigner;
+        public Dictionary<PaintCameraMode, Vector3> paintInitPositionList;
 
         public CarPainter()
         {

@@ -68,6 +68,7 @@ namespace FenteRel.Extentions.EVP5
         public float brakeInput;
 
         private UnityEngine.AI.NavMeshAgent navigator;
+        private GameObject navigatorObject;
 
         public int carTargetIndex;
 
