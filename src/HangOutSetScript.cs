@@ -14,6 +14,8 @@ public partial class HangOutSetScript : MonoBehaviour
     public CarPropertyAssigner selectedCar;
     public int carIndex;
     public string indexName;
+    public GameObject johnHip, johnLeftHand, johnRightHand, johnLeftLeg, johnRightLeg;
+    public GameObject distance;
     /// <summary>
     /// Only the first hangout slot is used, so selectedCar needs at least one. World position and
     /// rotation are both copied for each limb.

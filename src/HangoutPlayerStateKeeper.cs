@@ -8,6 +8,7 @@ public partial class HangoutPlayerStateKeeper
 {
 
     //inspector element
+    public GameObject keeperObject;
 
     public bool	needRevokeBack;
     /// <summary>

@@ -8,6 +8,7 @@ public partial class IKRealtimeMovement : MonoBehaviour
     public Transform targetTransform;
     public float smoothDamping=2;
     public float peakSpeed=100f;
+    private Vector3 prevPos;
 
     // Update is called once per frame
     void Update()

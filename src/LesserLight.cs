@@ -18,6 +18,7 @@ public partial class LesserLight : MonoBehaviour
     public LineRenderer thisLine;
 
     private bool disableForWhile;
+    private Vector3 randomPointAdd, targetPointAdd, prevPosition;
 
     private void Awake ()
     {

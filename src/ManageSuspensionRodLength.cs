@@ -6,6 +6,7 @@ public partial class ManageSuspensionRodLength : MonoBehaviour
     public Transform leftWheel;
     public Transform rightWheel;
     public Transform suspensionRod;
+    private Vector3 tempScale;
     // Update is called once per frame
     void Update()
     {

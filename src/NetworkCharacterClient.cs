@@ -28,6 +28,7 @@ public partial class NetworkCharacterClient : MonoBehaviourPunCallbacks
 
 
 
+    Vector3 correctPosition;
     Quaternion correctRotation = Quaternion.identity;
 
     float updateTime = 0;

@@ -11,6 +11,7 @@ public partial class RestaurantUIItem : MonoBehaviour
     public Image itemImage;
     public Text itemNameText;
     public Text itemPriceText;
+    [SerializeField] private GameObject speratorImage;
     public int itemPrice = 0;
 
     private System.Action<int> selectItemAction;

@@ -5,6 +5,7 @@ public partial class RotateLocal : MonoBehaviour
 
 
     public Space rotateSpace;
+    public Vector3 angularVelocity;
 
     // Update is called once per frame
     void Update()

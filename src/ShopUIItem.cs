@@ -9,6 +9,7 @@ public partial class ShopUIItem : MonoBehaviour
     public Image itemImage;
     public Text itemNameText;
     public Text itemPriceText;
+    [SerializeField] private GameObject speratorImage;
 
     public int itemPrice;
 

@@ -7,6 +7,7 @@ using TorveVel.Templates.CarConfigurations;
 public partial class UIRimItem : MonoBehaviour
 {
     public float dampAngularVelocity;
+    public Vector3 selectedMaxAngularVelocity, idleMaxAngularVelocity;
 
     public RotateLocal rotator;
     public RectTransform spawnerParent;

@@ -42,6 +42,7 @@ namespace FenteRel.VehicleCamera
         Rigidbody m_rigidbody;
 
         float m_smoothTargetAngle;
+        Vector3 m_smoothLastPos, m_smoothVelocity;
 
         Transform m_viewTarget;
         Transform m_prevTarget;
@@ -124,6 +125,7 @@ namespace FenteRel.VehicleCamera
         float rawDrift;
 
         Quaternion currentRotation;
+        Vector3 temp;
 
         public override void UpdateMode(Transform self, Transform target)
         {

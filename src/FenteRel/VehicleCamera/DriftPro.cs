@@ -63,6 +63,7 @@ namespace FenteRel.VehicleCamera
         Rigidbody m_rigidbody;
 
         float m_smoothTargetAngle;
+        Vector3 m_smoothLastPos, m_smoothVelocity;
 
         Transform m_viewTarget;
         Transform m_prevTarget;
@@ -131,6 +132,7 @@ namespace FenteRel.VehicleCamera
         float cameraTilt;
 
         Quaternion currentRotation;
+        Vector3 temp, updatedVelocity;
 
         float angularVelocity;
         float normalizeAngularVel;

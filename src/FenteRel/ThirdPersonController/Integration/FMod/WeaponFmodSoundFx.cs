@@ -14,6 +14,7 @@ namespace FenteRel.ThirdPersonController.Integration.FMod
         private FMOD.Studio.EventInstance instance;
 
         private Transform m_transform;
+        private GameObject m_GameObject;
         private Rigidbody m_rigidbody;
 
 

@@ -13,6 +13,7 @@ namespace FenteRel.ThirdPersonController.Integration.Photon
         public PrimaryItemType[] primaryItems;
 
         private PhotonView m_view;
+        private GameObject m_gameObject;
 
         ItemHandler m_itemHandler;
 

@@ -14,6 +14,7 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
         private IkPoser ikController;
         private bool m_CanStartAbility = true;
         private Transform target;
+        private GameObject pickupObject;
         private string stateName = string.Empty;
 
         #endregion
