@@ -20,6 +20,7 @@ namespace TorveVel.Templates.CarConfigurations
         private CarPropertyAssigner garageCar;
         private bool isSwitchingInProcess = false;
         private bool wantMaintainPosition;
+        private GameObject weaponInHand;
 
         private void Awake()
         {
@@ -379,6 +380,7 @@ namespace TorveVel.Templates.CarConfigurations
         public string clothTextureName;
 
         public bool isPolice;
+        public GameObject[] connectedObject;
 
         public void Enable()
         {

@@ -11,6 +11,7 @@ namespace TorveVel.Templates.CarConfigurations
         public delegate void OnSelectRim(int index);
 
         public RectTransform container;
+        [SerializeField] private GameObject uiRimItemPrefab;
 
         private int selectedTyreIndex;
 

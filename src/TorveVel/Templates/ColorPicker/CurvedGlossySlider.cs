@@ -26,6 +26,7 @@ namespace TorveVel.Templates.ColorPicker
 
         bool isPressed;
         Camera eventCamera;
+        Vector3 targetPos;
 
         /// <summary>
         /// Seeds the target from the thumb so the first drag frame lerps from where the thumb

@@ -13,6 +13,7 @@ namespace TorveVel.Templates.CarConfigurations.UI
         public Image presetButtonImage;
         public Image customizeButtonImage;
         public InventoryItemView[] customizeWeaponButtons;
+        [SerializeField] private GameObject weaponInfo;
         int selectedGunIndex;
         private int totalClothes;
         private int currentSelection;

@@ -20,6 +20,7 @@ namespace TorveVel.Templates.CarConfigurations.UI
         public AnimationCurve alphaCurve;
         public Button bodyColorButton;
         public Button glassColorButton;
+        [SerializeField] private GameObject toggleButtonParent;
         List<float> initialPanelWidth;
         bool isbodyPaint = true;
         void Awake()

@@ -17,6 +17,7 @@ namespace TorveVel.Templates.CarConfigurations.UI
         public Vector2 sliderDisplacement;
         public Image frontWheelImage;
         public Image rearWheelImage;
+        [SerializeField] private GameObject cameraMovementLayer;
 
         /// <summary>
         /// Left wheels of each axle are tracked; the slider follows whichever belongs to the

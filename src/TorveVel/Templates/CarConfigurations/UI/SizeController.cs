@@ -30,6 +30,7 @@ namespace TorveVel.Templates.CarConfigurations.UI
         private bool wantCalculateSide = true;
 
         private Vector2 lastDiff;
+        private Vector3 initTouchPos;
 
         private void RaiseOnDecalSizeChanged(Vector2 sizeNormal)
         {
