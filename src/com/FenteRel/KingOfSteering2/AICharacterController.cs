@@ -31,6 +31,7 @@ namespace com.FenteRel.KingOfSteering2
         public float maxPoliceInvadeDistance = 500;
 
         private bool isTargetOutOfRange;
+        private Vector3 m_GroundNormal;
         
         // AnimateIt Function Variables
         float m_TurnAmount;

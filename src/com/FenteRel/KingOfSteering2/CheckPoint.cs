@@ -45,6 +45,7 @@ namespace com.FenteRel.KingOfSteering2 {
         /// The Check Point Instruction Root
         /// </summary>
         public Transform checkPointInstruction;
+        [SerializeField] private GameObject checkPointInstructions;
 
         /// <summary>
         /// Is the Check Point visible in a camera
@@ -56,6 +57,7 @@ namespace com.FenteRel.KingOfSteering2 {
         /// run the checkpoint.
         /// </summary>
         private float wantedDistance = 50;
+        private System.Collections.Generic.List<GameObject> rigidProps;
 
         private void Awake() {
             // These values replace whatever collider bounds the prefab has, so the trigger zone is

@@ -19,6 +19,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         public Animator thisAnimator;
         public MinMaxRange randomRadius,randomTimeout;
         public Transform attachedShop;
+        private Vector3 target, targetPos, targeteulerAngles, screamingDestination;
         Quaternion targetRot;
         bool isInScreemingMode;
         /// <summary>

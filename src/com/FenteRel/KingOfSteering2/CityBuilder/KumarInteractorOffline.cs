@@ -14,6 +14,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         public Animator thisAnimator;
         public MinMaxRange randomRadius, randomTimeout;
         public Transform attachedShop;
+        private Vector3 target, screamingDestination;
         Quaternion targetRot;
         bool isInScreemingMode;
         public NavMeshAgent thisAgent

@@ -37,6 +37,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         public string itemNameArabic;
         public Sprite itemSprite;
         public int itemPrice;
+        public GameObject itemPrefab;
 
 
 

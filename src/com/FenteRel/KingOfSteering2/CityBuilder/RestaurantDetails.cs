@@ -10,12 +10,14 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         public ShopDoor shopDoor;
         public int restaurantIdentifier;
         public SimpleCameraLook restaurantCamera;
+        [SerializeField] private GameObject interactionTrigger, itemContainer;
         
         /// <summary>
         /// Set on register; cancel and purchase dereference it, so they must only follow
         /// RegisterPlayerWithShop.
         /// </summary>
         private NetworkCharacter interactingPlayer;
+        private GameObject generatedItemObject;
 
 
         #region Event Implementation

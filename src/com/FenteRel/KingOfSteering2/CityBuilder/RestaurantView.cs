@@ -21,6 +21,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         }
 
         public RectTransform contentParent;
+        [SerializeField] private GameObject itemPrefab;
         public UIMotionTween[] tweens;
         public RestaurantSelectedItemView selectionOptionView;
         public string packId;

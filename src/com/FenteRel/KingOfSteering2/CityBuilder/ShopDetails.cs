@@ -9,12 +9,15 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         public string supportedItemsPackId;
         public ShopDoor shopDoor;
         public int shopIndentifier;
+        public GameObject interactionTrigger;
+        [SerializeField] private GameObject itemContainer;
 
 
         /// <summary>
         /// Set only through RegisterPlayerWithShop; nothing here reads it.
         /// </summary>
         private PlayerControlNetwork interactingPlayer;
+        private GameObject generatedItemObject;
         /// <summary>
         /// Holds the last index from OnSelectItem and is sent as packIndex on purchase.
         /// </summary>

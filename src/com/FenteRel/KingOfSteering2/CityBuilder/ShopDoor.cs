@@ -12,6 +12,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
 
         public float animationTime;
         public AnimationCurve animationCurve;
+        public Vector3 openDoorAngle;
 
         private bool isDoorClosed = true;
        

@@ -12,6 +12,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         /// New rows for items are instantiated under this transform.
         /// </summary>
         public RectTransform contentParent;
+        [SerializeField] private GameObject itemPrefab;
         public UIMotionTween[] tweens;
         public ShopSelectedItemView selectionOptionView;
 

@@ -18,6 +18,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         public MinMaxRange randomRadius;
         public MinMaxRange randomTimeout;
         public Transform attachedShop;
+        private Vector3 target, targetPos, targeteulerAngles, screamingDestination, waiterTargetPos;
         Quaternion targetRot;
         ChairConfig customerChair = null;
         Quaternion waiterTargetRotation;

@@ -20,6 +20,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         public MinMaxRange randomRadius;
         public MinMaxRange randomTimeout;
         public Transform attachedShop;
+        private Vector3 target, screamingDestination, waiterTargetPos;
         Quaternion targetRot;
         Quaternion waiterTargetRotation;
         ChairConfig customerChair = null;
