@@ -5,6 +5,7 @@ using com.FenteRel.KingOfSteering2;
 using TorveVel.Templates.CarConfigurations;
 using UnityEngine;
 using UnityEngine.UI;
+using VehiclePhysics;
 
 public partial class CarSelectionView : MonoBehaviour
 {
@@ -20,6 +21,8 @@ public partial class CarSelectionView : MonoBehaviour
     public Text accelerationDetailValueText;
     public Slider performanceSlider;
     public Text performanceDetailValueText;
+    [SerializeField] private GameObject carItemObj;
+    [SerializeField] private GameObject carConfigView;
 
 
     private int prevSelectedIndex;

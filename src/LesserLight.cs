@@ -18,6 +18,7 @@ public partial class LesserLight : MonoBehaviour
     public LineRenderer thisLine;
 
     private bool disableForWhile;
+    private Vector3 randomPointAdd, targetPointAdd, prevPosition;
 
     private void Awake ()
     {
@@ -29,7 +30,7 @@ public partial class LesserLight : MonoBehaviour
     {
         StartCoroutine (RandomizePoints ());
 
-        if(DataManager.Instance.gameType == GameType.SINGLEPLAYER)
+        if(DataManager.Instance.gameType == DataManager.GameTye.Local)
         {
             if(GameManager.Instance.playerCar)
                 targetCar = GameManager.Instance.playerCar.transform;
@@ -47,7 +48,7 @@ public partial class LesserLight : MonoBehaviour
         // found.
         if(!targetCar)
         {
-            if(DataManager.Instance.gameType == GameType.SINGLEPLAYER)
+            if(DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 if(GameManager.Instance.playerCar)
                     targetCar = GameManager.Instance.playerCar.transform;

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using com.FenteRel.KingOfSteering2;
+using VehiclePhysics;
 
 namespace FenteRel.Extentions.EVP5
 {
@@ -67,6 +68,7 @@ namespace FenteRel.Extentions.EVP5
         public float brakeInput;
 
         private UnityEngine.AI.NavMeshAgent navigator;
+        private GameObject navigatorObject;
 
         public int carTargetIndex;
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using VehiclePhysics;
 
 namespace TorveVel.Templates.CarConfigurations
 {
@@ -22,6 +23,9 @@ namespace TorveVel.Templates.CarConfigurations
         public float wheelWidth;
         public float wheelAlignment;
         public AxelType jointAxel;
+        public GameObject leftTyreComponent;
+        public GameObject rightTyreComponent;
+        public Vector3 wheelColliderCenter;
 
         /// <summary>
         /// Defaults apply before serialized values overwrite them; a suspension target of 0.1 and
@@ -152,7 +156,7 @@ namespace TorveVel.Templates.CarConfigurations
         {
             jointAxel = axel;
             // Any axle type other than FRONT selects the rear mesh name.
-            string mesh = (axel == AxelType.FRONT) ? "FR" : "RR";
+            string mesh = (axel == AxelType.Front) ? "FR" : "RR";
             leftTyreComponent.SendMessage("SetTireAxel", mesh);
             rightTyreComponent.SendMessage("SetTireAxel", mesh);
         }

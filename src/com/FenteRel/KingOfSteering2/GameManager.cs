@@ -7,6 +7,7 @@ using FenteRel.Extentions.EVP5;
 using FenteRel.VehicleCamera;
 using TorveVel.Templates.CarConfigurations;
 using UnityEngine;
+using VehiclePhysics;
 
 namespace com.FenteRel.KingOfSteering2
 {
@@ -18,9 +19,11 @@ namespace com.FenteRel.KingOfSteering2
         /// Resolves the car for either game type. In multiplayer it reads the network character
         /// instead of the local player.
         /// </summary>
-        public CarPropertyAssigner AttachedCar { get { return DataManager.Instance.gameType == DataManager.GameTye.SinglePlayer ? player.GetAttachedCar() : MultiplayerGameManager.Instance.networkCharacter.GetAttachedCar(); } }
+        public CarPropertyAssigner AttachedCar { get { return DataManager.Instance.gameType == DataManager.GameTye.Local ? player.GetAttachedCar() : MultiplayerGameManager.Instance.networkCharacter.GetAttachedCar(); } }
         public List<AICharacterController> aiCops;
         public List<Transform> aiTargets;
+        [SerializeField] private List<GameObject> aiCars;
+        public GameObject checkPointPolice;
 
         public CameraController raccCamera;
 
@@ -150,7 +153,7 @@ namespace com.FenteRel.KingOfSteering2
             SetAdAndSurveyCounterForSelectedCar();
             InGameUIManager.Instance.pauseView.musicAudio.volume = PlayerManager.instance.playerData.MusicVol;
             
-            if (DataManager.Instance.gameType == DataManager.GameTye.SinglePlayer)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 if(SceneController.Instance.selectedSceneLevel == GameLevelScene.Cannel)
                     LoadPropsSceneAdditive();
@@ -250,7 +253,7 @@ namespace com.FenteRel.KingOfSteering2
                     aiCar.GetComponent<EVPAIController>().carTargetIndex = targetIndexer;
                     targetIndexer++;
                     //add target things
-                    targetReset.SetTargets(aiCar.transform, player.transform,policeProbe);
+                    targetReset.SetTargets(aiCar.transform, player.transform);
                 }
 
                 EnableTheCops();

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using FenteRel.PaintSystem;
+using com.FenteRel.KingOfSteering2;
 using TorveVel.Templates.ColorPicker;
 namespace TorveVel.Templates.CarConfigurations.UI
 {
@@ -19,6 +20,7 @@ namespace TorveVel.Templates.CarConfigurations.UI
         public AnimationCurve alphaCurve;
         public Button bodyColorButton;
         public Button glassColorButton;
+        [SerializeField] private GameObject toggleButtonParent;
         List<float> initialPanelWidth;
         bool isbodyPaint = true;
         void Awake()
