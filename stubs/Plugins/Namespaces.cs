@@ -19,3 +19,4 @@ namespace VPP.Common.Directable.Driftmode { }
 namespace UnityStandardAssets.Cameras { }
 namespace Sirenix.Serialization { }
 namespace CodeStage.AntiCheat.Storage { }
+namespace UnityEngine.Assertions { }

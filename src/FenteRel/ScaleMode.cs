@@ -1,0 +1,7 @@
+namespace FenteRel
+{
+    public enum ScaleMode
+    {
+        Uniform, Horizontal, Vertical
+    }
+}
