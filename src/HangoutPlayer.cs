@@ -37,6 +37,7 @@ public class HangoutPlayer
     public Transform leftFeetPositioner;
 
     public Transform rightFeetPositioner;
+    public Vector3 positionDisplace;
 
 
 

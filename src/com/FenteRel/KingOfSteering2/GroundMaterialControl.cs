@@ -5,6 +5,7 @@ namespace com.FenteRel.KingOfSteering2
 {
     public partial class GroundMaterialControl : MonoBehaviour
     {
+        [SerializeField] private GameObject[] burnoutObjects;
         private void Start()
         {
             // Burnout objects are hidden for drift mode 3 and the Tafger level, and shown

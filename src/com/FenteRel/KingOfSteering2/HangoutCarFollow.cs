@@ -7,6 +7,7 @@ namespace com.FenteRel.KingOfSteering2
     public partial class HangoutCarFollow : MonoBehaviour
     {
         public Transform target;
+        public Vector3 displace;
 
         private void OnEnable()
         {

@@ -12,6 +12,7 @@ namespace com.FenteRel.KingOfSteering2
         public PhotonView PhotonView;
 
         private CarPropertyAssigner thisCarProperties;
+        private GameObject nameText;
 
         private void Awake()
         {

@@ -23,6 +23,9 @@ namespace com.FenteRel.KingOfSteering2
         public int ownerID;
 
         private CarPropertyAssigner thisCarProperties;
+        private GameObject nameText;
+        private GameObject carPrefabLink;
+        public GameObject linkedCar;
 
         
 

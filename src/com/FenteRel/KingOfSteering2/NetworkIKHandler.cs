@@ -70,6 +70,8 @@ namespace com.FenteRel.KingOfSteering2
         private bool isPickupRunning = false;
 
         private ItemKeeper pickupItemInfo;
+        private GameObject pickedUpItem;
+        private Vector3 pickItemPosition;
 
 
 

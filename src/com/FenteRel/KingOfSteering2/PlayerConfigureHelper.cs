@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using TorveVel.Templates.CarConfigurations;
 using Opsive.ThirdPersonController;
 
@@ -25,6 +26,7 @@ namespace  com.FenteRel.KingOfSteering2
         }
         public SkinnedMeshRenderer body;
         public SkinnedMeshRenderer hand;
+        public List<GameObject> allPresets, allHeadAccessory, allShirts, allPants, allShoes;
         internal bool isNetworkPlayer = false;
         internal bool isVisible = true;
         void Start()

@@ -21,6 +21,10 @@ namespace com.FenteRel.KingOfSteering2
 
         public int minSmallSigns = 3;
         public int maxSmallSigns = 6;
+        public List<GameObject> pools;
+        public List<GameObject> leftCheckPoints, rightCheckPoints, policeLeftCheckPoints, policeRightCheckPoints;
+        public List<GameObject> leftSpeedCameras, rightSpeedCameras;
+        public List<GameObject> leftSmallSigns, rightSmallSigns;
         #endregion
 
         #region System Methods

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 namespace com.FenteRel.KingOfSteering2
@@ -7,6 +8,8 @@ namespace com.FenteRel.KingOfSteering2
     {
         public ScrollRect userScrollRect;
         public Vector2 thresholdVelocity = Vector2.one * 0.1f;
+        [SerializeField] private List<GameObject> allItems;
+        [SerializeField] private GameObject focusPoint, blockInputObject;
         bool isFintgerOnScreen;
 
         //Focus item index

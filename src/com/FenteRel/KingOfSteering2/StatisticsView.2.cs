@@ -25,6 +25,9 @@ namespace com.FenteRel.KingOfSteering2
         public StatisticsItem durationItemPrefab;
         //Reference of Statistics Looparea
         public LoopScrollRect LoopableScrollRect;
+        [SerializeField] private GameObject likesItem, gameplayedDurationItem, alltimeItem, weeklyItem, dailyItem;
+        [SerializeField] private GameObject categorySelectionItem, durationSelectionItem;
+        private GameObject currentSelectionEffect;
         //Reference of bool
         private bool isCoroutineActive;
         //Refernece of LeaderboardData

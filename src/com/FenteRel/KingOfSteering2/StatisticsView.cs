@@ -8,6 +8,7 @@ namespace com.FenteRel.KingOfSteering2
     {
         public AnimationCurve AnimationCurve;
         public Transform[] childList;
+        public GameObject SelectionEffectObject;
     }
     public partial class StatisticsView1 : MonoBehaviour
     {
@@ -19,6 +20,7 @@ namespace com.FenteRel.KingOfSteering2
         public int currentstatisticsTypeIndex;
         public int currentstatisticsEffectIndex;
         bool isCoroutineActive;
+        GameObject currentSelectionEffect;
         public void AllCategorySelected()
         {
             OnStatisticsTypeSelected(0);

@@ -17,6 +17,7 @@ namespace com.FenteRel.KingOfSteering2
 
         private bool isTouched;
         private RectTransform steeringRectTrans;
+        private Vector3 steeringLocalEuler;
         private Vector2 touchPosition;
         private Vector2 steeringScreenPosition;
         private float scaledNormalizeValue = 0.5f;

@@ -23,6 +23,7 @@ namespace com.FenteRel.VehicleInput
         public Transform[] gearUpButtons;
         public Transform[] gearDownButtons;
         public SwipeSteerControl steerWheel;
+        [SerializeField] private GameObject[] inputPanels;
         /// <summary>
         /// Linear(0,1,0,1) has both keys at time 0, so it has no usable range. Set the curve in the
         /// inspector.

@@ -28,6 +28,7 @@ namespace com.FenteRel.VehicleInput
         public bool smoothInput = true;
         public bool enableCenterSteer = true;
         private bool isTouched = false;
+        private Vector3 steeringLocalEuler;
 
         RectTransform steeringRectTrans;
         Vector2 touchPosition, steeringScreenPosition;
