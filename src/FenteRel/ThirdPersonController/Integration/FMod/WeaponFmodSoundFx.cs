@@ -14,7 +14,6 @@ namespace FenteRel.ThirdPersonController.Integration.FMod
         private FMOD.Studio.EventInstance instance;
 
         private Transform m_transform;
-        private GameObject m_GameObject;
         private Rigidbody m_rigidbody;
 
 
@@ -98,6 +97,7 @@ namespace FenteRel.ThirdPersonController.Integration.FMod
         private bool m_inUse;
 
         private Transform m_transform;
+        private GameObject m_GameObject;
         private Rigidbody m_rigidBody;
 
         private void Awake()
