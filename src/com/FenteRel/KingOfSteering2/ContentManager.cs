@@ -476,7 +476,7 @@ namespace com.FenteRel.KingOfSteering2
         private void CheckAndUnlockCarOrCharacterSkinByGold()
         {
             int currentPromoPrice = promoToPurchase.currentGold;
-            int currentCoins = DataManager.Instance.GameCurrency.GetCurrency(CurrencyType.Coin);
+            long currentCoins = DataManager.Instance.GameCurrency.GetCurrency(CurrencyType.Coin);
             if (currentCoins >= currentPromoPrice)
             {
                 DataManager.Instance.SubtractUserVirtualCurrency(CurrencyType.Coin, currentPromoPrice,

@@ -417,7 +417,7 @@ namespace com.FenteRel.KingOfSteering2
             TimeTravelController.instance.carAnimControl = AttachedCar.GetComponentInChildren<AnimationControl>();
 
             CameraSwitcher.Instance.carCameraController.SetTargetConfig(playerCar.GetComponent<CameraTargetSetup>());
-            CameraSwitcher.Instance.playerCameraController.Target = player;
+            CameraSwitcher.Instance.playerCameraController.Character = player.gameObject;
         }
 
         IEnumerator WaitAndDisableCarBodyKinamatic()

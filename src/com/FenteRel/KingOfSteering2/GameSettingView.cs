@@ -127,7 +127,7 @@ namespace com.FenteRel.KingOfSteering2
 
         public void OnResetDataButton()
         {
-            AdditiveUIManager.instance.confirmationView.ShowView(I2.Loc.LocalizationManager.GetTermTranslation("ARE YOU SURE TO RESET CAR DATA"), OnConfirmResetData);
+            AdditiveUIManager.instance.confirmationView.ShowView(I2.Loc.LocalizationManager.GetTermTranslation("ARE YOU SURE TO RESET CAR DATA"), OnConfirmResetData, null);
         }
 
         public void OnSFXSliderValueChange(float value)

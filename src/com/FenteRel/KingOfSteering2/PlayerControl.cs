@@ -1,5 +1,7 @@
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Wrappers;
+using EventHandler = Opsive.ThirdPersonController.EventHandler;
+using RigidbodyCharacterController = Opsive.ThirdPersonController.RigidbodyCharacterController;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

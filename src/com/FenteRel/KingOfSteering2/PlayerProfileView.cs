@@ -36,6 +36,7 @@ namespace com.FenteRel.KingOfSteering2
         public Text carGalleryText;
         public Text giftBadgeCountText;
         [SerializeField] private GameObject giftBadgeGo, changeProfileImageGo;
+        [SerializeField] private GameObject MyProfileButtons, OthersProfileButtons, RemoveFriendButton, SendFriendRequestButton;
 
         public string friendPlayfabId;
         public string playerName;

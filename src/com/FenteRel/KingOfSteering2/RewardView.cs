@@ -133,6 +133,7 @@ namespace com.FenteRel.KingOfSteering2
         public Text titleText;
         public Text giftBadgeCountText;
         [SerializeField] private GameObject giftBadgeGo;
+        [SerializeField] private GameObject CollectAllButton;
 
         public List<UserLike> userLikesList = new List<UserLike>();
         public List<GoldGift> goldGiftList = new List<GoldGift>();
