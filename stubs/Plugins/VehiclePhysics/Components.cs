@@ -35,4 +35,3 @@ namespace VehiclePhysics
 }
 
 namespace VehiclePhysics.UnitySDK { }
-namespace Eccentric.EVP { }

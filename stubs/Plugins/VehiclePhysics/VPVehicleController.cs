@@ -103,7 +103,7 @@ namespace VehiclePhysics
                 // Wheel force is engine torque through the ratios at the wheel radius; acceleration is that force over the mass.
                 float mass = rb.mass > 0 ? rb.mass : 1000;
                 if (driving && throttle > 0 && speed * Mathf.Sign(gear) < top)
-                    speed += Mathf.Sign(gear) * throttle * engine.peakRpmTorque * ratio * differential.gearRatio / GetWheelRadius(0) / mass * dt;
+                    speed = Mathf.Sign(gear) * Math.Min(speed * Mathf.Sign(gear) + throttle * engine.peakRpmTorque * ratio * differential.gearRatio / GetWheelRadius(0) / mass * dt, top);
                 float slow = (brake * BrakeDeceleration + handbrake * HandbrakeDeceleration + RollingDeceleration) * dt;
                 speed = Mathf.Abs(speed) <= slow ? 0 : speed - Mathf.Sign(speed) * slow;
                 lateral = Mathf.Lerp(lateral, 0, Mathf.Clamp01(Grip() * 10 * dt));
