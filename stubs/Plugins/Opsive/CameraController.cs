@@ -9,7 +9,7 @@ namespace Opsive.ThirdPersonController
 
     public class CameraController : MonoBehaviour
     {
-        [SerializeField] protected GameObject m_Character;
+        GameObject m_Character;
         [SerializeField] protected Vector3 m_LookOffset = new Vector3(0, 1.8f, -3f);
         [SerializeField] protected CameraState[] m_CameraStates = new CameraState[0];
 
