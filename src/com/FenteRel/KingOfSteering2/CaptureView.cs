@@ -8,13 +8,14 @@ namespace com.FenteRel.KingOfSteering2
     public partial class CaptureView : MonoBehaviour
     {
         public Texture2D captureTexture;
+        [SerializeField] private GameObject bottomBar, logo;
         /// <summary>
         /// Gameplay is frozen while this view is open, but only in GAME mode. Every exit path sets
         /// timeScale back to 1.
         /// </summary>
         private void OnEnable()
         {
-            if (DataManager.Instance.gameType == GameType.GAME)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 Time.timeScale = 0;
             }
@@ -40,7 +41,7 @@ namespace com.FenteRel.KingOfSteering2
             bottomBar.SetActive(true);
             InGameUIManager.Instance.gameplayView.gameObject.SetActive(true);
             InGameUIManager.Instance.gameplayView.SwitchCamToNormalMode();
-            if (DataManager.Instance.gameType == GameType.GAME)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 Time.timeScale = 1;
             }
@@ -76,7 +77,7 @@ namespace com.FenteRel.KingOfSteering2
 
         public void OnBack()
         {
-            if (DataManager.Instance.gameType == GameType.GAME)
+            if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 Time.timeScale = 1;
             }
