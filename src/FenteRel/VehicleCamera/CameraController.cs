@@ -6,7 +6,7 @@ namespace FenteRel.VehicleCamera
     public class CameraController : MonoBehaviour
     {
         public Transform target;
-        public Transform attachedCamera;
+        public Camera attachedCamera;
         public VehicleCameraMode[] cameraModes;
         public int startMode;
 

@@ -35,4 +35,9 @@ namespace I2.Loc
         public static string ApplyRTLfix(string line, int maxCharacters, bool ignoreNumbers) => line;
         public static string FixRTL_IfNeeded(string text, int maxCharacters = 0, bool ignoreNumber = false) => text;
     }
+
+    public static class TermExtensions
+    {
+        public static string GetTermTranslation(this string term) => LocalizationManager.GetTermTranslation(term);
+    }
 }

@@ -8,6 +8,10 @@ namespace UnityEngine.AI
 
         public float speed { get; set; } = 3.5f;
         public bool updateRotation { get; set; } = true;
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public float angularSpeed { get; set; } = 120f;
+        public int avoidancePriority { get; set; } = 50;
         public Vector3 velocity { get; private set; }
         public bool isOnNavMesh => isActiveAndEnabled;
         public Vector3 desiredVelocity => hasPath ? (destination - transform.position).normalized * speed : Vector3.zero;

@@ -15,6 +15,7 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
         public Camera pressEventCamera { get; set; }
         public Camera enterEventCamera { get; set; }
     }
