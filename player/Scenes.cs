@@ -25,15 +25,17 @@ namespace Player
         static void Boot()
         {
             var kept = Root("Managers");
-            Child(kept, "AdditiveUI", "AdditiveUIManager");
+            Views(Child(kept, "AdditiveUI", "AdditiveUIManager"));
             foreach (var manager in new[] { "DataManager", "ProfileManager", "PlayfabManager", "ContentManager", "PlayerManager",
                 "SceneController", "TextChatManager", "UnityIAPManager", "AnalyticsManager", "OneSignalManager", "PollfishManager",
-                "AdManager", "SMManager", "DataApiManager", "GalleryImagePicker", "GameRestartManager", "NetworkInitializer", "AudioController" })
+                "AdManager", "GoogleAdmobManager", "UnityAdManager", "ChartBoostAdManager", "SMManager", "DataApiManager",
+                "GalleryImagePicker", "GameRestartManager", "NetworkInitializer", "AudioController", "GameMusic", "UIStyle" })
                 Child(kept, manager, manager);
             Set(kept, "NetworkInitializer", "networkSource", "PUN");
             var profiles = Get(kept, "ProfileManager", "profiles") as IDictionary;
             foreach (var type in new[] { "Guest", "GameService", "GameCenter", "Editor" })
                 if (profiles != null && Type(type + "Profile") is Type t) profiles[Enum.Parse(Type("ProfileType"), type)] = Activator.CreateInstance(t);
+            Elements(kept, "ConfirmationView", "buttonText", 2);
             var initializer = Root("Initializer", "Initializer");
             Set(initializer, "Initializer", "dontDestroyMeObj", kept);
         }
@@ -67,6 +69,30 @@ namespace Player
             var go = Root(name, components);
             go.transform.SetParent(parent.transform, false);
             return go;
+        }
+
+        /// <summary>The views a manager's fields name start hidden, as they are in the scene, each on its own child object.</summary>
+        static void Views(GameObject owner)
+        {
+            foreach (var c in owner.GetComponents<MonoBehaviour>())
+                foreach (var f in c.GetType().GetFields())
+                    if (typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == c.GetType().Assembly)
+                        Child(owner, f.Name, f.FieldType.Name).SetActive(false);
+        }
+
+        /// <summary>An array field that the code indexes gets as many elements as the scene holds, each on its own child object.</summary>
+        static void Elements(GameObject root, string component, string field, int count)
+        {
+            if (!(Find(root, component) is Component c)) return;
+            var f = c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var type = f.FieldType.GetElementType();
+            var array = System.Array.CreateInstance(type, count);
+            for (int i = 0; i < count; i++)
+            {
+                var go = Child(c.gameObject, field + i);
+                array.SetValue(type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object)go.AddComponent(type), i);
+            }
+            f.SetValue(c, array);
         }
 
         static Component Find(GameObject root, string component) =>

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Debug: each log is one line, on standard output, errors and exceptions on standard error.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,7 +12,7 @@ namespace UnityEngine
 
         static void Write(LogType type, object message)
         {
-            string text = (message is Exception e ? e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim() : message?.ToString() ?? "Null")
+            string text = (message is Exception e ? e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => !l.StartsWith("at System.")) : message?.ToString() ?? "Null")
                 .Replace("\r", "").Replace('\n', ' ');
             string line = type switch { LogType.Warning => "Warning: ", LogType.Log => "", _ => type + ": " } + text;
             if (type == LogType.Log || type == LogType.Warning) Console.Out.WriteLine(line);

@@ -156,8 +156,9 @@ namespace UnityEngine
         internal static void BeginDeferred(bool fill) { deferred++; fillPending |= fill; }
         internal static void EndDeferred()
         {
-            if (--deferred > 0) return;
+            if (deferred > 1) { deferred--; return; }
             if (fillPending) { fillPending = false; for (int i = 0; i < pending.Count; i++) Serializer.Fill(pending[i]); }
+            deferred = 0;
             var list = pending.ToList();
             pending.Clear();
             foreach (var c in list)
