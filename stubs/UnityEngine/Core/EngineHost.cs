@@ -108,6 +108,12 @@ namespace UnityEngine
         {
             try { a(); } catch (Exception e) { Debug.LogException(e); }
         }
+        /// <summary>Calls each listener of an event on its own, logging what one throws, as the engine does.</summary>
+        internal static void Raise(Delegate d, params object[] args)
+        {
+            foreach (var listener in d?.GetInvocationList() ?? new Delegate[0])
+                Guard(() => { try { listener.DynamicInvoke(args); } catch (TargetInvocationException e) { throw e.InnerException; } });
+        }
 
         internal static MethodInfo FindMethod(Type type, string name, int args)
         {

@@ -60,7 +60,7 @@ namespace UnityEngine.SceneManagement
             if (scene.data == null || !loaded.Contains(scene.data)) return false;
             var old = active;
             active = scene.data;
-            activeSceneChanged?.Invoke(new Scene(old), scene);
+            EngineHost.Raise(activeSceneChanged, new Scene(old), scene);
             return true;
         }
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
@@ -135,7 +135,7 @@ namespace UnityEngine.SceneManagement
             catch (Exception e) { Debug.LogException(e); }
             finally { EngineHost.building = outer; EngineHost.EndDeferred(); }
             Time.LevelLoaded();
-            sceneLoaded?.Invoke(new Scene(scene), mode);
+            EngineHost.Raise(sceneLoaded, new Scene(scene), mode);
         }
 
         static void UnloadNow(SceneData scene)
@@ -145,7 +145,7 @@ namespace UnityEngine.SceneManagement
             loaded.Remove(scene);
             scene.isLoaded = false;
             if (active == scene) active = loaded.FirstOrDefault();
-            sceneUnloaded?.Invoke(new Scene(scene));
+            EngineHost.Raise(sceneUnloaded, new Scene(scene));
         }
 
         internal static void Reset() { loaded.Clear(); operations.Clear(); active = null; }
