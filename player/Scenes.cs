@@ -8,7 +8,7 @@ namespace Player
 {
     /// <summary>The scenes of the game as the host builds them: the objects and components each scene holds; the
     /// stand-in fills their serialized references, and what it cannot know is set here.</summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string First = "Initializer";
 
@@ -16,6 +16,8 @@ namespace Player
         {
             SceneManager.Register(First, 0, Boot);
             SceneManager.Register("CarGarage", 1, Garage);
+            var levels = new[] { "Main", "City 01", "HighWayLevel", "Tafger" };
+            for (int i = 0; i < levels.Length; i++) SceneManager.Register(levels[i], 5 + i, City);
             SceneManager.Register("UserBanned", 2, () => Root("UserBannedView", "UserBannedView"));
             SceneManager.Register("MultipleLogin", 3, () => Root("MultipleLoginFoundView", "MultipleLoginFoundView"));
             SceneManager.Register("UserHacked", 4, () => Root("HeckDetectedView", "HeckDetectedView"));
@@ -38,13 +40,7 @@ namespace Player
             Elements(kept, "ConfirmationView", "buttonText", 2);
             var initializer = Root("Initializer", "Initializer");
             Set(initializer, "Initializer", "dontDestroyMeObj", kept);
-        }
-
-        static void Garage()
-        {
-            var ui = Root("GarageUI", "UIManager");
-            foreach (var view in new[] { "MainView", "CarSelectionView", "GarageCharacter", "CarPaintManager", "ShowcaseCamera" })
-                Child(ui, view, view);
+            Set(kept, "DataManager", "carListContainer", Resources.Load("CarListContainer", Type("CarListContainer")));
         }
 
         // ---- building blocks ----
