@@ -20,6 +20,10 @@ namespace Tests
             return Capture(Host.Start);
         }
 
+        /// <summary>J1-J3 on a first start: accept the terms, play as guest, confirm, and wait for the garage.</summary>
+        public static string Login() => Run("press TermsAndConditionView.OnContinueButton", "press GameLoginView.OnPlayAsGuestButton",
+            "press ConfirmationView.OnPossitiveReply", "wait 5");
+
         public static string Run(params string[] commands) => Capture(() => { foreach (var c in commands) Host.Run(c); });
 
         static string Capture(Action action)
