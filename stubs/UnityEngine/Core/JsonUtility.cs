@@ -33,5 +33,8 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, settings);
         public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+        internal static void FromJsonOverwrite(string json, object objectToOverwrite, JsonConverter converter) =>
+            JsonConvert.PopulateObject(json, objectToOverwrite, new JsonSerializerSettings { ContractResolver = settings.ContractResolver,
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore, ObjectCreationHandling = ObjectCreationHandling.Replace, Converters = { converter } });
     }
 }

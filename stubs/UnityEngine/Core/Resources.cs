@@ -69,15 +69,20 @@ namespace UnityEngine
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
                 return so;
             }
+            if (file != null && (file.EndsWith(".png") || file.EndsWith(".jpg")) && (type == typeof(Object) || Serializer.IsArt(type))) // art: a blank placeholder
+                return Serializer.Placeholder(type == typeof(Object) ? typeof(Texture2D) : type, path);
             if ((type == typeof(TextAsset) || type == typeof(Object)) && file != null && !file.EndsWith(".prefab"))
                 return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             return Serializer.IsArt(type) ? Serializer.Placeholder(type, path) : null;
         }
 
-        /// <summary>A prefab file: a JSON list of components, each a type name or an object with "type" and the values of its serialized fields.</summary>
+        /// <summary>A prefab file: a JSON list of components, each a type name or an object with "type" and the values of its serialized fields;
+        /// "path" ("A/B") puts the component on that descendant, made when missing; a reference field's value is such a path ("" the root) or null (left unset);
+        /// an engine component's properties are set by name.</summary>
         static GameObject Prefab(string name, string json)
         {
             var go = new GameObject(name, (SceneManagement.SceneData)null);
+            var values = new List<(Component, JObject)>();
             EngineHost.BeginDeferred(true);
             try
             {
@@ -86,12 +91,43 @@ namespace UnityEngine
                     var typeName = entry.Type == JTokenType.String ? (string)entry : (string)entry["type"];
                     var type = FindType(typeName);
                     if (type == null) { Debug.LogError("Prefab " + name + ": no component type " + typeName); continue; }
-                    var c = go.GetComponent(type) is Transform t ? t : go.AddComponent(type);
-                    if (entry is JObject values) JsonUtility.FromJsonOverwrite(values.ToString(), c);
+                    var on = go;
+                    if (entry is JObject o && o["path"] != null)
+                        foreach (var part in ((string)o["path"]).Split('/'))
+                        {
+                            var next = on.transform.Find(part);
+                            if (next == null) { next = new GameObject(part).transform; next.SetParent(on.transform, false); }
+                            on = next.gameObject;
+                        }
+                    var c = on.GetComponent(type) is Transform t ? t : on.AddComponent(type);
+                    if (!(entry is JObject v)) continue;
+                    v.Remove("type"); v.Remove("path");
+                    foreach (var p in v.Properties().ToList()) // an engine component's settable properties (mass, localPosition, ...)
+                        if (type.Assembly == typeof(Object).Assembly && type.GetProperty(p.Name) is System.Reflection.PropertyInfo pi && pi.CanWrite)
+                        { pi.SetValue(c, p.Value.ToObject(pi.PropertyType)); p.Remove(); }
+                    foreach (var p in v.Properties()) if (p.Value.Type == JTokenType.Null) Serializer.KeepNull.Add((c, p.Name));
+                    if (v.HasValues) values.Add((c, v));
                 }
+                var paths = new PathReferences(go);
+                foreach (var (c, v) in values) JsonUtility.FromJsonOverwrite(v.ToString(), c, paths);
             }
             finally { EngineHost.EndDeferred(); }
             return go;
+        }
+
+        sealed class PathReferences : Newtonsoft.Json.JsonConverter
+        {
+            readonly GameObject root;
+            public PathReferences(GameObject root) { this.root = root; }
+            public override bool CanConvert(Type t) => typeof(Object).IsAssignableFrom(t);
+            public override bool CanWrite => false;
+            public override void WriteJson(Newtonsoft.Json.JsonWriter w, object v, Newtonsoft.Json.JsonSerializer s) { }
+            public override object ReadJson(Newtonsoft.Json.JsonReader r, Type t, object existing, Newtonsoft.Json.JsonSerializer s)
+            {
+                if (!(r.Value is string path)) { JToken.Load(r); return existing; }
+                var at = path == "" ? root.transform : root.transform.Find(path);
+                return at == null ? null : t == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(t);
+            }
         }
 
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();

@@ -42,12 +42,14 @@ namespace UnityEngine
         // ---- the fill of a scene whose references are all set ----
 
         internal static void Fill(Component c) => FillObject(c, c.GetType(), c.gameObject, 0);
+        /// <summary>Fields a prefab sets to null on purpose (a reference it leaves unset); the fill passes them by.</summary>
+        internal static readonly HashSet<(object, string)> KeepNull = new HashSet<(object, string)>();
 
         static void FillObject(object target, Type type, GameObject owner, int depth)
         {
             if (depth > 6) return;
             foreach (var f in Fields(type))
-                if (f.DeclaringType.Assembly != typeof(Object).Assembly && f.GetValue(target) == null && !f.FieldType.IsValueType)
+                if (f.DeclaringType.Assembly != typeof(Object).Assembly && f.GetValue(target) == null && !f.FieldType.IsValueType && !KeepNull.Contains((target, f.Name)))
                 {
                     var value = Make(f.FieldType, f.Name, owner, depth);
                     if (value != null) f.SetValue(target, value);
@@ -65,7 +67,8 @@ namespace UnityEngine
                 if (owner == null || t.IsAbstract) return null;
                 if (t.Assembly != typeof(Object).Assembly)
                 {
-                    var existing = EngineHost.FindObjects(t, true).FirstOrDefault() ?? EngineHost.behaviours.FirstOrDefault(b => t.IsInstanceOfType(b) && !b.destroyed && EngineHost.IsPending(b));
+                    var existing = !owner.IsLive ? owner.transform.root.gameObject.GetComponentInChildren(t, true) // a prefab's references stay inside it
+                        : EngineHost.FindObjects(t, true).FirstOrDefault() ?? EngineHost.behaviours.FirstOrDefault(b => t.IsInstanceOfType(b) && !b.destroyed && EngineHost.IsPending(b));
                     if (existing != null) return existing;
                 }
                 var child = Child(owner, name);

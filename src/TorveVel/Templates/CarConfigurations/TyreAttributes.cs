@@ -15,7 +15,7 @@ namespace TorveVel.Templates.CarConfigurations
         public Axle frontAxle;
         public Axle rearAxle;
         public List<Axle> extraAxles;
-        private TyreDefaultValue defaultValue;
+        private TyreDefaultValue defaultValue = new TyreDefaultValue();
         private int selectedTyre;
         private int selectedTyreTexture;
         private int tyreTexturePackIndex;
