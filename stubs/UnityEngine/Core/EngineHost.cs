@@ -35,6 +35,9 @@ namespace UnityEngine
         /// <summary>Runs the action once game time has passed the given seconds.</summary>
         public static void After(float seconds, Action action) => timers.Add((Time.time + seconds, action));
 
+        /// <summary>A scene builder names the references its scene leaves empty; the fill keeps them null.</summary>
+        public static void LeaveEmpty(Object target, params string[] fields) { foreach (var f in fields) Serializer.KeepNull.Add((target, f)); }
+
         public static void RunFrames(int frames) { for (int i = 0; i < frames; i++) Frame(); }
         public static void RunSeconds(float seconds) { float end = Time.time + seconds; while (Time.time < end - 1e-4f) Frame(); }
 

@@ -72,6 +72,7 @@ namespace UnityEngine
                     if (existing != null) return existing;
                 }
                 var child = Child(owner, name);
+                if (typeof(UI.Selectable).IsAssignableFrom(t)) child.AddComponent<UI.Image>(); // a UI control's object holds its image
                 return typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(t))
