@@ -13,7 +13,6 @@ namespace Player
         /// <summary>The levels: one builder for each level's name; in a room the networked match is built instead.</summary>
         static void City()
         {
-            if (PhotonNetwork.InRoom) { Multiplayer(); return; }
             var camera = Root("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
@@ -43,6 +42,7 @@ namespace Player
             ui.AddComponent<InGameUIManager>();
             Views(ui);
             ui.transform.Find("gameplayView").gameObject.SetActive(true);
+            if (PhotonNetwork.InRoom) Multiplayer();
         }
 
         static T Mode<T>(string name, string config) where T : VehicleCameraMode

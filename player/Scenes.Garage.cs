@@ -38,6 +38,7 @@ namespace Player
             foreach (var shown in new[] { "mainView", "carShowcaseCamera", "playerSelectorCamera" })
                 ui.transform.Find(shown).gameObject.SetActive(true);
             Set(ui, "UIManager", "carSpawnerParent", Child(ui, "CarSpawner").transform);
+            MultiplayerViews(ui);
         }
     }
 }

@@ -36,6 +36,14 @@ namespace Opsive.ThirdPersonController
 
         public static void Register(object owner) { if (!ownerList.Contains(owner)) ownerList.Add(owner); }
 
+        /// <summary>A member of the type or of a base type, private ones included.</summary>
+        static MemberInfo Member(Type type, string name)
+        {
+            for (; type != null; type = type.BaseType)
+                if (type.GetMember(name, All | BindingFlags.DeclaredOnly).FirstOrDefault() is MemberInfo m) return m;
+            return null;
+        }
+
         public static void InitializeSharedFields(GameObject source, object target)
         {
             if (source == null) return;
@@ -49,13 +57,13 @@ namespace Opsive.ThirdPersonController
                     foreach (var owner in owners)
                     {
                         object value = null;
-                        if (generic == typeof(SharedProperty<>) && owner.GetType().GetProperty("SharedProperty_" + name, All) is PropertyInfo p)
+                        if (generic == typeof(SharedProperty<>) && Member(owner.GetType(), "SharedProperty_" + name) is PropertyInfo p)
                         {
                             value = Activator.CreateInstance(field.FieldType);
                             field.FieldType.GetField("owner", All).SetValue(value, owner);
                             field.FieldType.GetField("property", All).SetValue(value, p);
                         }
-                        else if ((generic == typeof(SharedMethod<>) || generic == typeof(SharedMethod<,>)) && owner.GetType().GetMethod("SharedMethod_" + name, All) is MethodInfo m)
+                        else if ((generic == typeof(SharedMethod<>) || generic == typeof(SharedMethod<,>)) && Member(owner.GetType(), "SharedMethod_" + name) is MethodInfo m)
                             value = Activator.CreateInstance(field.FieldType, m.CreateDelegate(field.FieldType.GetConstructors()[0].GetParameters()[0].ParameterType, owner));
                         if (value == null) continue;
                         field.SetValue(target, value);
