@@ -40,8 +40,8 @@ namespace Photon.Pun
         /// <summary>Every reply of the in-process server arrives on the next frame.</summary>
         public static int GetPing() => (int)(Time.unscaledDeltaTime * 1000);
 
-        static void Later(Action work) => EngineHost.Later(work);
-        static void Each(Action<MonoBehaviourPunCallbacks> call)
+        internal static void Later(Action work) => EngineHost.Later(work);
+        internal static void Each(Action<MonoBehaviourPunCallbacks> call)
         {
             foreach (var t in targets.ToArray())
                 if (t) try { call(t); } catch (Exception e) { Debug.LogException(e); }
@@ -192,6 +192,13 @@ namespace Photon.Pun
         public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null)
         {
             if (!InRoom) { Refuse("Instantiate"); return null; }
+            var go = Instantiate(LocalPlayer, prefabName, position, rotation, data);
+            if (go) instantiated.Add(go);
+            return go;
+        }
+
+        internal static GameObject Instantiate(Player owner, string prefabName, Vector3 position, Quaternion rotation, object[] data)
+        {
             var prefab = Resources.Load<GameObject>(prefabName);
             if (prefab == null) { Debug.LogError("PhotonNetwork.Instantiate: no prefab '" + prefabName + "' in Resources."); return null; }
             bool wasActive = prefab.activeSelf;
@@ -200,11 +207,10 @@ namespace Photon.Pun
             prefab.SetActive(wasActive);
             foreach (var view in go.GetComponentsInChildren<PhotonView>(true))
             {
-                view.ViewID = LocalPlayer.ActorNumber * 1000 + ++lastViewId;
-                view.owner = LocalPlayer;
+                view.ViewID = owner.ActorNumber * 1000 + ++lastViewId;
+                view.owner = owner;
                 view.InstantiationData = data;
             }
-            instantiated.Add(go);
             go.SetActive(wasActive);
             return go;
         }
@@ -261,6 +267,25 @@ namespace Photon.Pun
             PhotonNetwork.rooms.Add(room);
             return room;
         }
+
+        /// <summary>Another player enters the room; the local client, when in it, hears of it on the next frame.</summary>
+        public static Player Join(Room room, string nickName)
+        {
+            var player = new Player(nickName, false);
+            room.Add(player);
+            if (PhotonNetwork.CurrentRoom == room) PhotonNetwork.Later(() => PhotonNetwork.Each(t => t.OnPlayerEnteredRoom(player)));
+            return player;
+        }
+
+        /// <summary>What another player in the local client's room instantiates: this client's copy, owned by that player.</summary>
+        public static GameObject Instantiate(Player owner, string prefabName, Vector3 position, Quaternion rotation) =>
+            PhotonNetwork.Instantiate(owner, prefabName, position, rotation, null);
+
+        /// <summary>An RPC that another player's copy of a view sends to this client.</summary>
+        public static void RPC(PhotonView view, string methodName, params object[] parameters) => view.Run(methodName, parameters);
+
+        /// <summary>The RPCs this client left buffered in a room for players who join later: view id, method, parameters.</summary>
+        public static List<(int viewId, string method, object[] parameters)> Buffered(Room room) => room.buffered;
 
         /// <summary>Forgets every room and connection state, and the chat server's, for a new start.</summary>
         public static void Reset()

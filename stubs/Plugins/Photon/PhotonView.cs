@@ -49,10 +49,12 @@ namespace Photon.Pun
         public bool IsMine => Owner != null && Owner.IsLocal;
         public void TransferOwnership(Player newOwner) => owner = newOwner;
 
-        /// <summary>There is one client: All runs the method here, Others reaches nobody.</summary>
+        /// <summary>There is one client: All runs the method here, Others reaches nobody; buffered calls stay in the room.</summary>
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
-            if (Sendable(methodName) && (target == RpcTarget.All || target == RpcTarget.AllBuffered)) Run(methodName, parameters);
+            if (!Sendable(methodName)) return;
+            if (target == RpcTarget.AllBuffered || target == RpcTarget.OthersBuffered) PhotonNetwork.CurrentRoom.buffered.Add((ViewID, methodName, parameters));
+            if (target == RpcTarget.All || target == RpcTarget.AllBuffered) Run(methodName, parameters);
         }
         public void RPC(string methodName, Player targetPlayer, params object[] parameters)
         {
@@ -67,7 +69,7 @@ namespace Photon.Pun
         }
 
         /// <summary>Calls the [PunRPC] method of that name on the MonoBehaviours of this object, with PhotonMessageInfo last if it takes one.</summary>
-        void Run(string methodName, object[] args)
+        internal void Run(string methodName, object[] args)
         {
             args ??= new object[0];
             bool found = false;

@@ -67,6 +67,7 @@ namespace Photon.Realtime
         internal int masterActor, nextActor = 1;
         internal TypedLobby lobby;
         internal string[] lobbyProperties = new string[0];
+        internal readonly List<(int, string, object[])> buffered = new List<(int, string, object[])>();
 
         internal Room(string name, RoomOptions options, TypedLobby lobby)
         {

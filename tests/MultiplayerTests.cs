@@ -1,0 +1,55 @@
+using System.Linq;
+using com.FenteRel.KingOfSteering2;
+using ExitGames.Client.Photon;
+using Photon.Pun;
+using Photon.Realtime;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class MultiplayerTests
+    {
+        /// <summary>From a fresh start to the create/join view: multiplayer, drift mode, evening, the level, guest nickname.</summary>
+        static void ToLobby(string level = "OnCitySelect")
+        {
+            PhotonServer.Reset();
+            Play.Start();
+            System.Console.Error.WriteLine(Play.Login());
+            System.Console.Error.WriteLine(Play.Run("press MainView.OnPlayClick", "press GameModeView.OnMultiplayer", "press EnvironmentSelectionView.OnSelectDriftModes",
+                "press DriftModeSelectionView.OnSelectDriftMode 0", "wait 1", "press EnvironmentSelectionView.OnWetherSystem 1",
+                "press EnvironmentSelectionView." + level, "press RegistrationView.OnGuestLogin", "wait 2"));
+        }
+
+        static Room OthersRoom(string name, GameLevelScene level, int maxPlayers = 10) => PhotonServer.AddRoom(name, "Other", new RoomOptions
+        { MaxPlayers = maxPlayers, CustomRoomProperties = new Hashtable { ["C0"] = (int)level, ["C1"] = 2 }, CustomRoomPropertiesForLobby = new[] { "C0", "C1" } },
+            new TypedLobby("KOSLobby", LobbyType.SqlLobby));
+
+        [Fact]
+        public void J33_CreatesARoomWithLevelWeatherAndMaxPlayers()
+        {
+            ToLobby();
+            var shown = Play.Run("press CreateJoinGameView.OnCreateGame", "type nameText Room1", "press GameNameView.OnCreateClicked", "wait 2", "show StartGame");
+            var room = PhotonNetwork.CurrentRoom;
+            Assert.Equal(("Room1", 10, (object)(int)GameLevelScene.City, (object)(int)WeatherTypes.Evening), (room.Name, room.MaxPlayers, room.CustomProperties["C0"], room.CustomProperties["C1"]));
+            Assert.True(PhotonNetwork.IsMasterClient);
+            Assert.Contains("StartGame (active)", shown);
+        }
+
+        [Fact]
+        public void J34_ListsTheLevelsRoomsAndJoinsOne()
+        {
+            ToLobby();
+            OthersRoom("Downtown", GameLevelScene.City);
+            OthersRoom("Motorway", GameLevelScene.Highway);
+            var shown = Play.Run("press CreateJoinGameView.OnJoinGame", "wait 1", "show GameElement(Clone)", "press GameElementView.OnJoin", "wait 1", "show gameStatView");
+            Assert.Contains("Downtown", shown);
+            Assert.DoesNotContain("Motorway", shown);
+            Assert.Equal("Downtown", PhotonNetwork.CurrentRoom.Name);
+            Assert.False(PhotonNetwork.IsMasterClient);
+            Assert.Equal(WeatherTypes.Night, DataManager.Instance.SelectedWeather);
+            Assert.Contains("userNameText: Other", shown);
+        }
+    }
+}
