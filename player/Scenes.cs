@@ -41,6 +41,10 @@ namespace Player
             var initializer = Root("Initializer", "Initializer");
             Set(initializer, "Initializer", "dontDestroyMeObj", kept);
             Set(kept, "DataManager", "carListContainer", Resources.Load("CarListContainer", Type("CarListContainer")));
+            // This build: app version 1 (title data forces an update above it), car data version 1.0, old saves patched.
+            Set(kept, "DataManager", "forceUpdateVersion", 1);
+            Set(kept, "DataManager", "version", "1.0");
+            Set(kept, "DataManager", "needToPatch", true);
         }
 
         // ---- building blocks ----

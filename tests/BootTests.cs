@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
+using FenteRel.KOS.Profiles;
+using PlayFab;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,6 +11,9 @@ namespace Tests
 {
     public class BootTests
     {
+        static AdditiveUIManager Ui => AdditiveUIManager.instance;
+        static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
+
         [Fact]
         public void SceneControllerLoadsASceneAdditivelyAndReportsProgressUntilDone()
         {
@@ -18,8 +23,81 @@ namespace Tests
             EngineHost.RunSeconds(1);
             Assert.Contains(reports, r => !r.isDone && r.progress < 1);
             Assert.Equal((1f, true), reports.Last());
-            Assert.True(SceneManager.GetSceneByName("CarGarage").isLoaded);
-            Assert.True(SceneManager.GetSceneByName(Player.Scenes.First).isLoaded);
+            Assert.True(Loaded("CarGarage"));
+            Assert.True(Loaded(Player.Scenes.First));
+        }
+
+        [Fact]
+        public void FirstStartShowsTheTermsThenTheLoginAndAGuestReachesTheGarage()
+        {
+            Play.Start();
+            Assert.True(Ui.termsAndConditionView.gameObject.activeSelf);
+            Play.Run("press TermsAndConditionView.OnContinueButton");
+            Assert.True(ProfileManager.Instance.IsTermsViewShown);
+            Assert.True(Ui.gameLoginView.gameObject.activeSelf);
+            Play.Run("press GameLoginView.OnPlayAsGuestButton", "press ConfirmationView.OnPossitiveReply", "wait 5");
+            Assert.True(Loaded("CarGarage"));
+            Assert.Equal(ProfileType.Guest, ProfileManager.Instance.SelectedProfileType);
+            Assert.Equal(PlayfabManager.Instance.PlayfabID, DataManager.Instance.LastPlayfabID);
+            Assert.Equal(DataManager.Instance.carListContainer.carList.Count, DataManager.Instance.CarConfig.Configs.Count);
+        }
+
+        [Fact]
+        public void ASecondStartLogsInByItselfToTheSameAccount()
+        {
+            Play.Start();
+            Play.Login();
+            var id = PlayfabManager.Instance.PlayfabID;
+            Play.Start(Play.DataDir);
+            Play.Run("wait 5");
+            Assert.False(Ui.termsAndConditionView.gameObject.activeSelf);
+            Assert.Equal(id, PlayfabManager.Instance.PlayfabID);
+            Assert.True(Loaded("CarGarage"));
+        }
+
+        [Fact]
+        public void AnOlderAppIsSentToTheForceUpdateViewAndGoesNoFurther()
+        {
+            Play.Start();
+            DataManager.Instance.forceUpdateVersion = 0;
+            Play.Login();
+            Assert.True(Ui.forceUpdateGameView.gameObject.activeSelf);
+            Assert.False(Loaded("CarGarage"));
+        }
+
+        [Fact]
+        public void ABannedAccountEndsInTheBanSceneWithTheReasonAtItsNextLogin()
+        {
+            Play.Start();
+            Play.Login();
+            PlayFabServer.Ban(PlayfabManager.Instance.PlayfabID, "cheating");
+            GameObject.FindObjectOfType<GameRestartManager>().restartActionTime = 0;
+            EngineHost.Pause(true);
+            System.Threading.Thread.Sleep(10);
+            EngineHost.Pause(false);
+            var output = Play.Run("wait 3", "show messageTextEN");
+            Assert.True(Loaded("UserBanned"));
+            Assert.Contains("Reason : cheating", output);
+        }
+
+        [Fact]
+        public void AnotherDeviceLoggingInToTheAccountEndsInTheMultipleLoginScene()
+        {
+            Play.Start();
+            Play.Login();
+            PlayFabClientAPI.LoginWithAndroidDeviceID(new PlayFab.ClientModels.LoginWithAndroidDeviceIDRequest { AndroidDeviceId = SystemInfo.deviceUniqueIdentifier }, r => { }, e => { });
+            Play.Run("wait 12");
+            Assert.True(Loaded("MultipleLogin"));
+        }
+
+        [Fact]
+        public void ADetectedHackEndsInTheHackScene()
+        {
+            Play.Start();
+            Play.Login();
+            Play.Run("press DataManager.OnGameHack SpeedHack", "frames 2");
+            Assert.True(Loaded("UserHacked"));
+            Assert.Null(Object.FindObjectOfType<DataManager>());
         }
     }
 }

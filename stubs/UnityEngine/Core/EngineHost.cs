@@ -36,7 +36,7 @@ namespace UnityEngine
         public static void After(float seconds, Action action) => timers.Add((Time.time + seconds, action));
 
         public static void RunFrames(int frames) { for (int i = 0; i < frames; i++) Frame(); }
-        public static void RunSeconds(float seconds) { float end = Time.time + seconds; while (Time.time < end - 1e-4f) Frame(); }
+        public static void RunSeconds(float seconds) { float end = Time.unscaledTime + seconds; while (Time.unscaledTime < end - 1e-4f) Frame(); }
 
         public static void Frame()
         {
