@@ -1,0 +1,57 @@
+using System.Linq;
+using com.FenteRel.KingOfSteering2;
+using PlayFab;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class GarageTests
+    {
+        static DataManager Data => DataManager.Instance;
+        static CarConfigData Cars => Data.CarConfig;
+
+        static void Garage(params string[] commands)
+        {
+            Play.Start();
+            Play.Login();
+            Play.Run("wait 1");
+            Play.Run(commands);
+        }
+
+        static PlayFabServer.Account Server => PlayFabServer.Find(PlayfabManager.Instance.PlayfabID);
+
+        [Fact]
+        public void J8_BrowsingCarsShowsAndSavesTheSelectedCar()
+        {
+            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
+            Assert.Equal(1, Cars.SelectedCarId);
+            var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>().Single();
+            Assert.Same(UIManager.Instance.SelectedCar, car);
+            Assert.Equal("Nissan Patrol", car.carName);
+        }
+
+        [Fact]
+        public void J9_BuyingACarTakesCoinsOnTheServerAndUnlocksIt()
+        {
+            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.OnUnlockCurrentLoadingCar", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
+            Assert.True(Cars.IsCarLocked);
+
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 20000, (ok, amount) => { });
+            Play.Run("wait 2", "press MainView.OnUnlockCurrentLoadingCar", "press ConfirmationView.OnPossitiveReply", "wait 3");
+            Assert.False(Cars.Configs["Nissan Patrol"].IsLocked);
+            Assert.Equal(5000, Server.Currency["KC"]);
+            Assert.Contains("Nissan Patrol", Server.Data["UnlockedCar"]);
+        }
+
+        [Fact]
+        public void J10_WatchingAnAdLetsTheAdCarBePlayed()
+        {
+            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1");
+            Assert.False(Data.CanUseUnlockedByWatchAdCar(2));
+            Play.Run("press MainView.OnWatchVideoAd", "wait 2");
+            Assert.True(Data.CanUseUnlockedByWatchAdCar(2));
+        }
+    }
+}
