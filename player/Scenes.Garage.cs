@@ -38,6 +38,24 @@ namespace Player
             foreach (var shown in new[] { "mainView", "carShowcaseCamera", "playerSelectorCamera" })
                 ui.transform.Find(shown).gameObject.SetActive(true);
             Set(ui, "UIManager", "carSpawnerParent", Child(ui, "CarSpawner").transform);
+            Root("GarageAudio", "GarageAudioController");
+
+            var picker = ui.GetComponentInChildren<TorveVel.Templates.CarConfigurations.UI.PanelColorPicker>(true);
+            Elements(ui, "PanelColorPicker", "allCurvedRect", 1);
+            picker.allCurvedRect[0].gameObject.AddComponent<CanvasGroup>();
+            picker.presetColorList = new List<Color> { Color.white, new Color(0, 0, 0), Color.red, new Color(0, 0, 1), new Color(1, 1, 0) };
+            // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
+            var modification = ui.transform.Find("carModificationView").gameObject;
+            var eyes = Child(modification, "PanelCarEyeConfig", "PanelCarEyeConfig");
+            eyes.SetActive(false);
+            var manager = ui.GetComponent<UIManager>();
+            foreach (var (name, open) in new (string, UnityEngine.Events.UnityAction)[] { ("BodyPaint", () => manager.colorPickerView.ShowPanel()),
+                ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("CarEyes", () => eyes.GetComponent<TorveVel.Templates.CarConfigurations.UI.PanelCarEyeConfig>().ShowPanel()),
+                ("Character", () => manager.characterConfigPanel.ShowPanel()) })
+                Child(modification, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(open);
+            var carItem = Child(ui, "Car Item", "CarListElement");
+            carItem.SetActive(false);
+            Set(ui, "CarSelectionView", "carItemObj", carItem);
         }
     }
 }
