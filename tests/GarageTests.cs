@@ -53,5 +53,28 @@ namespace Tests
             Play.Run("press MainView.OnWatchVideoAd", "wait 2");
             Assert.True(Data.CanUseUnlockedByWatchAdCar(2));
         }
+    
+        static void Customize(params string[] commands) =>
+            Garage(new[] { "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2" }.Concat(commands).ToArray());
+
+        [Fact]
+        public void J11_PaintingBodyAndWindshieldSavesTheColoursInTheCarConfig()
+        {
+            Customize("click BodyPaint", "wait 1", "press PanelColorPicker.OnSelectColorFromPallete 2",
+                "press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3");
+            Assert.Equal(Color.red, Cars.BodyPaintColor);
+            var glass = Cars.WindShieldColor;
+            Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
+            Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
+        }
+
+        [Fact]
+        public void J16_CarEyesAndInteriorView()
+        {
+            Customize("click CarEyes", "press PanelCarEyeConfig.OnLoadNextEye", "press PanelCarModification.SetInteriorView");
+            Assert.Equal(1, Cars.SelectedCarEyesIndex);
+            Assert.True(UIManager.Instance.SelectedCar.GetCarEyes()[1].activeSelf);
+            Assert.False(UIManager.Instance.SelectedCar.GetCarEyes()[0].activeSelf);
+        }
     }
 }
