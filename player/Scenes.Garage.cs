@@ -45,11 +45,9 @@ namespace Player
             picker.allCurvedRect[0].gameObject.AddComponent<CanvasGroup>();
             picker.presetColorList = new List<Color> { Color.white, new Color(0, 0, 0), Color.red, new Color(0, 0, 1), new Color(1, 1, 0) };
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
-            var rims = Child(ui.transform.Find("wheelConfigPanel").gameObject, "rimListView", "PanelRimList");
+            var rims = Child(ui.transform.Find("wheelConfigPanel").gameObject, "rimListView", "PanelRimList", "UIMotionTween");
             Set(ui, "PanelWheelConfig", "rimListView", rims.GetComponent<PanelRimList>());
-            var rimItem = Child(ui, "Rim Item", "UIRimItem");
-            rimItem.SetActive(false);
-            Set(rims, "PanelRimList", "uiRimItemPrefab", rimItem);
+            Set(rims, "PanelRimList", "uiRimItemPrefab", Resources.Load<GameObject>("Garage/UI/Rim Item"));
             // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
             var modification = ui.transform.Find("carModificationView").gameObject;
             var eyes = Child(modification, "PanelCarEyeConfig", "PanelCarEyeConfig");

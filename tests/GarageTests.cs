@@ -76,5 +76,16 @@ namespace Tests
             Assert.True(UIManager.Instance.SelectedCar.GetCarEyes()[1].activeSelf);
             Assert.False(UIManager.Instance.SelectedCar.GetCarEyes()[0].activeSelf);
         }
+    
+        [Fact]
+        public void J14_PickingARimRebuildsTheWheelsAndSavesRimId()
+        {
+            Customize("click Wheels", "wait 1", "press PanelWheelConfig.OnRimsSelected", "wait 1");
+            Object.FindObjectsOfType<UIRimItem>()[1].OnSelectRim();
+            Play.Run("wait 1");
+            Assert.Equal(1, Cars.RimId);
+            var wheel = UIManager.Instance.SelectedCar.carTyre.frontAxle.leftWheel;
+            Assert.Equal("Rim 2(Clone)", wheel.GetChild(wheel.childCount - 1).name);
+        }
     }
 }
