@@ -39,27 +39,51 @@ namespace Player
                 ui.transform.Find(shown).gameObject.SetActive(true);
             Set(ui, "UIManager", "carSpawnerParent", Child(ui, "CarSpawner").transform);
             Root("GarageAudio", "GarageAudioController");
+            Panel(ui.GetComponentInChildren<MainView>(true), "lockPanel", null, false);
 
             var picker = ui.GetComponentInChildren<TorveVel.Templates.CarConfigurations.UI.PanelColorPicker>(true);
             Elements(ui, "PanelColorPicker", "allCurvedRect", 1);
             picker.allCurvedRect[0].gameObject.AddComponent<CanvasGroup>();
             picker.presetColorList = new List<Color> { Color.white, new Color(0, 0, 0), Color.red, new Color(0, 0, 1), new Color(1, 1, 0) };
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
-            var rims = Child(ui.transform.Find("wheelConfigPanel").gameObject, "rimListView", "PanelRimList", "UIMotionTween");
-            Set(ui, "PanelWheelConfig", "rimListView", rims.GetComponent<PanelRimList>());
-            Set(rims, "PanelRimList", "uiRimItemPrefab", Resources.Load<GameObject>("Garage/UI/Rim Item"));
+            var wheels = ui.GetComponentInChildren<TorveVel.Templates.CarConfigurations.UI.PanelWheelConfig>(true);
+            var rims = Panel(wheels, "rimListView", typeof(UIMotionTween));
+            Set(rims.gameObject, "PanelRimList", "uiRimItemPrefab", Resources.Load<GameObject>("Garage/UI/Rim Item"));
+            Panel(wheels, "tyreListView", typeof(UIMotionTween));
+            Panel(wheels, "tireSettingsView");
+            var suspension = (TorveVel.Templates.CarConfigurations.UI.PanelSuspensionConfig)Panel(wheels, "suspensionView");
+            suspension.suspensionSlider = Child(suspension.gameObject, "suspensionSlider").AddComponent<UnityEngine.UI.Slider>();
+            suspension.suspensionSlider.onValueChanged.AddListener(_ => suspension.OnSliderChange());
+            var modification = ui.transform.Find("carModificationView").GetComponent<TorveVel.Templates.CarConfigurations.UI.PanelCarModification>();
+            foreach (var popup in new[] { "tyrePopup", "carBodyPopup", "carDecalsPopup", "characterConfigPopup", "carEyesPopup" })
+            {
+                var p = (TorveVel.Templates.CarConfigurations.UI.CarElementFloatPopup)Panel(modification, popup, null, false);
+                p.animationTarget = (RectTransform)Child(p.gameObject, "animationTarget").AddComponent<CanvasGroup>().transform;
+            }
             // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
-            var modification = ui.transform.Find("carModificationView").gameObject;
-            var eyes = Child(modification, "PanelCarEyeConfig", "PanelCarEyeConfig");
+            var eyes = Child(modification.gameObject, "PanelCarEyeConfig", "PanelCarEyeConfig");
             eyes.SetActive(false);
             var manager = ui.GetComponent<UIManager>();
             foreach (var (name, open) in new (string, UnityEngine.Events.UnityAction)[] { ("BodyPaint", () => manager.colorPickerView.ShowPanel()),
                 ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("CarEyes", () => eyes.GetComponent<TorveVel.Templates.CarConfigurations.UI.PanelCarEyeConfig>().ShowPanel()),
                 ("Character", () => manager.characterConfigPanel.ShowPanel()) })
-                Child(modification, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(open);
+                Child(modification.gameObject, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(open);
             var carItem = Child(ui, "Car Item", "CarListElement");
             carItem.SetActive(false);
             Set(ui, "CarSelectionView", "carItemObj", carItem);
+        }
+
+        /// <summary>The panel a component's field names, on its own child, hidden until shown, with the CanvasGroup its fades use.</summary>
+        static Component Panel(Component owner, string field, System.Type extra = null, bool hidden = true)
+        {
+            var f = owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var go = Child(owner.gameObject, field);
+            go.AddComponent<CanvasGroup>();
+            if (extra != null) go.AddComponent(extra);
+            var c = go.AddComponent(f.FieldType);
+            f.SetValue(owner, c);
+            go.SetActive(!hidden);
+            return c;
         }
     }
 }

@@ -86,6 +86,24 @@ namespace Tests
             Assert.Equal(1, Cars.RimId);
             var wheel = UIManager.Instance.SelectedCar.carTyre.frontAxle.leftWheel;
             Assert.Equal("Rim 2(Clone)", wheel.GetChild(wheel.childCount - 1).name);
+            Play.Run("press PanelWheelConfig.OnTyreListSelected", "press PanelTyreList.LoadNext", "wait 1");
+            Assert.Equal(1, Cars.TyreId);
+            Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<TorveVel.Templates.CarConfigurations.Tyre>().tyreTexture.name);
+        }
+    
+        [Fact]
+        public void J15_SuspensionAndWheelSizeFollowTheSlidersAndReset()
+        {
+            Customize("click Wheels", "wait 1", "press PanelWheelConfig.OnSupsensionSelected", "wait 1", "slide suspensionSlider 0.9",
+                "press PanelWheelConfig.OnWheelSettingsSelected", "wait 1", "slide rimSizeSlider 0.8", "wait 1");
+            var front = UIManager.Instance.SelectedCar.carTyre.frontAxle;
+            Assert.Equal(0.28f, Cars.FrontAxleSuspension, 3);
+            Assert.Equal(0.28f, front.suspensionTargetValue, 3);
+            Assert.Equal(0.8f, Cars.FrontAxelRimSize, 3);
+            Assert.Equal(0.48f, front.rimSize, 3);
+            Play.Run("press PanelWheelConfig.OnResetTyreConfigSelected", "wait 1");
+            Assert.Equal(0.5f, Cars.FrontAxelRimSize, 3);
+            Assert.Equal(0.45f, front.rimSize, 3);
         }
     }
 }
