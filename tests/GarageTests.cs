@@ -105,5 +105,22 @@ namespace Tests
             Assert.Equal(0.5f, Cars.FrontAxelRimSize, 3);
             Assert.Equal(0.45f, front.rimSize, 3);
         }
+    
+        [Fact]
+        public void J17_PoliceOutfitTakesAWeaponAndAnUsedOneComesBackByAds()
+        {
+            Customize("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+            Assert.Equal(9, PlayerManager.instance.playerData.PlayerClothID);
+            Assert.True(Data.IsPolice);
+            Assert.Equal(1, Data.selectedWeaponID);
+            Assert.Equal("Pistol(Clone)", GameObject.Find("GarageCharacter").transform.Find("Pistol Point").GetChild(0).name);
+
+            var rifle = Data.GetWeaponConfigById(2);
+            rifle.OnWeaponUse();
+            Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.False(rifle.CanUse);
+            Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.True(rifle.IsUnlocked && rifle.CanUse);
+        }
     }
 }
