@@ -1,0 +1,126 @@
+using System.Linq;
+using com.FenteRel.KingOfSteering2;
+using PlayFab;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class GarageTests
+    {
+        static DataManager Data => DataManager.Instance;
+        static CarConfigData Cars => Data.CarConfig;
+
+        static void Garage(params string[] commands)
+        {
+            Play.Start();
+            Play.Login();
+            Play.Run("wait 1");
+            Play.Run(commands);
+        }
+
+        static PlayFabServer.Account Server => PlayFabServer.Find(PlayfabManager.Instance.PlayfabID);
+
+        [Fact]
+        public void J8_BrowsingCarsShowsAndSavesTheSelectedCar()
+        {
+            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
+            Assert.Equal(1, Cars.SelectedCarId);
+            var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>().Single();
+            Assert.Same(UIManager.Instance.SelectedCar, car);
+            Assert.Equal("Nissan Patrol", car.carName);
+        }
+
+        [Fact]
+        public void J9_BuyingACarTakesCoinsOnTheServerAndUnlocksIt()
+        {
+            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.OnUnlockCurrentLoadingCar", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
+            Assert.True(Cars.IsCarLocked);
+
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 20000, (ok, amount) => { });
+            Play.Run("wait 2", "press MainView.OnUnlockCurrentLoadingCar", "press ConfirmationView.OnPossitiveReply", "wait 3");
+            Assert.False(Cars.Configs["Nissan Patrol"].IsLocked);
+            Assert.Equal(5000, Server.Currency["KC"]);
+            Assert.Contains("Nissan Patrol", Server.Data["UnlockedCar"]);
+        }
+
+        [Fact]
+        public void J10_WatchingAnAdLetsTheAdCarBePlayed()
+        {
+            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1");
+            Assert.False(Data.CanUseUnlockedByWatchAdCar(2));
+            Play.Run("press MainView.OnWatchVideoAd", "wait 2");
+            Assert.True(Data.CanUseUnlockedByWatchAdCar(2));
+        }
+    
+        static void Customize(params string[] commands) =>
+            Garage(new[] { "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2" }.Concat(commands).ToArray());
+
+        [Fact]
+        public void J11_PaintingBodyAndWindshieldSavesTheColoursInTheCarConfig()
+        {
+            Customize("click BodyPaint", "wait 1", "press PanelColorPicker.OnSelectColorFromPallete 2",
+                "press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3");
+            Assert.Equal(Color.red, Cars.BodyPaintColor);
+            var glass = Cars.WindShieldColor;
+            Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
+            Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
+        }
+
+        [Fact]
+        public void J16_CarEyesAndInteriorView()
+        {
+            Customize("click CarEyes", "press PanelCarEyeConfig.OnLoadNextEye", "press PanelCarModification.SetInteriorView");
+            Assert.Equal(1, Cars.SelectedCarEyesIndex);
+            Assert.True(UIManager.Instance.SelectedCar.GetCarEyes()[1].activeSelf);
+            Assert.False(UIManager.Instance.SelectedCar.GetCarEyes()[0].activeSelf);
+        }
+    
+        [Fact]
+        public void J14_PickingARimRebuildsTheWheelsAndSavesRimId()
+        {
+            Customize("click Wheels", "wait 1", "press PanelWheelConfig.OnRimsSelected", "wait 1");
+            Object.FindObjectsOfType<UIRimItem>()[1].OnSelectRim();
+            Play.Run("wait 1");
+            Assert.Equal(1, Cars.RimId);
+            var wheel = UIManager.Instance.SelectedCar.carTyre.frontAxle.leftWheel;
+            Assert.Equal("Rim 2(Clone)", wheel.GetChild(wheel.childCount - 1).name);
+            Play.Run("press PanelWheelConfig.OnTyreListSelected", "press PanelTyreList.LoadNext", "wait 1");
+            Assert.Equal(1, Cars.TyreId);
+            Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<TorveVel.Templates.CarConfigurations.Tyre>().tyreTexture.name);
+        }
+    
+        [Fact]
+        public void J15_SuspensionAndWheelSizeFollowTheSlidersAndReset()
+        {
+            Customize("click Wheels", "wait 1", "press PanelWheelConfig.OnSupsensionSelected", "wait 1", "slide suspensionSlider 0.9",
+                "press PanelWheelConfig.OnWheelSettingsSelected", "wait 1", "slide rimSizeSlider 0.8", "wait 1");
+            var front = UIManager.Instance.SelectedCar.carTyre.frontAxle;
+            Assert.Equal(0.28f, Cars.FrontAxleSuspension, 3);
+            Assert.Equal(0.28f, front.suspensionTargetValue, 3);
+            Assert.Equal(0.8f, Cars.FrontAxelRimSize, 3);
+            Assert.Equal(0.48f, front.rimSize, 3);
+            Play.Run("press PanelWheelConfig.OnResetTyreConfigSelected", "wait 1");
+            Assert.Equal(0.5f, Cars.FrontAxelRimSize, 3);
+            Assert.Equal(0.45f, front.rimSize, 3);
+        }
+    
+        [Fact]
+        public void J17_PoliceOutfitTakesAWeaponAndAnUsedOneComesBackByAds()
+        {
+            Customize("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+            Assert.Equal(9, PlayerManager.instance.playerData.PlayerClothID);
+            Assert.True(Data.IsPolice);
+            Assert.Equal(1, Data.selectedWeaponID);
+            Assert.Equal("Pistol(Clone)", GameObject.Find("GarageCharacter").transform.Find("Pistol Point").GetChild(0).name);
+
+            var rifle = Data.GetWeaponConfigById(2);
+            rifle.OnWeaponUse();
+            Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.False(rifle.CanUse);
+            Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.True(rifle.IsUnlocked && rifle.CanUse);
+        }
+    }
+}
