@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using com.FenteRel.KingOfSteering2;
+using FenteRel.KingOfSteering2;
 using com.FenteRel.VehicleInput;
 using FenteRel.VehicleCamera;
 using Photon.Pun;
 using UnityEngine;
+using UnityEngine.UI;
 using CarCamera = FenteRel.VehicleCamera.CameraController;
 using PlayerCamera = Opsive.ThirdPersonController.Wrappers.CameraController;
 
@@ -43,6 +46,36 @@ namespace Player
             ui.AddComponent<InGameUIManager>();
             Views(ui);
             ui.transform.Find("gameplayView").gameObject.SetActive(true);
+        }
+
+        /// <summary>In the garage: the level, weather and drift mode choices with their slots, and the drift customization controls with their ranges.</summary>
+        static void ModeViews(GameObject ui)
+        {
+            var env = ui.GetComponentInChildren<EnvironmentSelectionView>(true);
+            for (int i = 0; i < 4; i++)
+            {
+                var weather = Child(env.gameObject, "Weather" + i);
+                env.wetherSystemTransformList.Add(weather.transform);
+                env.wetherSystemImageList.Add(Child(weather, "Image").AddComponent<Image>().transform);
+                env.selectedWetherTextBGList.Add(Child(weather, "TextBG").AddComponent<Image>());
+            }
+            var drift = ui.GetComponentInChildren<DriftModeSelectionView>(true);
+            drift.driftModeRects = new List<RectTransform>();
+            for (int i = 0; i < 6; i++) drift.driftModeRects.Add((RectTransform)Child(drift.gameObject, "DriftMode" + i).transform);
+            var custom = Child(drift.gameObject, "DriftCustomizationView").AddComponent<DriftCustomizationView>();
+            custom.gameObject.SetActive(false);
+            drift.customizeView = custom;
+            Elements(custom.gameObject, "DriftCustomizationView", "gearsParent", 8);
+            custom.gearSliders = new Slider[8];
+            for (int i = 0; i < 8; i++) custom.gearSliders[i] = Child(custom.gameObject, "Gear" + (i + 1)).AddComponent<Slider>();
+            foreach (var (name, min, max) in new[] { ("tireMassSlider", 10, 60), ("tireStiffnessSlider", 0, 20), ("toeAngleSlider", -5, 5), ("springRateSlider", 10000, 100000),
+                ("springDampSlider", 1000, 10000), ("brakingAxleSlider", 0, 1), ("totalGearsSlider", 3, 8), ("finalDriveSlider", 2, 6) })
+            {
+                var slider = Child(custom.gameObject, name).AddComponent<Slider>();
+                slider.minValue = min; slider.maxValue = max;
+                typeof(DriftCustomizationView).GetField(name).SetValue(custom, slider);
+            }
+            foreach (var slider in custom.gearSliders) { slider.minValue = 0.5f; slider.maxValue = 5; }
         }
 
         static T Mode<T>(string name, string config) where T : VehicleCameraMode

@@ -35,6 +35,7 @@ namespace Player
 
             var ui = Root("GarageUI", "UIManager");
             Views(ui);
+            ModeViews(ui);
             foreach (var shown in new[] { "mainView", "carShowcaseCamera", "playerSelectorCamera" })
                 ui.transform.Find(shown).gameObject.SetActive(true);
             Set(ui, "UIManager", "carSpawnerParent", Child(ui, "CarSpawner").transform);
