@@ -46,6 +46,7 @@ namespace Player
                     case "axis": { var a = rest.Split(' '); Input.SetAxis(a[0], Number(a[1])); break; }
                     case "touch": Touch(rest); break;
                     case "goto": Goto(rest); break;
+                    case "pointer": Pointer(rest); break;
                     default: Console.WriteLine("unknown command: " + words[0]); return true;
                 }
             }
@@ -109,6 +110,18 @@ namespace Player
             var w = rest.Split(' ');
             if (w[0] == "none") { Input.SetTouches(); return; }
             Input.SetTouches(new UnityEngine.Touch { position = new Vector2(Number(w[0]), Number(w[1])), phase = w.Length > 2 ? Enum.Parse<TouchPhase>(w[2], true) : TouchPhase.Began });
+        }
+
+        /// <summary>A finger down on or up from the UI element NAME: its pointer handlers are called.</summary>
+        static void Pointer(string rest)
+        {
+            var w = rest.Split(' ');
+            var go = Find(w[0]);
+            if (go == null) { Console.WriteLine("no active object named " + w[0]); return; }
+            var data = new UnityEngine.EventSystems.PointerEventData();
+            foreach (var c in go.GetComponents<Component>())
+                if (w.Length > 1 && w[1] == "up") (c as UnityEngine.EventSystems.IPointerUpHandler)?.OnPointerUp(data);
+                else (c as UnityEngine.EventSystems.IPointerDownHandler)?.OnPointerDown(data);
         }
 
         static void Goto(string rest)

@@ -44,6 +44,7 @@ namespace VehiclePhysics
     {
         public const int gear = 0;
         public const int speed = 1;
+        public const int automatic = 3;
     }
 
     public static class Stabilizer

@@ -122,6 +122,7 @@ namespace VehiclePhysics
             vehicleData[VehicleData.GearboxGear] = gear;
             data.Set(Channel.Drivetrain, Drivetrain.gear, gear);
             data.Set(Channel.Drivetrain, Drivetrain.speed, (int)(speed * 1000));
+            data.Set(Channel.Drivetrain, Drivetrain.automatic, gearbox.autoShift ? 1 : 0);
             foreach (var w in wheelState)
             {
                 w.tireSlip = new Vector2(lateral, handbrake * speed);
