@@ -1,0 +1,45 @@
+using com.FenteRel.KingOfSteering2;
+using UnityEngine;
+using VehiclePhysics;
+using Xunit;
+
+namespace Tests
+{
+    public class CityTests
+    {
+        /// <summary>From a first start through the garage's play button to a single-player level with the engine running.</summary>
+        static string Drive(string level = "OnOfflineHighwaySelect", params string[] drift)
+        {
+            Play.Start();
+            Play.Login();
+            Play.Run("press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes");
+            Play.Run(drift.Length > 0 ? drift : new[] { "press DriftModeSelectionView.OnSelectDriftMode 1" });
+            return Play.Run("wait 1", "press DriftModeSelectionView.OnClose", "press EnvironmentSelectionView." + level, "wait 3",
+                "press DashboardView.OnStartEngine", "wait 1");
+        }
+
+        static VPVehicleController Car => GameManager.Instance.playerCar.GetComponent<VPVehicleController>();
+
+        [Fact]
+        public void J19_CustomDriftSettingsAndWeatherAreSavedAndDriveTheCar()
+        {
+            Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectCustomizeView", "slide finalDriveSlider 4.5", "slide Gear1 3.2",
+                "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply", "press EnvironmentSelectionView.OnWetherSystem 2");
+            Assert.Equal(5, DataManager.Instance.SelectedDriftMode);
+            Assert.Equal(WeatherTypes.Night, DataManager.Instance.SelectedWeather);
+            Assert.Equal(3.2f, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios[0]);
+            Assert.Equal(3.2f, Car.gearbox.forwardGearRatios[0]);
+            Assert.Equal(4.5f, Car.differential.gearRatio);
+        }
+
+        [Fact]
+        public void J20_ThrottleMovesTheCarAndTheDashboardShowsTheSpeed()
+        {
+            Drive();
+            var start = Car.transform.position;
+            var shown = Play.Run("pointer throttleButton0 down", "wait 3", "show speedText");
+            Assert.True(Vector3.Distance(start, Car.transform.position) > 10);
+            Assert.Matches("speedText: [1-9][0-9]", shown);
+        }
+    }
+}
