@@ -43,9 +43,11 @@ namespace Player
                 panel.AddComponent<UIMotionTween>();
             }
             var ui = Root("InGameUI");
-            ui.AddComponent<InGameUIManager>();
+            var uiManager = ui.AddComponent<InGameUIManager>();
             Views(ui);
-            ui.transform.Find("gameplayView").gameObject.SetActive(true);
+            var gameplay = ui.transform.Find("gameplayView").gameObject;
+            gameplay.SetActive(true);
+            Child(gameplay, "PauseButton").AddComponent<Button>().onClick.AddListener(() => uiManager.pauseView.ShowView());
         }
 
         /// <summary>In the garage: the level, weather and drift mode choices with their slots, and the drift customization controls with their ranges.</summary>

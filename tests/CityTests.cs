@@ -1,4 +1,5 @@
 using com.FenteRel.KingOfSteering2;
+using com.FenteRel.VehicleInput;
 using UnityEngine;
 using VehiclePhysics;
 using Xunit;
@@ -40,6 +41,23 @@ namespace Tests
             var shown = Play.Run("pointer throttleButton0 down", "wait 3", "show speedText");
             Assert.True(Vector3.Distance(start, Car.transform.position) > 10);
             Assert.Matches("speedText: [1-9][0-9]", shown);
+        }
+    
+        [Fact]
+        public void J21_ControlChoiceManualGearsAndEngineStop()
+        {
+            Drive();
+            Play.Run("click PauseButton", "press PauseView.OnSelectSteeringControl");
+            Assert.Equal(0, Time.timeScale);
+            Assert.Equal(ControlType.SteeringInput, VehicleInputManager.Instance.CurrentInputType);
+            Assert.True(GameObject.Find("inputPanels1").activeSelf);
+            Play.Run("press PauseView.OnSelectGyroControl", "press PauseView.HideView", "press DashboardView.ToggleGearSystem false",
+                "press MobileInput.OnGearUpButton", "press MobileInput.OnGearUpButton", "wait 1");
+            Assert.Equal(1, Time.timeScale);
+            Assert.Equal(ControlType.AccelerometerInput, VehicleInputManager.Instance.CurrentInputType);
+            Assert.Contains("currentGearNumberText: 2", Play.Run("show dashboardView"));
+            Play.Run("press MobileInput.OnStopEngine", "wait 2");
+            Assert.False(VehicleInputManager.Instance.IsEngineStarted);
         }
     }
 }
