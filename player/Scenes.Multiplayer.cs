@@ -8,8 +8,7 @@ namespace Player
 {
     public static partial class Scenes
     {
-        /// <summary>The garage's multiplayer views: the network login (RegistrationView) hidden, a weather button per
-        /// weather, the room list's row and the room's player row as hidden templates.</summary>
+        /// <summary>The garage's multiplayer views: the network login (RegistrationView) hidden, the room list's row (under a hidden holder) and the room's player row as templates.</summary>
         static void MultiplayerViews(GameObject ui)
         {
             var manager = ui.GetComponent<UIManager>();
@@ -17,19 +16,11 @@ namespace Player
             login.SetActive(false);
             manager.networkLoginView = login;
 
-            var environment = ui.GetComponentInChildren<FenteRel.KingOfSteering2.EnvironmentSelectionView>(true);
-            var weathers = System.Enum.GetNames(typeof(WeatherTypes)).Select(n => Rect(environment.gameObject, n, typeof(Image))).ToList();
-            environment.wetherSystemTransformList = weathers;
-            environment.wetherSystemImageList = weathers;
-            environment.selectedWetherTextBGList = weathers.Select(w => w.GetComponent<Image>()).ToList();
-
-            var drift = ui.GetComponentInChildren<FenteRel.KingOfSteering2.DriftModeSelectionView>(true);
-            drift.driftModeRects = Enumerable.Range(0, 6).Select(i => (RectTransform)Rect(drift.gameObject, "Mode " + i)).ToList();
-
             var list = ui.GetComponentInChildren<GameListView>(true);
-            var row = Child(list.gameObject, "GameElement", "GameElementView");
-            row.SetActive(false);
-            row.GetComponent<GameElementView>().weatherIconList = weathers.Select(w => Resources.Load<Sprite>("Weather/" + w.name)).ToList();
+            var templates = Child(list.gameObject, "Templates");
+            templates.SetActive(false);
+            var row = Child(templates, "GameElement", "GameElementView");
+            row.GetComponent<GameElementView>().weatherIconList = System.Enum.GetNames(typeof(WeatherTypes)).Select(n => Resources.Load<Sprite>("Weather/" + n)).ToList();
             var scroll = Child(list.gameObject, "Scroll", "LoopVerticalScrollRect").GetComponent<LoopScrollRect>();
             scroll.itemPrefab = row;
             scroll.content = (RectTransform)Child(scroll.gameObject, "Content").transform;
@@ -39,14 +30,7 @@ namespace Player
             var player = Child(stat, "PlayerElement", "PlayerView");
             player.SetActive(false);
             Set(ui, "GameStatView", "playerListObject", player);
-            Set(ui, "GameStatView", "startGameBtnObj", Rect(stat, "StartGame", typeof(Button)).gameObject);
-        }
-
-        static Transform Rect(GameObject parent, string name, params System.Type[] components)
-        {
-            var go = new GameObject(name, components);
-            go.transform.SetParent(parent.transform, false);
-            return go.transform;
+            Set(ui, "GameStatView", "startGameBtnObj", Child(stat, "StartGame").AddComponent<Button>().gameObject);
         }
 
         /// <summary>What a level holds in a networked match, beside the level itself: the manager that spawns this player's

@@ -16,10 +16,10 @@ namespace Tests
         {
             PhotonServer.Reset();
             Play.Start();
-            System.Console.Error.WriteLine(Play.Login());
-            System.Console.Error.WriteLine(Play.Run("press MainView.OnPlayClick", "press GameModeView.OnMultiplayer", "press EnvironmentSelectionView.OnSelectDriftModes",
+            Play.Login();
+            Play.Run("press MainView.OnPlayClick", "press GameModeView.OnMultiplayer", "press EnvironmentSelectionView.OnSelectDriftModes",
                 "press DriftModeSelectionView.OnSelectDriftMode 0", "wait 1", "press EnvironmentSelectionView.OnWetherSystem 1",
-                "press EnvironmentSelectionView." + level, "press RegistrationView.OnGuestLogin", "wait 2"));
+                "press EnvironmentSelectionView." + level, "press RegistrationView.OnGuestLogin", "wait 2");
         }
 
         static Room OthersRoom(string name, GameLevelScene level, int maxPlayers = 10) => PhotonServer.AddRoom(name, "Other", new RoomOptions
