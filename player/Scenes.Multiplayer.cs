@@ -8,13 +8,17 @@ namespace Player
 {
     public static partial class Scenes
     {
-        /// <summary>The garage's multiplayer views: the network login (RegistrationView) hidden, the room list's row (under a hidden holder) and the room's player row as templates.</summary>
+        /// <summary>The garage's multiplayer views: the network login (RegistrationView) hidden, each view sliding itself in and out, the room list's row (under a hidden holder) and the room's player row as templates.</summary>
         static void MultiplayerViews(GameObject ui)
         {
             var manager = ui.GetComponent<UIManager>();
             var login = Child(ui, "networkLoginView", "RegistrationView");
             login.SetActive(false);
             manager.networkLoginView = login;
+
+            foreach (var type in new[] { typeof(RegistrationView), typeof(CreateJoinGameView), typeof(GameNameView), typeof(GameStatView) })
+                if (ui.GetComponentInChildren(type, true) is Component view)
+                    type.GetField("panelTween").SetValue(view, view.gameObject.AddComponent<UIMotionTween>());
 
             var list = ui.GetComponentInChildren<GameListView>(true);
             var templates = Child(list.gameObject, "Templates");

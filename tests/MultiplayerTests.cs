@@ -1,6 +1,7 @@
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
 using ExitGames.Client.Photon;
+using Newtonsoft.Json;
 using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
@@ -50,6 +51,33 @@ namespace Tests
             Assert.False(PhotonNetwork.IsMasterClient);
             Assert.Equal(WeatherTypes.Night, DataManager.Instance.SelectedWeather);
             Assert.Contains("userNameText: Other", shown);
+        }
+    
+        [Fact]
+        public void J35_StartsTheMatchSendsAndAppliesCarConfigsAndLeavesToTheGarage()
+        {
+            ToLobby();
+            Play.Run("press CreateJoinGameView.OnCreateGame", "type nameText Room1", "press GameNameView.OnCreateClicked", "wait 2", "press GameStatView.OnStartGame", "wait 3");
+            var match = MultiplayerGameManager.Instance;
+            Assert.Equal("City 01", SceneManager.GetActiveScene().name);
+            Assert.Equal(("Kia Optima", CarType.Network), (match.playerCar.carName, match.playerCar.GetComponent<CarConfigController>().carType));
+            Assert.Equal(PlayerAbilityTypes.Driving, match.networkCharacter.runningAbility);
+            var room = PhotonNetwork.CurrentRoom;
+            var sent = PhotonServer.Buffered(room).Single(r => r.method == "OnNetworkCarConfig_RPC");
+            Assert.Equal(JsonConvert.SerializeObject(DataManager.Instance.networkCarData), sent.parameters[0]);
+
+            var other = PhotonServer.Join(room, "Other");
+            var view = PhotonServer.Instantiate(other, "NetworkCarController", Vector3.zero, Quaternion.identity).GetComponent<PhotonView>();
+            Play.Run("frames 2");
+            PhotonServer.RPC(view, "SpawnNetworkCar", 1);
+            PhotonServer.RPC(view, "OnNetworkCarConfig_RPC", JsonConvert.SerializeObject(new NetworkCarConfig { eyeId = 2, rColor = "FF0000", gColor = "000000", bColor = "FFFFFF" }));
+            var car = match.GetCar(other);
+            Assert.Equal("Nissan Patrol", car.carName);
+            Assert.Equal(new[] { false, false, true }, new[] { 1, 2, 3 }.Select(i => car.transform.Find("Eyes/Eye " + i).gameObject.activeSelf));
+
+            Play.Run("click PauseButton", "press PauseView.ONJumpToGarageFromMultiplayer", "wait 3");
+            Assert.False(PhotonNetwork.InRoom);
+            Assert.Equal("CarGarage", SceneManager.GetActiveScene().name);
         }
     }
 }

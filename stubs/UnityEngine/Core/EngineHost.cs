@@ -208,9 +208,11 @@ namespace UnityEngine
             if (o.destroyed) return;
             if (o is GameObject go)
             {
-                foreach (var g in go.SelfAndDescendants(true).Reverse().ToList())
+                var all = go.SelfAndDescendants(true).Reverse().ToList();
+                foreach (var g in all) foreach (var c in g.components.ToList()) DestroyComponent(c, false); // siblings stay reachable in OnDestroy
+                foreach (var g in all)
                 {
-                    foreach (var c in g.components.ToList()) DestroyComponent(c);
+                    foreach (var c in g.components) c.destroyed = true;
                     g.destroyed = true;
                     objects.Remove(g);
                 }
@@ -221,17 +223,16 @@ namespace UnityEngine
             else if (o is Component c) { DestroyComponent(c); c.gameObject.components.Remove(c); }
             else o.destroyed = true;
         }
-        static void DestroyComponent(Component c)
+        static void DestroyComponent(Component c, bool mark = true)
         {
             if (c.destroyed) return;
             if (c is Behaviour b)
             {
                 if (b.enableCalled) { b.enableCalled = false; Call(b, "OnDisable", null, false); }
-                if (b.awoken) Call(b, "OnDestroy", null, false);
-                behaviours.Remove(b);
+                if (behaviours.Remove(b) && b.awoken) Call(b, "OnDestroy", null, false);
             }
             if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); invokes.RemoveAll(i => i.target == mb); }
-            c.destroyed = true;
+            c.destroyed = mark;
         }
 
         internal static void AddInvoke(MonoBehaviour target, string method, float time, float rate) =>
