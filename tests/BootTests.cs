@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
+using CodeStage.AntiCheat.ObscuredTypes;
 using FenteRel.KOS.Profiles;
 using PlayFab;
 using UnityEngine;
@@ -53,6 +54,18 @@ namespace Tests
             Assert.False(Ui.termsAndConditionView.gameObject.activeSelf);
             Assert.Equal(id, PlayfabManager.Instance.PlayfabID);
             Assert.True(Loaded("CarGarage"));
+        }
+
+        [Fact]
+        public void AnOldFormatSaveIsConvertedWhenTheDataIsInitialised()
+        {
+            Play.Start();
+            ObscuredPrefs.SetString("CarConfigData", "{'SelectedCarId':1,'Configs':{'np':{'Name':'Nissan Patrol','ShortName':'NP','CarEyeId':2,"
+                + "'WheelConfig':{'RimId':3,'FrontAxle':{'RimSize':0.7},'RearAxle':{}},'CarBodyConfig':{'PaintColor':'FF0000FF'}}}}");
+            Play.Login();
+            var car = DataManager.Instance.CarConfig.Configs["Nissan Patrol"];
+            Assert.Equal((1, 3, 2, "FF0000FF", 0.7f), (DataManager.Instance.CarConfig.SelectedCarId, car.WheelConfig.R_Id, car.CarEyeId, car.CarBodyConfig.B_Color, car.WheelConfig.F_Axle.R_Size));
+            Assert.Equal(DataManager.Instance.carListContainer.carList.Count, DataManager.Instance.CarConfig.Configs.Count);
         }
 
         [Fact]
