@@ -38,7 +38,8 @@ namespace Player
         }
 
         /// <summary>What a level holds in a networked match, beside the level itself: the manager that spawns this player's
-        /// networked car and character at the spawn points, seen by the level's car camera, names shown over the cars.</summary>
+        /// networked car and character at the spawn points, seen by the level's car camera, names shown over the cars;
+        /// each weapon's item type, the one the networked character's item of that weapon holds.</summary>
         static void Multiplayer()
         {
             var match = Root("MultiplayerGameManager");
@@ -48,6 +49,8 @@ namespace Player
             manager.spawnPoints[1].position = new Vector3(10, 0, 0);
             manager.carCamera = Object.FindObjectOfType<FenteRel.VehicleCamera.CameraController>();
             manager.carsNameCanvs = Child(match, "CarNames").transform;
+            foreach (var weapon in DataManager.Instance.weaponConfigs)
+                weapon.primaryItem ??= Resources.Load<Opsive.ThirdPersonController.PrimaryItemType>("Network/Items/" + weapon.weaponName);
         }
     }
 }

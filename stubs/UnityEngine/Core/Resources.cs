@@ -77,7 +77,7 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab file: a JSON list of components, each a type name or an object with "type" and the values of its serialized fields;
-        /// "path" ("A/B") puts the component on that descendant, made when missing; a reference field's value is such a path ("" the root) or null (left unset);
+        /// "path" ("A/B") puts the component on that descendant, made when missing; a reference field's value is such a path ("" the root), an asset's path in Resources, or null (left unset);
         /// an engine component's properties are set by name.</summary>
         static GameObject Prefab(string name, string json)
         {
@@ -126,6 +126,7 @@ namespace UnityEngine
             {
                 if (!(r.Value is string path)) { JToken.Load(r); return existing; }
                 var at = path == "" ? root.transform : root.transform.Find(path);
+                if (at == null && typeof(ScriptableObject).IsAssignableFrom(t)) return Load(path, t);
                 return at == null ? null : t == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(t);
             }
         }
