@@ -59,5 +59,21 @@ namespace Tests
             Play.Run("press MobileInput.OnStopEngine", "wait 2");
             Assert.False(VehicleInputManager.Instance.IsEngineStarted);
         }
+    
+        [Fact]
+        public void J22_GetOutOfTheCarWalkAndGetBackIn()
+        {
+            Drive();
+            var player = GameManager.Instance.player;
+            Assert.Contains("Get out from driving", Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3"));
+            Assert.Equal(PlayerAbilityTypes.FreeRoam, player.runningAbility);
+            Assert.Null(player.transform.parent);
+            Assert.True(InGameUIManager.Instance.playerMovementView.gameObject.activeSelf);
+            Assert.False(VehicleInputManager.Instance.IsInputEnabled);
+            Play.Run("axis Horizontal 1", "wait 0.3", "axis Horizontal 0", "press GameplayView.OnToggleDrivingMode", "wait 3");
+            Assert.Equal(PlayerAbilityTypes.Driving, player.runningAbility);
+            Assert.Same(GameManager.Instance.playerCar.transform, player.transform.root);
+            Assert.True(VehicleInputManager.Instance.IsInputEnabled);
+        }
     }
 }

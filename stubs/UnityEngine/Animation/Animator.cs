@@ -1,4 +1,6 @@
-// Stand-in for Unity's Animator: parameters, layer weights, IK goals and the state last crossfaded to are kept as state; no animation plays.
+// Stand-in for Unity's Animator: parameters, layer weights, IK goals and the state last crossfaded to are kept as state; no animation plays, but the events of a state's clip reach the object by message at their times.
+using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine.Rendering;
@@ -12,6 +14,14 @@ namespace UnityEngine
         public int fullPathHash { get; internal set; }
     }
 
+    [Serializable]
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+    }
+
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -23,6 +33,10 @@ namespace UnityEngine
         readonly Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>(), ikRotationWeights = new Dictionary<AvatarIKGoal, float>();
         Vector3 lookAtPosition;
         float lookAtWeight;
+
+        /// <summary>The controller's clips that carry animation events, by state name (e.g. "Driving.GetInVehicle").</summary>
+        [Serializable] public class StateClip { public string state; public AnimationEvent[] events = new AnimationEvent[0]; }
+        [SerializeField] List<StateClip> m_Clips = new List<StateClip>();
 
         public float speed { get; set; } = 1f;
 
@@ -49,8 +63,15 @@ namespace UnityEngine
         }
         public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
 
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) =>
-            states[layer < 0 ? 0 : layer] = stateHashName;
+        /// <summary>Enters the state; the events of its clip reach the object's components by message at their times while the state lasts.</summary>
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
+        {
+            int l = layer < 0 ? 0 : layer;
+            states[l] = stateHashName;
+            foreach (var clip in m_Clips.Where(c => StringToHash(c.state) == stateHashName))
+                foreach (var e in clip.events)
+                    EngineHost.After(e.time / (speed > 0 ? speed : 1), () => { if (this != null && states[l] == stateHashName) gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver); });
+        }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { fullPathHash = states.TryGetValue(layerIndex, out var h) ? h : 0 };
 
