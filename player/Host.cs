@@ -127,8 +127,10 @@ namespace Player
         static void Goto(string rest)
         {
             var w = rest.Split(' ');
-            GameObject who = Find(w[0]), where = Find(w[1]);
-            if (who == null || where == null) { Console.WriteLine("no active object named " + (who == null ? w[0] : w[1])); return; }
+            GameObject who = null, where = null;
+            for (int i = 1; i < w.Length && (who == null || where == null); i++) // names may hold spaces
+            { who = Find(string.Join(" ", w.Take(i))); where = Find(string.Join(" ", w.Skip(i))); }
+            if (who == null || where == null) { Console.WriteLine("no active objects named " + rest); return; }
             who.transform.position = where.transform.position;
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using com.FenteRel.KingOfSteering2;
 using FenteRel.KingOfSteering2;
 using com.FenteRel.VehicleInput;
@@ -33,6 +34,10 @@ namespace Player
             EngineHost.LeaveEmpty(manager, "player", "currentSpawnCar", "playerCar");
             manager.spawnPoints = new[] { Child(game, "SpawnPoint").transform };
 
+            Trigger("FuelStation", new Vector3(0, 0, 60), "FuelTrigger");
+            Trigger("CarWash", new Vector3(0, 0, 120), "CarWashTrigger");
+            Trigger("ATM", new Vector3(-20, 0, 0), "ATMTrigger");
+
             var input = Root("VehicleInput", "VehicleInputManager", "MobileInput");
             foreach (var buttons in new[] { "throttleButton", "brakeButton", "handBrakeButton", "clutchButtons", "leftButton", "rightButton", "reverseButton", "gearUpButtons", "gearDownButtons", "inputPanels" })
                 Elements(input, "MobileInput", buttons, 3);
@@ -45,6 +50,8 @@ namespace Player
             var ui = Root("InGameUI");
             var uiManager = ui.AddComponent<InGameUIManager>();
             Views(ui);
+            Tweens(ui);
+            Set(ui, "CarInfoPopupView", "icons", new[] { "Default", "Camera", "Fuel", "Coin" }.Select(n => Resources.Load<Sprite>("Icons/" + n)).ToArray());
             var gameplay = ui.transform.Find("gameplayView").gameObject;
             gameplay.SetActive(true);
             Child(gameplay, "PauseButton").AddComponent<Button>().onClick.AddListener(() => uiManager.pauseView.ShowView());
@@ -78,6 +85,38 @@ namespace Player
                 typeof(DriftCustomizationView).GetField(name).SetValue(custom, slider);
             }
             foreach (var slider in custom.gearSliders) { slider.minValue = 0.5f; slider.maxValue = 5; }
+        }
+
+        /// <summary>Each view animates itself: its tween fields point at a tween on its own object, with the canvas group it fades.</summary>
+        static void Tweens(GameObject ui)
+        {
+            foreach (var view in ui.GetComponentsInChildren<MonoBehaviour>(true))
+                foreach (var f in view.GetType().GetFields())
+                    if (f.FieldType == typeof(UIMotionTween) || f.FieldType == typeof(UIMotionTween[]))
+                    {
+                        var tween = view.GetComponent<UIMotionTween>();
+                        if (tween == null)
+                        {
+                            view.gameObject.AddComponent<CanvasGroup>();
+                            tween = view.gameObject.AddComponent<UIMotionTween>();
+                            tween.animationTime = 0.2f;
+                            tween.delayTime = 0.01f;
+                            tween.autoAnimate = false;
+                        }
+                        f.SetValue(view, f.FieldType.IsArray ? new[] { tween } : (object)tween);
+                    }
+        }
+
+        /// <summary>A place in the city the car or the driver can reach: a trigger box holding the given components.</summary>
+        static GameObject Trigger(string name, Vector3 position, params string[] components)
+        {
+            var go = new GameObject(name);
+            go.transform.position = position;
+            var box = go.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(6, 3, 6);
+            foreach (var c in components) go.AddComponent(Type(c));
+            return go;
         }
 
         static T Mode<T>(string name, string config) where T : VehicleCameraMode

@@ -75,5 +75,44 @@ namespace Tests
             Assert.Same(GameManager.Instance.playerCar.transform, player.transform.root);
             Assert.True(VehicleInputManager.Instance.IsInputEnabled);
         }
+    
+        static long Coins => DataManager.Instance.GameCurrency.GetCurrency(CurrencyType.Coin);
+        static FuelController Fuel => GameManager.Instance.playerCar.GetComponent<FuelController>();
+
+        [Fact]
+        public void J23_RefuelAtThePumpByAdAndAnEmptyTankEndsTheGame()
+        {
+            Drive();
+            Play.Run("pointer throttleButton0 down", "wait 2", "pointer throttleButton0 up", "wait 2");
+            Assert.True(Fuel.currentFuel < Fuel.fuelCapacity);
+            Assert.Contains("PAY_FOR_REFUEL", Play.Run("goto Kia Optima(Clone) FuelStation", "wait 2", "show popUpView"));
+            Assert.Contains("REFUILING_COMPLETE", Play.Run("press InGamePopupView.OnVideoAd", "wait 1.6", "show carInfoPopupView"));
+            Assert.True(Fuel.currentFuel > Fuel.fuelCapacity - 0.1f);
+            Fuel.currentFuel = 0;
+            Assert.Contains("titleText: OUT_OF_FUEL", Play.Run("wait 1", "show gameOverPanel"));
+            Assert.False(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+        }
+
+        [Fact]
+        public void J24_CarWashAndAtmCashOnFoot()
+        {
+            Drive();
+            Assert.Contains("WATCH_AD_AND_WASH_CAR", Play.Run("goto Kia Optima(Clone) CarWash", "wait 1", "show confirmationView"));
+            Assert.Contains("CAR_WASHED_SUCCESSFULLY", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 12", "show messageView"));
+            Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3", "goto John-Opsive(Clone) ATM", "wait 1", "press ConfirmationView.OnPossitiveReply", "wait 3");
+            Assert.Equal(500, Coins);
+        }
+
+        [Fact]
+        public void RefuelByCoinsNeedsAHundred()
+        {
+            Drive();
+            Play.Run("goto Kia Optima(Clone) FuelStation", "wait 2");
+            Assert.Contains("NO_ENOUGH_GOLD_REFUEL_WATCH_AD", Play.Run("press InGamePopupView.OnPositiveCallBack", "show messageView"));
+            Play.Run("press InGamePopupView.OnNegativeCallback", "press GameplayView.OnToggleDrivingMode", "wait 3", "goto John-Opsive(Clone) ATM", "wait 1",
+                "press ConfirmationView.OnPossitiveReply", "wait 3", "axis Horizontal 1", "wait 0.3", "axis Horizontal 0", "goto John-Opsive(Clone) Kia Optima(Clone)",
+                "press GameplayView.OnToggleDrivingMode", "wait 3", "goto Kia Optima(Clone) ATM", "goto Kia Optima(Clone) FuelStation", "wait 2", "press InGamePopupView.OnPositiveCallBack", "wait 3");
+            Assert.Equal(400, Coins);
+        }
     }
 }
