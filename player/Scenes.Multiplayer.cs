@@ -38,7 +38,7 @@ namespace Player
         }
 
         /// <summary>What a level holds in a networked match, beside the level itself: the manager that spawns this player's
-        /// networked car and character at the spawn points, seen by the level's car camera, names shown over the cars;
+        /// networked car and character at the spawn points, seen by the level's car camera, names shown over the cars; the ammo refill button hidden until the ammo is out;
         /// each weapon's item type, the one the networked character's item of that weapon holds.</summary>
         static void Multiplayer()
         {
@@ -49,6 +49,10 @@ namespace Player
             manager.spawnPoints[1].position = new Vector3(10, 0, 0);
             manager.carCamera = Object.FindObjectOfType<FenteRel.VehicleCamera.CameraController>();
             manager.carsNameCanvs = Child(match, "CarNames").transform;
+            var gameplay = Object.FindObjectOfType<GameplayView>(true);
+            gameplay.refillAmmoButton = Child(gameplay.gameObject, "refillAmmoButton");
+            gameplay.refillAmmoButton.AddComponent<Button>().onClick.AddListener(gameplay.OnRefillAmmo);
+            gameplay.refillAmmoButton.SetActive(false);
             foreach (var weapon in DataManager.Instance.weaponConfigs)
                 weapon.primaryItem ??= Resources.Load<Opsive.ThirdPersonController.PrimaryItemType>("Network/Items/" + weapon.weaponName);
         }

@@ -2,6 +2,7 @@ using System.Linq;
 using com.FenteRel.KingOfSteering2;
 using ExitGames.Client.Photon;
 using Newtonsoft.Json;
+using Opsive.ThirdPersonController;
 using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
@@ -13,11 +14,12 @@ namespace Tests
     public class MultiplayerTests
     {
         /// <summary>From a fresh start to the create/join view: multiplayer, drift mode, evening, the level, guest nickname.</summary>
-        static void ToLobby(string level = "OnCitySelect")
+        static void ToLobby(string level = "OnCitySelect", params string[] garage)
         {
             PhotonServer.Reset();
             Play.Start();
             Play.Login();
+            Play.Run(garage);
             Play.Run("press MainView.OnPlayClick", "press GameModeView.OnMultiplayer", "press EnvironmentSelectionView.OnSelectDriftModes",
                 "press DriftModeSelectionView.OnSelectDriftMode 0", "wait 1", "press EnvironmentSelectionView.OnWetherSystem 1",
                 "press EnvironmentSelectionView." + level, "press RegistrationView.OnGuestLogin", "wait 2");
@@ -53,11 +55,16 @@ namespace Tests
             Assert.Contains("userNameText: Other", shown);
         }
     
+        static void StartMatch(params string[] garage)
+        {
+            ToLobby("OnCitySelect", garage);
+            Play.Run("press CreateJoinGameView.OnCreateGame", "type nameText Room1", "press GameNameView.OnCreateClicked", "wait 2", "press GameStatView.OnStartGame", "wait 3");
+        }
+
         [Fact]
         public void J35_StartsTheMatchSendsAndAppliesCarConfigsAndLeavesToTheGarage()
         {
-            ToLobby();
-            Play.Run("press CreateJoinGameView.OnCreateGame", "type nameText Room1", "press GameNameView.OnCreateClicked", "wait 2", "press GameStatView.OnStartGame", "wait 3");
+            StartMatch();
             var match = MultiplayerGameManager.Instance;
             Assert.Equal("City 01", SceneManager.GetActiveScene().name);
             Assert.Equal(("Kia Optima", CarType.Network), (match.playerCar.carName, match.playerCar.GetComponent<CarConfigController>().carType));
@@ -78,6 +85,32 @@ namespace Tests
             Play.Run("click PauseButton", "press PauseView.ONJumpToGarageFromMultiplayer", "wait 3");
             Assert.False(PhotonNetwork.InRoom);
             Assert.Equal("CarGarage", SceneManager.GetActiveScene().name);
+        }
+    
+        [Fact]
+        public void J36_ShootsUntilTheAmmoIsOutRefillsByAdAndRidesAnotherPlayersCar()
+        {
+            StartMatch("press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2", "click Character", "wait 2",
+                "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+            var me = MultiplayerGameManager.Instance.networkCharacter;
+            var inventory = me.GetComponent<Inventory>();
+            var pistol = DataManager.Instance.GetCurrentSelectedWeapon().primaryItem;
+            Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3", "press GameplayView.OnToggleInventory true", "wait 1");
+            Assert.Equal((PlayerAbilityTypes.FreeRoam, 30), (me.runningAbility, inventory.GetItemCount(pistol, true)));
+            Assert.Contains("AMMO_OVER", Play.Run("key Fire1 down", "wait 10", "key Fire1 up", "wait 2", "show refillAmmoButton", "show messageView"));
+            Assert.Equal(0, inventory.GetItemCount(pistol, true) + inventory.GetItemCount(pistol, false));
+            Play.Run("click refillAmmoButton", "press ConfirmationView.OnPossitiveReply", "wait 3");
+            Assert.Equal((30, 30), (inventory.GetItemCount(pistol, true), inventory.GetItemCount(pistol, false)));
+
+            var other = PhotonServer.Join(PhotonNetwork.CurrentRoom, "Other");
+            var at = me.transform.position + new Vector3(0, 0, 10);
+            var view = PhotonServer.Instantiate(other, "NetworkCarController", at, Quaternion.identity).GetComponent<PhotonView>();
+            Play.Run("frames 2");
+            PhotonServer.RPC(view, "SpawnNetworkCar", 0);
+            me.transform.SetPositionAndRotation(at + Vector3.right * 1.5f, Quaternion.Euler(0, -90, 0));
+            Play.Run("press GameplayView.OnToggleInventory false", "press GameplayView.OnToggleDrivingMode", "wait 3");
+            Assert.Equal(PlayerAbilityTypes.HangoutSeat, me.runningAbility);
+            Assert.Same(MultiplayerGameManager.Instance.GetCar(other), me.GetAttachedCar());
         }
     }
 }

@@ -51,6 +51,7 @@ namespace UnityEngine
         {
             var key = type.FullName + ":" + path;
             if (cache.TryGetValue(key, out var hit) && hit != null) return hit;
+            if (cache.FirstOrDefault(c => c.Key.EndsWith(":" + path) && c.Value != null && type.IsInstanceOfType(c.Value)).Value is Object same) return same; // one asset a path
             return cache[key] = LoadFile(path, type);
         }
 
