@@ -55,6 +55,20 @@ namespace Tests
             Assert.Contains("userNameText: Other", shown);
         }
     
+        [Fact]
+        public void AFullRoomRefusesToJoinAndATafgerRoomTakesItsOwnCap()
+        {
+            ToLobby();
+            OthersRoom("Full", GameLevelScene.City, 1);
+            Assert.Contains("Game full", Play.Run("press CreateJoinGameView.OnJoinGame", "wait 1", "press GameElementView.OnJoin", "wait 1", "show messageView"));
+            Assert.False(PhotonNetwork.InRoom);
+
+            ToLobby("OnTafgerSelect");
+            Play.Run("press CreateJoinGameView.OnCreateGame", "type nameText Night", "press GameNameView.OnCreateClicked", "wait 2");
+            var room = PhotonNetwork.CurrentRoom;
+            Assert.Equal((6, (object)(int)GameLevelScene.Tafger, (object)(int)WeatherTypes.Night), (room.MaxPlayers, room.CustomProperties["C0"], room.CustomProperties["C1"]));
+        }
+
         static void StartMatch(params string[] garage)
         {
             ToLobby("OnCitySelect", garage);
