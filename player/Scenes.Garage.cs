@@ -10,6 +10,7 @@ namespace Player
             var ui = Root("GarageUI", "UIManager");
             foreach (var view in new[] { "MainView", "CarSelectionView", "GarageCharacter", "CarPaintManager", "ShowcaseCamera" })
                 Child(ui, view, view);
+            Social(ui);
         }
     }
 }

@@ -1,0 +1,99 @@
+using com.FenteRel.KingOfSteering2;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        /// <summary>The garage's social views (friends, chats, profile, rewards, leaderboards, play with a friend), hidden until opened;
+        /// list rows come from the prefabs in Resources/Social.</summary>
+        static void Social(GameObject ui)
+        {
+            var friends = Hidden<FriendView>(ui);
+            var list = friends.friendListTabView = Hidden<FriendListTabView>(friends.gameObject);
+            list.loopableFriendListScrollRect = Rows(list, "FriendListItem");
+            var requests = friends.friendRequestTabView = Hidden<FriendRequestTabView>(friends.gameObject);
+            requests.loopableFriendRequestScrollRect = Rows(requests, "FriendRequestItem");
+            var search = friends.friendsearchTabView = Hidden<FriendSearchTabView>(friends.gameObject);
+            Set(search.gameObject, "FriendSearchTabView", "friendSearchItem", Row("FriendSearchItem"));
+            search.searchInputField = Typed(search.gameObject, "searchInputField", search.dummyText = Text(search.gameObject, "dummyText"));
+
+            var chat = Hidden<FriendChatView>(ui);
+            (chat.sendMessageBox, chat.receiveMessageBox) = (Box("SendMessageBox"), Box("ReceiveMessageBox"));
+            chat.messageInputField = Typed(chat.gameObject, "messageInputField", chat.dummyText = Text(chat.gameObject, "dummyText"));
+            chat.messageParent = (chat.scrollRect = Scroll(chat)).content;
+            var global = Hidden<GlobalChatView>(ui);
+            (global.sendMessageBox, global.receiveMessageBox) = (Box("SendMessageBox"), Box("ReceiveMessageBox"));
+            global.messageParent = (global.scrollRect = Scroll(global)).content;
+
+            var profile = Hidden<PlayerProfileView>(ui);
+            var reward = profile.rewardView = Hidden<RewardView>(profile.gameObject);
+            reward.LoopableScrollRect = Rows(reward, null);
+            reward.LikesRewardPrefab = reward.CoinsRewardPrefab = Row("RewardItem").GetComponent<RewardItem>();
+            var stats = Hidden<StatisticsView>(ui);
+            stats.LoopableScrollRect = Rows(stats, null);
+            (stats.likesItemPrefab, stats.durationItemPrefab) = (Row("LikesItem").GetComponent<StatisticsItem>(), Row("DurationItem").GetComponent<StatisticsItem>());
+
+            var play = Hidden<PlayWithFriendView>(ui);
+            play.panelTween = play.gameObject.AddComponent<UIMotionTween>();
+            play.gameObject.AddComponent<CanvasGroup>();
+            Set(play.gameObject, "PlayWithFriendView", "playerListObject", Row("PlayerView"));
+            Set(play.gameObject, "PlayWithFriendView", "startGameBtnObj", Child(play.gameObject, "StartGameButton", "Button"));
+        }
+
+        /// <summary>Scene 0: the friend popups of AdditiveUIManager scale in and out on their own objects.</summary>
+        static void SocialPopups(GameObject kept)
+        {
+            var chat = kept.GetComponentInChildren<FriendChatPopupView>(true);
+            var challenge = kept.GetComponentInChildren<FriendChallengePopupView>(true);
+            chat.inTween = chat.outTween = Tween(chat.gameObject);
+            challenge.inTween = challenge.outTween = Tween(challenge.gameObject);
+        }
+
+        static UIScaleTween Tween(GameObject go)
+        {
+            go.AddComponent<CanvasGroup>();
+            var tween = go.AddComponent<UIScaleTween>();
+            (tween.animationTime, tween.delayTime, tween.toScale) = (0.3f, 0.1f, Vector3.one);
+            return tween;
+        }
+
+        static T Hidden<T>(GameObject parent) where T : Component
+        {
+            var go = Child(parent, typeof(T).Name);
+            go.SetActive(false);
+            return go.AddComponent<T>();
+        }
+
+        static GameObject Row(string name) => Resources.Load<GameObject>("Social/" + name);
+
+        static ChatBoxItem Box(string name) => Row(name).GetComponent<ChatBoxItem>();
+
+        static LoopScrollRect Rows(Component view, string row)
+        {
+            var list = Child(view.gameObject, "List").AddComponent<LoopVerticalScrollRect>();
+            list.content = (RectTransform)Child(list.gameObject, "Content").transform;
+            ((RectTransform)list.transform).sizeDelta = new Vector2(1080, 1500);
+            if (row != null) list.itemPrefab = Row(row);
+            return list;
+        }
+
+        static ScrollRect Scroll(Component view)
+        {
+            var scroll = Child(view.gameObject, "scrollRect").AddComponent<ScrollRect>();
+            scroll.content = (RectTransform)Child(scroll.gameObject, "messageParent").transform;
+            return scroll;
+        }
+
+        static Text Text(GameObject parent, string name) => Child(parent, name).AddComponent<Text>();
+
+        /// <summary>An input field whose text component shows what is typed.</summary>
+        static InputField Typed(GameObject parent, string name, Text shown)
+        {
+            var field = Child(parent, name).AddComponent<InputField>();
+            field.onValueChanged.AddListener(t => shown.text = t);
+            return field;
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.FenteRel.KingOfSteering2;
+using ExitGames.Client.Photon;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Photon.Chat;
+using Photon.Pun;
+using PlayFab;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class SocialTests
+    {
+        /// <summary>A player on a device of their own (a data folder) against the one title server (its file shared by a link).</summary>
+        static string Device(string serverDevice = null)
+        {
+            var dir = Directory.CreateTempSubdirectory("game-test-").FullName;
+            if (serverDevice != null) File.CreateSymbolicLink(Path.Combine(dir, "playfab-server.json"), Path.Combine(serverDevice, "playfab-server.json"));
+            return dir;
+        }
+
+        /// <summary>Starts the game on the device (a first start logs in as a new guest) and gives the player's PlayFab id.</summary>
+        static string Open(string device, bool first = true)
+        {
+            PhotonServer.Reset();
+            Play.Start(device);
+            if (first) Play.Login();
+            Play.Run("wait 5");
+            return PlayfabManager.Instance.PlayfabID;
+        }
+
+        /// <summary>The other side of a chat: a chat client of its own in this process.</summary>
+        class Friend : IChatClientListener
+        {
+            public readonly ChatClient Client;
+            readonly List<PrivateChatData> got = new List<PrivateChatData>();
+            public Friend(string id) { Client = new ChatClient(this); Client.Connect("", "", new AuthenticationValues(id)); Play.Run("wait 1"); Client.Service(); }
+            public List<PrivateChatData> Got { get { Client.Service(); return got; } }
+            public bool Send(string to, MessageType type, string text) =>
+                Client.SendPrivateMessage(to, JsonConvert.SerializeObject(new PrivateChatData { id = "ME", type = type, message = text, dateTime = PlayfabManager.Now }));
+            public void OnPrivateMessage(string sender, object message, string channelName) { if (sender != Client.UserId) got.Add(JsonConvert.DeserializeObject<PrivateChatData>(message.ToString())); }
+            public void DebugReturn(DebugLevel level, string message) { }
+            public void OnDisconnected() { }
+            public void OnConnected() { }
+            public void OnChatStateChange(ChatState state) { }
+            public void OnGetMessages(string channelName, string[] senders, object[] messages) { }
+            public void OnSubscribed(string[] channels, bool[] results) { }
+            public void OnUnsubscribed(string[] channels) { }
+            public void OnStatusUpdate(string user, int status, bool gotMessage, object message) { }
+            public void OnUserSubscribed(string channel, string user) { }
+            public void OnUserUnsubscribed(string channel, string user) { }
+        }
+
+        static List<string> Tags(string of, string friend) =>
+            JObject.Parse(File.ReadAllText(Path.Combine(Play.DataDir, "playfab-server.json")))[of]["Friends"][friend]?.ToObject<List<string>>();
+
+        [Fact]
+        public void J39FriendsSearchRequestAcceptChatAndRemove()
+        {
+            string deviceB = Device(), b = Open(deviceB), deviceA = Device(deviceB), a = Open(deviceA);
+            var output = Play.Run("press MainView.OnFriendButton", "press FriendView.OnFriendSearchButton", "type searchInputField " + b,
+                "press FriendSearchTabView.OnSearchButton", "wait 1", "press FriendSearchItem.OnProfileButton", "wait 1",
+                "press PlayerProfileView.OnSendFriendRequestButton", "wait 1");
+            Assert.Contains("FRIEND REQUEST SENT SUCCESSFULLY", output);
+
+            Open(deviceB, false);
+            output = Play.Run("press MainView.OnFriendButton", "wait 1", "press FriendView.OnFriendRequestButton", "show FriendRequestItem(Clone)",
+                "press FriendRequestItem.OnAcceptFriendRequest", "wait 1", "press FriendView.OnFriendListButton");
+            Assert.Contains(a, output);
+            Assert.Contains("FRIEND ADDED SUCCESSFULLY", output);
+            Assert.Equal(new[] { "F" }, Tags(a, b));
+
+            var friendA = new Friend(a);
+            friendA.Send(b, MessageType.StringMessage, "hello B");
+            output = Play.Run("wait 1", "press FriendListItem.OnMessageButton", "type messageInputField hi A", "press FriendChatView.OnSendChat", "wait 1", "show FriendChatView");
+            Assert.Contains("hello B", output);
+            Assert.Contains("hi A", output);
+            Assert.Equal("hi A", friendA.Got.Single().message);
+
+            output = Play.Run("press FriendChatView.OnCloseButton", "press FriendListItem.OnRemoveButton", "wait 1");
+            Assert.Contains("FRIEND REMOVED SUCCESSFULLY", output);
+            Assert.Null(Tags(a, b));
+        }
+    }
+}
