@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using com.FenteRel.KingOfSteering2;
 using ExitGames.Client.Photon;
 using Newtonsoft.Json;
@@ -55,8 +56,34 @@ namespace Tests
             public void OnUserUnsubscribed(string channel, string user) { }
         }
 
-        static List<string> Tags(string of, string friend) =>
-            JObject.Parse(File.ReadAllText(Path.Combine(Play.DataDir, "playfab-server.json")))[of]["Friends"][friend]?.ToObject<List<string>>();
+        /// <summary>A player's account as the title server keeps it.</summary>
+        static JToken Account(string id) => JObject.Parse(File.ReadAllText(Path.Combine(Play.DataDir, "playfab-server.json")))[id];
+
+        static List<string> Tags(string of, string friend) => Account(of)["Friends"][friend]?.ToObject<List<string>>();
+
+        /// <summary>The title's admin grants coins; the game sees them at its next start.</summary>
+        static void GrantCoins(string device, string id, int coins)
+        {
+            PlayFabServerAPI.AddUserVirtualCurrency(new PlayFab.ServerModels.AddUserVirtualCurrencyRequest { PlayFabId = id, VirtualCurrency = "KC", Amount = coins }, null, null);
+            Open(device, false);
+        }
+
+        static string[] Say(string text, int times) => Enumerable.Repeat(new[] { "type messageInputField " + text, "press GlobalChatView.OnSendChat" }, times).SelectMany(c => c).ToArray();
+
+        [Fact]
+        public void J38GlobalChatFiltersBadWordsAndSellsUnlimitedDaysPastTheDailyLimit()
+        {
+            var device = Device();
+            var me = Open(device);
+            GrantCoins(device, me, 5000);
+            var output = Play.Run(new[] { "press MainView.OnGlobalChatButton" }.Concat(Say("you idiot", 6)).Concat(new[] { "show GlobalChatView", "show confirmationView" }).ToArray());
+            Assert.Equal(5, Regex.Matches(output, "chatMessageText: you \\*\\*\\*\\*\\*").Count);
+            Assert.Contains("DAILY CHAT LIMIT REACHED. GET UNLIMITED CHAT FOR 5 DAYS BY 5000 COINS", output);
+            output = Play.Run(new[] { "press ConfirmationView.OnPossitiveReply", "wait 1", "press MessageView.HideView", "wait 1" }.Concat(Say("still here", 1)).Append("show GlobalChatView").ToArray());
+            Assert.Contains("chatMessageText: still here", output);
+            Assert.Equal(0, (int)Account(me)["Currency"]["KC"]);
+            Assert.Equal(5, (int)JObject.Parse((string)Account(me)["Data"]["UnlimitedTextChatDays"])["unlimitedTextChatDays"]);
+        }
 
         [Fact]
         public void J39FriendsSearchRequestAcceptChatAndRemove()
