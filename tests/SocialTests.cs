@@ -85,6 +85,41 @@ namespace Tests
             Assert.Equal(5, (int)JObject.Parse((string)Account(me)["Data"]["UnlimitedTextChatDays"])["unlimitedTextChatDays"]);
         }
 
+        /// <summary>The title's admin makes two players friends.</summary>
+        static void Befriend(string a, string b)
+        {
+            foreach (var (x, y) in new[] { (a, b), (b, a) })
+                PlayFabServerAPI.AddFriend(new PlayFab.ServerModels.AddFriendRequest { PlayFabId = x, FriendPlayFabId = y }, _ =>
+                    PlayFabServerAPI.SetFriendTags(new PlayFab.ServerModels.SetFriendTagsRequest { PlayFabId = x, FriendPlayFabId = y, Tags = new List<string> { "F" } }, null, null), null);
+            Play.Run("wait 1");
+        }
+
+        [Fact]
+        public void J37PlayWithAFriendInviteDeclineAndAccept()
+        {
+            string deviceB = Device(), b = Open(deviceB), deviceA = Device(deviceB), a = Open(deviceA);
+            Befriend(a, b);
+            var friendB = new Friend(b);
+            var output = Play.Run("press MainView.OnFriendButton", "wait 1", "show FriendListItem(Clone)", "press FriendListItem.OnMenuButton",
+                "press FriendListTabView.OnPlaywithFriendInCity", "wait 2", "show PlayWithFriendView");
+            var invite = friendB.Got.Single();
+            Assert.Equal(MessageType.CityInvite, invite.type);
+            var room = JsonConvert.DeserializeObject<PlayWithFriendData>(invite.message).roomName;
+            Assert.Equal(room, PhotonNetwork.CurrentRoom.Name);
+
+            friendB.Send(a, MessageType.DeclinePlayWithFriend, "");
+            output = Play.Run("wait 1", "show friendChatPopupView");
+            Assert.Contains("NOT ABLE TO PLAY WITH YOU RIGHT NOW", output);
+            Assert.False(PhotonNetwork.InRoom);
+
+            PhotonServer.AddRoom("B's room", "B", new Photon.Realtime.RoomOptions { MaxPlayers = 10 }, null);
+            friendB.Send(a, MessageType.HighwayInvite, JsonConvert.SerializeObject(new PlayWithFriendData { roomName = "B's room", weatherIndex = WeatherTypes.Night }));
+            output = Play.Run("wait 1", "show friendChallengePopupView", "press FriendChallengePopupView.OnAcceptChallenge", "wait 2", "show PlayWithFriendView");
+            Assert.Contains("INVITES YOU IN HIGHWAY", output);
+            Assert.Equal("B's room", PhotonNetwork.CurrentRoom.Name);
+            Assert.Equal(GameLevelScene.Highway, SceneController.Instance.selectedSceneLevel);
+        }
+
         [Fact]
         public void J39FriendsSearchRequestAcceptChatAndRemove()
         {
