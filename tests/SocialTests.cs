@@ -147,5 +147,25 @@ namespace Tests
             Assert.Contains("FRIEND REMOVED SUCCESSFULLY", output);
             Assert.Null(Tags(a, b));
         }
+
+        [Fact]
+        public void J40ProfileLikesGiftsCollectedInRewardViewAndLeaderboards()
+        {
+            string deviceB = Device(), b = Open(deviceB), deviceA = Device(deviceB), a = Open(deviceA);
+            Befriend(a, b);
+            var output = Play.Run("press MainView.OnFriendButton", "wait 1", "press FriendListItem.OnPlayerButton", "wait 1",
+                "press PlayerProfileView.OnSendLikeButton", "wait 1", "press PlayerProfileView.OnSendGiftButton", "wait 1",
+                "press PlayerProfileView.OnSendGiftButton", "wait 1", "press PlayerProfileView.OnBackButton", "press FriendView.OnCloseButton",
+                "press MainView.OnLeaderboardButton", "wait 1", "show StatisticsView");
+            Assert.Contains("GIFT SENT SUCCESSFULLY", output);
+            Assert.Contains("GIFT ALREADY SENT", output);
+            Assert.Contains("valueText: 1", output);
+
+            Open(deviceB, false);
+            output = Play.Run("press TopBarView.OnProfileButton", "wait 1", "press PlayerProfileView.OnViewLikeButton", "wait 1", "show RewardView",
+                "press PlayerProfileView.OnCollectGiftButton", "wait 1", "press RewardItem.OnCollectCoins", "wait 2", "show PlayerProfileView");
+            Assert.Contains("playerIdText: " + a, output);
+            Assert.Equal(100, (int)Account(b)["Currency"]["KC"]);
+        }
     }
 }
