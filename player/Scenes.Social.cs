@@ -10,32 +10,32 @@ namespace Player
         /// list rows come from the prefabs in Resources/Social.</summary>
         static void Social(GameObject ui)
         {
-            var friends = Hidden<FriendView>(ui);
-            var list = friends.friendListTabView = Hidden<FriendListTabView>(friends.gameObject);
+            var friends = View<FriendView>(ui, "friendView");
+            var list = friends.friendListTabView = View<FriendListTabView>(friends.gameObject, "friendListTabView");
             list.loopableFriendListScrollRect = Rows(list, "FriendListItem");
-            var requests = friends.friendRequestTabView = Hidden<FriendRequestTabView>(friends.gameObject);
+            var requests = friends.friendRequestTabView = View<FriendRequestTabView>(friends.gameObject, "friendRequestTabView");
             requests.loopableFriendRequestScrollRect = Rows(requests, "FriendRequestItem");
-            var search = friends.friendsearchTabView = Hidden<FriendSearchTabView>(friends.gameObject);
+            var search = friends.friendsearchTabView = View<FriendSearchTabView>(friends.gameObject, "friendsearchTabView");
             Set(search.gameObject, "FriendSearchTabView", "friendSearchItem", Row("FriendSearchItem"));
             search.searchInputField = Typed(search.gameObject, "searchInputField", search.dummyText = Text(search.gameObject, "dummyText"));
 
-            var chat = Hidden<FriendChatView>(ui);
+            var chat = View<FriendChatView>(ui, "friendChatChatView");
             (chat.sendMessageBox, chat.receiveMessageBox) = (Box("SendMessageBox"), Box("ReceiveMessageBox"));
             chat.messageInputField = Typed(chat.gameObject, "messageInputField", chat.dummyText = Text(chat.gameObject, "dummyText"));
             chat.messageParent = (chat.scrollRect = Scroll(chat)).content;
-            var global = Hidden<GlobalChatView>(ui);
+            var global = View<GlobalChatView>(ui, "globalChatView");
             (global.sendMessageBox, global.receiveMessageBox) = (Box("SendMessageBox"), Box("ReceiveMessageBox"));
             global.messageParent = (global.scrollRect = Scroll(global)).content;
 
-            var profile = Hidden<PlayerProfileView>(ui);
-            var reward = profile.rewardView = Hidden<RewardView>(profile.gameObject);
+            var profile = View<PlayerProfileView>(ui, "playerProfileView");
+            var reward = profile.rewardView = View<RewardView>(profile.gameObject, "rewardView");
             reward.LoopableScrollRect = Rows(reward, null);
             reward.LikesRewardPrefab = reward.CoinsRewardPrefab = Row("RewardItem").GetComponent<RewardItem>();
-            var stats = Hidden<StatisticsView>(ui);
+            var stats = View<StatisticsView>(ui, "leaderboardView");
             stats.LoopableScrollRect = Rows(stats, null);
             (stats.likesItemPrefab, stats.durationItemPrefab) = (Row("LikesItem").GetComponent<StatisticsItem>(), Row("DurationItem").GetComponent<StatisticsItem>());
 
-            var play = Hidden<PlayWithFriendView>(ui);
+            var play = View<PlayWithFriendView>(ui, "playWithFriendView");
             play.panelTween = play.gameObject.AddComponent<UIMotionTween>();
             play.gameObject.AddComponent<CanvasGroup>();
             Set(play.gameObject, "PlayWithFriendView", "playerListObject", Row("PlayerView"));
@@ -59,9 +59,11 @@ namespace Player
             return tween;
         }
 
-        static T Hidden<T>(GameObject parent) where T : Component
+        /// <summary>The view the scene holds under the parent (hidden, named after the field that holds it), made if not there yet.</summary>
+        static T View<T>(GameObject parent, string name) where T : Component
         {
-            var go = Child(parent, typeof(T).Name);
+            if (parent.GetComponentInChildren<T>(true) is T view) return view;
+            var go = Child(parent, name);
             go.SetActive(false);
             return go.AddComponent<T>();
         }

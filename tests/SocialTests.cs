@@ -76,10 +76,10 @@ namespace Tests
             var device = Device();
             var me = Open(device);
             GrantCoins(device, me, 5000);
-            var output = Play.Run(new[] { "press MainView.OnGlobalChatButton" }.Concat(Say("you idiot", 6)).Concat(new[] { "show GlobalChatView", "show confirmationView" }).ToArray());
+            var output = Play.Run(new[] { "press MainView.OnGlobalChatButton" }.Concat(Say("you idiot", 6)).Concat(new[] { "show globalChatView", "show confirmationView" }).ToArray());
             Assert.Equal(5, Regex.Matches(output, "chatMessageText: you \\*\\*\\*\\*\\*").Count);
             Assert.Contains("DAILY CHAT LIMIT REACHED. GET UNLIMITED CHAT FOR 5 DAYS BY 5000 COINS", output);
-            output = Play.Run(new[] { "press ConfirmationView.OnPossitiveReply", "wait 1", "press MessageView.HideView", "wait 1" }.Concat(Say("still here", 1)).Append("show GlobalChatView").ToArray());
+            output = Play.Run(new[] { "press ConfirmationView.OnPossitiveReply", "wait 1", "press MessageView.HideView", "wait 1" }.Concat(Say("still here", 1)).Append("show globalChatView").ToArray());
             Assert.Contains("chatMessageText: still here", output);
             Assert.Equal(0, (int)Account(me)["Currency"]["KC"]);
             Assert.Equal(5, (int)JObject.Parse((string)Account(me)["Data"]["UnlimitedTextChatDays"])["unlimitedTextChatDays"]);
@@ -100,8 +100,8 @@ namespace Tests
             string deviceB = Device(), b = Open(deviceB), deviceA = Device(deviceB), a = Open(deviceA);
             Befriend(a, b);
             var friendB = new Friend(b);
-            var output = Play.Run("press MainView.OnFriendButton", "wait 1", "show FriendListItem(Clone)", "press FriendListItem.OnMenuButton",
-                "press FriendListTabView.OnPlaywithFriendInCity", "wait 2", "show PlayWithFriendView");
+            var output = Play.Run("press MainView.OnFriendButton", "wait 1", "press FriendListItem.OnMenuButton",
+                "press FriendListTabView.OnPlaywithFriendInCity", "wait 2", "show playWithFriendView");
             var invite = friendB.Got.Single();
             Assert.Equal(MessageType.CityInvite, invite.type);
             var room = JsonConvert.DeserializeObject<PlayWithFriendData>(invite.message).roomName;
@@ -114,7 +114,7 @@ namespace Tests
 
             PhotonServer.AddRoom("B's room", "B", new Photon.Realtime.RoomOptions { MaxPlayers = 10 }, null);
             friendB.Send(a, MessageType.HighwayInvite, JsonConvert.SerializeObject(new PlayWithFriendData { roomName = "B's room", weatherIndex = WeatherTypes.Night }));
-            output = Play.Run("wait 1", "show friendChallengePopupView", "press FriendChallengePopupView.OnAcceptChallenge", "wait 2", "show PlayWithFriendView");
+            output = Play.Run("wait 1", "show friendChallengePopupView", "press FriendChallengePopupView.OnAcceptChallenge", "wait 2", "show playWithFriendView");
             Assert.Contains("INVITES YOU IN HIGHWAY", output);
             Assert.Equal("B's room", PhotonNetwork.CurrentRoom.Name);
             Assert.Equal(GameLevelScene.Highway, SceneController.Instance.selectedSceneLevel);
@@ -138,7 +138,7 @@ namespace Tests
 
             var friendA = new Friend(a);
             friendA.Send(b, MessageType.StringMessage, "hello B");
-            output = Play.Run("wait 1", "press FriendListItem.OnMessageButton", "type messageInputField hi A", "press FriendChatView.OnSendChat", "wait 1", "show FriendChatView");
+            output = Play.Run("wait 1", "press FriendListItem.OnMessageButton", "type messageInputField hi A", "press FriendChatView.OnSendChat", "wait 1", "show friendChatChatView");
             Assert.Contains("hello B", output);
             Assert.Contains("hi A", output);
             Assert.Equal("hi A", friendA.Got.Single().message);
@@ -156,14 +156,14 @@ namespace Tests
             var output = Play.Run("press MainView.OnFriendButton", "wait 1", "press FriendListItem.OnPlayerButton", "wait 1",
                 "press PlayerProfileView.OnSendLikeButton", "wait 1", "press PlayerProfileView.OnSendGiftButton", "wait 1",
                 "press PlayerProfileView.OnSendGiftButton", "wait 1", "press PlayerProfileView.OnBackButton", "press FriendView.OnCloseButton",
-                "press MainView.OnLeaderboardButton", "wait 1", "show StatisticsView");
+                "press MainView.OnLeaderboardButton", "wait 1", "show leaderboardView");
             Assert.Contains("GIFT SENT SUCCESSFULLY", output);
             Assert.Contains("GIFT ALREADY SENT", output);
             Assert.Contains("valueText: 1", output);
 
             Open(deviceB, false);
-            output = Play.Run("press TopBarView.OnProfileButton", "wait 1", "press PlayerProfileView.OnViewLikeButton", "wait 1", "show RewardView",
-                "press PlayerProfileView.OnCollectGiftButton", "wait 1", "press RewardItem.OnCollectCoins", "wait 2", "show PlayerProfileView");
+            output = Play.Run("press TopBarView.OnProfileButton", "wait 1", "press PlayerProfileView.OnViewLikeButton", "wait 1", "show rewardView",
+                "press PlayerProfileView.OnCollectGiftButton", "wait 1", "press RewardItem.OnCollectCoins", "wait 2", "show playerProfileView");
             Assert.Contains("playerIdText: " + a, output);
             Assert.Equal(100, (int)Account(b)["Currency"]["KC"]);
         }
