@@ -39,7 +39,7 @@ namespace Player
             play.panelTween = play.gameObject.AddComponent<UIMotionTween>();
             play.gameObject.AddComponent<CanvasGroup>();
             Set(play.gameObject, "PlayWithFriendView", "playerListObject", Row("PlayerView"));
-            Set(play.gameObject, "PlayWithFriendView", "startGameBtnObj", Child(play.gameObject, "StartGameButton", "Button"));
+            Set(play.gameObject, "PlayWithFriendView", "startGameBtnObj", Child(play.gameObject, "startGameButton").AddComponent<Button>().gameObject);
         }
 
         /// <summary>Scene 0: the friend popups of AdditiveUIManager scale in and out on their own objects.</summary>

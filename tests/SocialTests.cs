@@ -162,7 +162,7 @@ namespace Tests
             Assert.Contains("valueText: 1", output);
 
             Open(deviceB, false);
-            output = Play.Run("press TopBarView.OnProfileButton", "wait 1", "press PlayerProfileView.OnViewLikeButton", "wait 1", "show rewardView",
+            output = Play.Run("press MainView.OnLeaderboardButton", "wait 1", "press StatisticsItem.OnProfileButton", "wait 1", "press PlayerProfileView.OnViewLikeButton", "wait 1", "show rewardView",
                 "press PlayerProfileView.OnCollectGiftButton", "wait 1", "press RewardItem.OnCollectCoins", "wait 2", "show playerProfileView");
             Assert.Contains("playerIdText: " + a, output);
             Assert.Equal(100, (int)Account(b)["Currency"]["KC"]);
