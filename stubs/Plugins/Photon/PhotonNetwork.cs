@@ -170,7 +170,8 @@ namespace Photon.Pun
             {
                 if (!InRoom) return;
                 Leave();
-                Each(t => t.OnConnectedToMaster());
+                // Back on the master server after a reconnection, which takes a moment.
+                EngineHost.After(0.5f, () => { if (connected && !InRoom) Each(t => t.OnConnectedToMaster()); });
             });
             return true;
         }
