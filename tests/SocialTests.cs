@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -166,6 +167,18 @@ namespace Tests
                 "press PlayerProfileView.OnCollectGiftButton", "wait 1", "press RewardItem.OnCollectCoins", "wait 2", "show playerProfileView");
             Assert.Contains("playerIdText: " + a, output);
             Assert.Equal(100, (int)Account(b)["Currency"]["KC"]);
+
+            int port = new System.Random().Next(20000, 60000);
+            var uploads = Directory.CreateTempSubdirectory("uploads-").FullName;
+            using var server = UploadServer.Server.Start(port, uploads);
+            Environment.SetEnvironmentVariable("GAME_HOSTS", "api.example=http://127.0.0.1:" + port);
+            Kakera.Unimgpicker.TestPickedPath = Path.Combine(uploads, "picked.png");
+            File.WriteAllBytes(Kakera.Unimgpicker.TestPickedPath, new Texture2D(8, 8).EncodeToPNG());
+            output = Play.Run("press RewardView.OnCloseButton", "press PlayerProfileView.OnChangeAvtarImageButton", "wait 2", "show messageView");
+            Assert.Contains("AVATAR CHANGED SUCCESSFULLY", output);
+            Assert.Equal("http://127.0.0.1:" + port + "/files/upload-avatar/" + b + ".jpg", (string)Account(b)["AvatarUrl"]);
+            Assert.True(File.Exists(Path.Combine(uploads, "upload-avatar", b + ".jpg")));
+            Environment.SetEnvironmentVariable("GAME_HOSTS", null);
         }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for Unity's web transport (not a Unity type): sends a request to this machine only (localhost, 127.x.x.x or a file:// URL) on a background task; the next frame waits for the answer and hands it back; any other host fails.
+// Stand-in for Unity's web transport (not a Unity type): sends a request to this machine only (localhost, 127.x.x.x, a host GAME_HOSTS maps there, or a file:// URL) on a background task; the next frame waits for the answer and hands it back; any other host fails.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -11,9 +12,14 @@ namespace UnityEngine.Networking
     {
         static readonly HttpClient client = new HttpClient();
 
+        /// <summary>The setting GAME_HOSTS ("host=http://127.0.0.1:port,..."): where a named host's requests go instead, as a hosts file would.</summary>
+        static string Hosts(string host) => (Environment.GetEnvironmentVariable("GAME_HOSTS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)
+            .Select(e => e.Split('=', 2)).FirstOrDefault(e => e.Length == 2 && e[0].Trim() == host)?[1].Trim();
+
         internal static void Send(string url, string method, byte[] body, Dictionary<string, string> headers, Action<long, byte[], string> done)
         {
-            if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || !(uri.IsFile || uri.IsLoopback && uri.Scheme.StartsWith("http")))
+            if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && Hosts(uri.Host) is string server) uri = new Uri(new Uri(server), uri.PathAndQuery);
+            if (uri == null || !(uri.IsFile || uri.IsLoopback && uri.Scheme.StartsWith("http")))
             {
                 EngineHost.Later(() => done(0, null, "Cannot resolve destination host"));
                 return;
