@@ -180,5 +180,44 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(uploads, "upload-avatar", b + ".jpg")));
             Environment.SetEnvironmentVariable("GAME_HOSTS", null);
         }
+
+        [Fact]
+        public void UnlimitedChatNeedsTheCoins()
+        {
+            var me = Open(Device());
+            var output = Play.Run(new[] { "press MainView.OnGlobalChatButton" }.Concat(Say("hello", 6)).Concat(new[] { "press ConfirmationView.OnPossitiveReply", "wait 1", "show messageView" }).ToArray());
+            Assert.Contains("NOT_ENOUGH_MONEY", output);
+            Assert.Null(Account(me)["Data"]["UnlimitedTextChatDays"]);
+            Assert.Contains("DAILY CHAT LIMIT REACHED", Play.Run(Say("again", 1).Append("show confirmationView").ToArray()));
+        }
+
+        [Fact]
+        public void ARejectedRequestLeavesNeitherAFriend()
+        {
+            string deviceB = Device(), b = Open(deviceB), deviceA = Device(deviceB), a = Open(deviceA);
+            Play.Run("press MainView.OnFriendButton", "press FriendView.OnFriendSearchButton", "type searchInputField " + b,
+                "press FriendSearchTabView.OnSearchButton", "wait 1", "press FriendSearchItem.OnProfileButton", "wait 1", "press PlayerProfileView.OnSendFriendRequestButton", "wait 1");
+            Assert.Equal(new[] { "Pending" }, Tags(a, b));
+            Open(deviceB, false);
+            Play.Run("press MainView.OnFriendButton", "wait 1", "press FriendView.OnFriendRequestButton", "press FriendRequestItem.OnRejectFriendRequest", "wait 1");
+            Assert.Null(Tags(a, b));
+            Assert.Null(Tags(b, a));
+        }
+
+        [Fact]
+        public void GiftsStopAtTheDailyAllowanceAndAPlayerIsLikedOnce()
+        {
+            string deviceB = Device(), b = Open(deviceB), deviceA = Device(deviceB), a = Open(deviceA);
+            Befriend(a, b);
+            PlayFabServerAPI.UpdateUserData(new PlayFab.ServerModels.UpdateUserDataRequest { PlayFabId = a, Data = new Dictionary<string, string>
+                { ["RemainingGift"] = JsonConvert.SerializeObject(new DailyGoldGiftState { remainingGoldGift = 50, lastUpdatedDate = PlayfabManager.Now }) } }, null, null);
+            Open(deviceA, false);
+            var output = Play.Run("press MainView.OnFriendButton", "wait 1", "press FriendListItem.OnPlayerButton", "wait 1", "press PlayerProfileView.OnSendGiftButton", "wait 1",
+                "show messageView", "press PlayerProfileView.OnSendLikeButton", "wait 1", "press PlayerProfileView.OnSendLikeButton", "wait 1", "show messageView");
+            Assert.Contains("REACHED DAILY GIFT LIMIT", output);
+            Assert.Null(Account(b)["Data"]["FreeGiftRecord"]);
+            Assert.Contains("ALREADY LIKED", output);
+            Assert.Equal(1, (int)Account(b)["Stats"]["Like"]["Value"]);
+        }
     }
 }
