@@ -86,12 +86,12 @@ namespace Tests
             Assert.Equal(5, (int)JObject.Parse((string)Account(me)["Data"]["UnlimitedTextChatDays"])["unlimitedTextChatDays"]);
         }
 
-        /// <summary>The title's admin makes two players friends.</summary>
-        static void Befriend(string a, string b)
+        /// <summary>The title's admin makes two players friends (or a request from a to b).</summary>
+        static void Befriend(string a, string b, string tagA = "F", string tagB = "F")
         {
-            foreach (var (x, y) in new[] { (a, b), (b, a) })
+            foreach (var (x, y, tag) in new[] { (a, b, tagA), (b, a, tagB) })
                 PlayFabServerAPI.AddFriend(new PlayFab.ServerModels.AddFriendRequest { PlayFabId = x, FriendPlayFabId = y }, _ =>
-                    PlayFabServerAPI.SetFriendTags(new PlayFab.ServerModels.SetFriendTagsRequest { PlayFabId = x, FriendPlayFabId = y, Tags = new List<string> { "F" } }, null, null), null);
+                    PlayFabServerAPI.SetFriendTags(new PlayFab.ServerModels.SetFriendTagsRequest { PlayFabId = x, FriendPlayFabId = y, Tags = new List<string> { tag } }, null, null), null);
             Play.Run("wait 1");
         }
 
@@ -194,10 +194,8 @@ namespace Tests
         [Fact]
         public void ARejectedRequestLeavesNeitherAFriend()
         {
-            string deviceB = Device(), b = Open(deviceB), deviceA = Device(deviceB), a = Open(deviceA);
-            Play.Run("press MainView.OnFriendButton", "press FriendView.OnFriendSearchButton", "type searchInputField " + b,
-                "press FriendSearchTabView.OnSearchButton", "wait 1", "press FriendSearchItem.OnProfileButton", "wait 1", "press PlayerProfileView.OnSendFriendRequestButton", "wait 1");
-            Assert.Equal(new[] { "Pending" }, Tags(a, b));
+            string deviceB = Device(), b = Open(deviceB), a = Open(Device(deviceB));
+            Befriend(a, b, "Pending", "Request");
             Open(deviceB, false);
             Play.Run("press MainView.OnFriendButton", "wait 1", "press FriendView.OnFriendRequestButton", "press FriendRequestItem.OnRejectFriendRequest", "wait 1");
             Assert.Null(Tags(a, b));
