@@ -1,4 +1,4 @@
-// Stand-in for the Unimgpicker plug-in: Show logs and, on a later frame, completes with the path a test supplied, else fails as a dismissed picker does.
+// Stand-in for the Unimgpicker plug-in: Show logs and, on a later frame, completes with the path a test supplied (or the setting GAME_PICKED_IMAGE), else fails as a dismissed picker does.
 using UnityEngine;
 
 namespace Kakera
@@ -17,7 +17,7 @@ namespace Kakera
         public void Show(string title, string outputFileName, int maxSize)
         {
             Debug.Log("Image picker: " + title);
-            string path = TestPickedPath;
+            string path = TestPickedPath ?? System.Environment.GetEnvironmentVariable("GAME_PICKED_IMAGE");
             EngineHost.Later(() =>
             {
                 if (string.IsNullOrEmpty(path)) Failed?.Invoke("Picker was closed");
