@@ -38,7 +38,7 @@ namespace Tests
         /// <summary>The other side of a chat: a chat client of its own in this process.</summary>
         class Friend : IChatClientListener
         {
-            public readonly ChatClient Client;
+            readonly ChatClient Client;
             readonly List<PrivateChatData> got = new List<PrivateChatData>();
             public Friend(string id) { Client = new ChatClient(this); Client.Connect("", "", new AuthenticationValues(id)); Play.Run("wait 1"); Client.Service(); }
             public List<PrivateChatData> Got { get { Client.Service(); return got; } }
@@ -62,13 +62,6 @@ namespace Tests
 
         static List<string> Tags(string of, string friend) => Account(of)["Friends"][friend]?.ToObject<List<string>>();
 
-        /// <summary>The title's admin grants coins; the game sees them at its next start.</summary>
-        static void GrantCoins(string device, string id, int coins)
-        {
-            PlayFabServerAPI.AddUserVirtualCurrency(new PlayFab.ServerModels.AddUserVirtualCurrencyRequest { PlayFabId = id, VirtualCurrency = "KC", Amount = coins }, null, null);
-            Open(device, false);
-        }
-
         static string[] Say(string text, int times) => Enumerable.Repeat(new[] { "type messageInputField " + text, "press GlobalChatView.OnSendChat" }, times).SelectMany(c => c).ToArray();
 
         [Fact]
@@ -76,7 +69,8 @@ namespace Tests
         {
             var device = Device();
             var me = Open(device);
-            GrantCoins(device, me, 5000);
+            PlayFabServerAPI.AddUserVirtualCurrency(new PlayFab.ServerModels.AddUserVirtualCurrencyRequest { PlayFabId = me, VirtualCurrency = "KC", Amount = 5000 }, null, null);
+            Open(device, false);
             var output = Play.Run(new[] { "press MainView.OnGlobalChatButton" }.Concat(Say("you idiot", 6)).Concat(new[] { "show globalChatView", "show confirmationView" }).ToArray());
             Assert.Equal(5, Regex.Matches(output, "chatMessageText: you \\*\\*\\*\\*\\*").Count);
             Assert.Contains("DAILY CHAT LIMIT REACHED. GET UNLIMITED CHAT FOR 5 DAYS BY 5000 COINS", output);
