@@ -44,6 +44,9 @@ namespace Tests
             public List<PrivateChatData> Got { get { Client.Service(); return got; } }
             public bool Send(string to, MessageType type, string text) =>
                 Client.SendPrivateMessage(to, JsonConvert.SerializeObject(new PrivateChatData { id = "ME", type = type, message = text, dateTime = PlayfabManager.Now }));
+            public void Subscribe() { Client.Subscribe(new[] { TextChatManager.GlobalChatChannel }); Play.Run("wait 1"); Client.Service(); }
+            public void Publish(string text) => Client.PublishMessage(TextChatManager.GlobalChatChannel,
+                JsonConvert.SerializeObject(new PublicChatData { pId = Client.UserId, pName = "Other", type = MessageType.StringMessage, message = text, dateTime = PlayfabManager.Now }));
             public void OnPrivateMessage(string sender, object message, string channelName) { if (sender != Client.UserId) got.Add(JsonConvert.DeserializeObject<PrivateChatData>(message.ToString())); }
             public void DebugReturn(DebugLevel level, string message) { }
             public void OnDisconnected() { }
@@ -71,7 +74,11 @@ namespace Tests
             var me = Open(device);
             PlayFabServerAPI.AddUserVirtualCurrency(new PlayFab.ServerModels.AddUserVirtualCurrencyRequest { PlayFabId = me, VirtualCurrency = "KC", Amount = 5000 }, null, null);
             Open(device, false);
+            var other = new Friend("other");
+            other.Subscribe();
+            other.Publish("hello all");
             var output = Play.Run(new[] { "press MainView.OnGlobalChatButton" }.Concat(Say("you idiot", 6)).Concat(new[] { "show globalChatView", "show confirmationView" }).ToArray());
+            Assert.Contains("chatMessageText: hello all", output);
             Assert.Equal(5, Regex.Matches(output, "chatMessageText: you \\*\\*\\*\\*\\*").Count);
             Assert.Contains("DAILY CHAT LIMIT REACHED. GET UNLIMITED CHAT FOR 5 DAYS BY 5000 COINS", output);
             output = Play.Run(new[] { "press ConfirmationView.OnPossitiveReply", "wait 1", "press MessageView.HideView", "wait 1" }.Concat(Say("still here", 1)).Append("show globalChatView").ToArray());
