@@ -11,6 +11,8 @@ namespace Player
         static void Social(GameObject ui)
         {
             var friends = View<FriendView>(ui, "friendView");
+            Badge(friends, "messageBadgeObj", "totalMessagesCountText");
+            Badge(friends, "friendRequestBadgeObj", "friendRequestCountText");
             var list = friends.friendListTabView = View<FriendListTabView>(friends.gameObject, "friendListTabView");
             list.loopableFriendListScrollRect = Rows(list, "FriendListItem");
             var requests = friends.friendRequestTabView = View<FriendRequestTabView>(friends.gameObject, "friendRequestTabView");
@@ -30,6 +32,8 @@ namespace Player
             var profile = View<PlayerProfileView>(ui, "playerProfileView");
             var reward = profile.rewardView = View<RewardView>(profile.gameObject, "rewardView");
             reward.LoopableScrollRect = Rows(reward, null);
+            Badge(profile, "giftBadgeGo", "giftBadgeCountText");
+            Badge(reward, "giftBadgeGo", "giftBadgeCountText");
             reward.LikesRewardPrefab = reward.CoinsRewardPrefab = Row("RewardItem").GetComponent<RewardItem>();
             var stats = View<StatisticsView>(ui, "leaderboardView");
             stats.LoopableScrollRect = Rows(stats, null);
@@ -66,6 +70,15 @@ namespace Player
             var go = Child(parent, name);
             go.SetActive(false);
             return go.AddComponent<T>();
+        }
+
+        /// <summary>A badge holding its count, hidden until there is something to count.</summary>
+        static void Badge(Component view, string badge, string count)
+        {
+            var go = Child(view.gameObject, badge);
+            go.SetActive(false);
+            Set(view.gameObject, view.GetType().Name, badge, go);
+            Set(view.gameObject, view.GetType().Name, count, Text(go, count));
         }
 
         static GameObject Row(string name) => Resources.Load<GameObject>("Social/" + name);
