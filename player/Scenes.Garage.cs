@@ -73,6 +73,7 @@ namespace Player
             carItem.SetActive(false);
             Set(ui, "CarSelectionView", "carItemObj", carItem);
             MultiplayerViews(ui);
+            Social(ui);
         }
 
         /// <summary>The panel a component's field names, on its own child, hidden until shown, with the CanvasGroup its fades use.</summary>
