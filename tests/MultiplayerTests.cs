@@ -16,7 +16,6 @@ namespace Tests
         /// <summary>From a fresh start to the create/join view: multiplayer, drift mode, evening, the level, guest nickname.</summary>
         static void ToLobby(string level = "OnCitySelect", params string[] garage)
         {
-            PhotonServer.Reset();
             Play.Start();
             Play.Login();
             Play.Run(garage);

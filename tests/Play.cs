@@ -17,6 +17,7 @@ namespace Tests
         {
             DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test-").FullName;
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            Photon.Pun.PhotonServer.Reset(); // the in-process Photon servers start afresh with the program
             return Capture(Host.Start);
         }
 

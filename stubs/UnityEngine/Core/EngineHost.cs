@@ -97,7 +97,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets scenes, timers and saved preferences in memory, so that a new start begins clean.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
+            foreach (var go in objects.ToList()) DestroyNow(go); // each object, also one an OnDestroy unparented
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); pending.Clear(); toDestroy.Clear();
             timers.Clear(); invokes.Clear(); lock (later) later.Clear();
             deferred = 0; building = null;

@@ -141,7 +141,8 @@ namespace UnityEngine.SceneManagement
         static void UnloadNow(SceneData scene)
         {
             if (!loaded.Contains(scene)) return;
-            foreach (var go in new Scene(scene).GetRootGameObjects()) EngineHost.DestroyNow(go);
+            for (int pass = 0; pass < 2; pass++) // the second pass takes what an OnDestroy unparented
+                foreach (var go in new Scene(scene).GetRootGameObjects()) EngineHost.DestroyNow(go);
             loaded.Remove(scene);
             scene.isLoaded = false;
             if (active == scene) active = loaded.FirstOrDefault();
