@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
 using ExitGames.Client.Photon;
@@ -77,7 +79,12 @@ namespace Tests
         [Fact]
         public void J35_StartsTheMatchSendsAndAppliesCarConfigsAndLeavesToTheGarage()
         {
+            int port = new System.Random().Next(20000, 60000);
+            var uploads = Directory.CreateTempSubdirectory("uploads-").FullName;
+            using var server = UploadServer.Server.Start(port, uploads);
+            Environment.SetEnvironmentVariable("GAME_HOSTS", "api.example=http://127.0.0.1:" + port);
             StartMatch();
+            Environment.SetEnvironmentVariable("GAME_HOSTS", null);
             var match = MultiplayerGameManager.Instance;
             Assert.Equal("City 01", SceneManager.GetActiveScene().name);
             Assert.Equal(("Kia Optima", CarType.Network), (match.playerCar.carName, match.playerCar.GetComponent<CarConfigController>().carType));
@@ -85,6 +92,8 @@ namespace Tests
             var room = PhotonNetwork.CurrentRoom;
             var sent = PhotonServer.Buffered(room).Single(r => r.method == "OnNetworkCarConfig_RPC");
             Assert.Equal(JsonConvert.SerializeObject(DataManager.Instance.networkCarData), sent.parameters[0]);
+            var paint = (string)PhotonServer.Buffered(room).Single(r => r.method == "OnCarTextureUrl").parameters[0];
+            Assert.Equal("http://127.0.0.1:" + port + "/files/upload-paint-texture/" + PlayfabManager.Instance.PlayfabID + ".jpg", paint);
 
             var other = PhotonServer.Join(room, "Other");
             var view = PhotonServer.Instantiate(other, "NetworkCarController", Vector3.zero, Quaternion.identity).GetComponent<PhotonView>();
@@ -92,6 +101,11 @@ namespace Tests
             PhotonServer.RPC(view, "SpawnNetworkCar", 1);
             PhotonServer.RPC(view, "OnNetworkCarConfig_RPC", JsonConvert.SerializeObject(new NetworkCarConfig { eyeId = 2, rColor = "FF0000", gColor = "000000", bColor = "FFFFFF" }));
             var car = match.GetCar(other);
+            var body = car.transform.Find("Body").GetComponent<MeshRenderer>().material;
+            Assert.Null(body.mainTexture);
+            PhotonServer.RPC(view, "OnCarTextureUrl", paint);
+            Play.Run("wait 1");
+            Assert.NotNull(body.mainTexture);
             Assert.Equal("Nissan Patrol", car.carName);
             Assert.Equal(new[] { false, false, true }, new[] { 1, 2, 3 }.Select(i => car.transform.Find("Eyes/Eye " + i).gameObject.activeSelf));
 
