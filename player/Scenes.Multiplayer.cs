@@ -8,7 +8,8 @@ namespace Player
 {
     public static partial class Scenes
     {
-        /// <summary>The garage's multiplayer views: the network login (RegistrationView) hidden, each view sliding itself in and out, the room list's row (under a hidden holder) and the room's player row as templates.</summary>
+        /// <summary>The garage's multiplayer views: the network login (RegistrationView) hidden, each view sliding itself in
+        /// and out, the room list's row (under a hidden holder) and the room's player row as templates.</summary>
         static void MultiplayerViews(GameObject ui)
         {
             var manager = ui.GetComponent<UIManager>();
@@ -38,8 +39,8 @@ namespace Player
         }
 
         /// <summary>What a level holds in a networked match, beside the level itself: the manager that spawns this player's
-        /// networked car and character at the spawn points, seen by the level's car camera, names shown over the cars; the ammo refill button hidden until the ammo is out;
-        /// each weapon's item type, the one the networked character's item of that weapon holds.</summary>
+        /// networked car and character at the spawn points, seen by the level's car camera, names shown over the cars; the
+        /// ammo refill button hidden until the ammo is out; each weapon's item type, the one its item on the character holds.</summary>
         static void Multiplayer()
         {
             var match = Root("MultiplayerGameManager");
