@@ -92,6 +92,7 @@ namespace Player
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text);
             if (type == typeof(bool)) return bool.Parse(text);
+            if (type == typeof(Color)) return ColorUtility.TryParseHtmlString(text, out var color) ? color : throw new FormatException("not a colour: " + text);
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 

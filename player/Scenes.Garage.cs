@@ -15,6 +15,12 @@ namespace Player
             var paint = Root("CarPaintManager", "CarPaintManager");
             paint.GetComponent<FenteRel.CarPaintManager>().canvasBase = new GameObject("Canvas Base", typeof(SpriteRenderer)).transform;
             paint.GetComponent<FenteRel.CarPaintManager>().canvasBase.SetParent(paint.transform);
+            var painter = paint.GetComponent<FenteRel.CarPaintManager>();
+            painter.brushCursor = Child(paint, "Brush").AddComponent<SpriteRenderer>();
+            painter.mirrorBrushCursor = Child(paint, "Mirror Brush").AddComponent<SpriteRenderer>();
+            paint.AddComponent<FenteRel.PaintSystem.CarPaintTransformController>().target = painter.brushCursor.transform;
+            Set(paint, "CarPaintManager", "paintInitPositionList", System.Enum.GetValues(typeof(FenteRel.PaintCameraMode)).Cast<FenteRel.PaintCameraMode>().ToDictionary(m => m, m => Vector3.zero));
+            painter.decalData = Resources.Load<FenteRel.PaintSystem.DecalData>("Garage/Decals/DecalData");
 
             var weapons = DataManager.Instance.weaponConfigs;
             if (weapons == null || weapons.Count == 0)
@@ -60,17 +66,37 @@ namespace Player
                 var p = (TorveVel.Templates.CarConfigurations.UI.CarElementFloatPopup)Panel(modification, popup, null, false);
                 p.animationTarget = (RectTransform)Child(p.gameObject, "animationTarget").AddComponent<CanvasGroup>().transform;
             }
+            var decals = ui.GetComponentInChildren<FenteRel.PaintSystem.CarDecalsView>(true);
+            decals.gameObject.AddComponent<CanvasGroup>();
+            var layers = (FenteRel.PaintSystem.CarDecalsLayerView)Panel(decals, "carDecalsLayerView");
+            foreach (var tween in new[] { "carViewListParent", "decalToggle", "presetsDecal", "normalDecal" }) Panel(layers, tween, null, false);
+            layers.decalsLayerScrollRect = Scroll<UnityEngine.UI.LoopHorizontalScrollRect>(layers, "Decal Layer Item");
+            ((FenteRel.PaintSystem.CarDecalsCategoryView)Panel(decals, "carDecalsCategoryView")).decalsCategoryScrollRect = Scroll<UnityEngine.UI.LoopHorizontalScrollRect>(decals.carDecalsCategoryView, "Decal Category Item");
+            ((FenteRel.PaintSystem.CarDecalsListView)Panel(decals, "carDecalsListView")).decalsListScrollRect = Scroll<UnityEngine.UI.LoopHorizontalScrollRect>(decals.carDecalsListView, "Decal Item");
+            Panel(Panel(decals, "carDecalsPaintView"), "colorSettingsView");
+            ((FenteRel.PaintSystem.CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<UnityEngine.UI.LoopVerticalScrollRect>(decals.carDecalsCartView, "Decal Cart Item");
             // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
             var eyes = Child(modification.gameObject, "PanelCarEyeConfig", "PanelCarEyeConfig");
             eyes.SetActive(false);
             var manager = ui.GetComponent<UIManager>();
             foreach (var (name, open) in new (string, UnityEngine.Events.UnityAction)[] { ("BodyPaint", () => manager.colorPickerView.ShowPanel()),
-                ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("CarEyes", () => eyes.GetComponent<TorveVel.Templates.CarConfigurations.UI.PanelCarEyeConfig>().ShowPanel()),
+                ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("Decals", () => manager.carDecalsView.Show()), ("CarEyes", () => eyes.GetComponent<TorveVel.Templates.CarConfigurations.UI.PanelCarEyeConfig>().ShowPanel()),
                 ("Character", () => manager.characterConfigPanel.ShowPanel()) })
                 Child(modification.gameObject, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(open);
             var carItem = Child(ui, "Car Item", "CarListElement");
             carItem.SetActive(false);
             Set(ui, "CarSelectionView", "carItemObj", carItem);
+        }
+
+        /// <summary>A scroll list on its own child: its cells made from a prefab under Resources/Garage/UI, as many as a 1000 wide view shows.</summary>
+        static T Scroll<T>(Component owner, string item) where T : UnityEngine.UI.LoopScrollRect
+        {
+            var scroll = Child(owner.gameObject, "Scroll").AddComponent<T>();
+            scroll.content = (RectTransform)Child(scroll.gameObject, "Content").transform;
+            scroll.viewport = (RectTransform)Child(scroll.gameObject, "Viewport").transform;
+            scroll.viewport.sizeDelta = new Vector2(1000, 1000);
+            scroll.itemPrefab = Resources.Load<GameObject>("Garage/UI/" + item);
+            return scroll;
         }
 
         /// <summary>The panel a component's field names, on its own child, hidden until shown, with the CanvasGroup its fades use.</summary>

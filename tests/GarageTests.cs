@@ -122,5 +122,27 @@ namespace Tests
             Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
             Assert.True(rifle.IsUnlocked && rifle.CanUse);
         }
+    
+        static readonly string[] PlaceDecal = { "press CarDecalsLayerView.OnAddDecalLayer", "wait 1", "press DecalCategoryViewItem.OnDecalCategoryClick", "wait 1",
+            "press DecalViewItem.OnDecalClick", "wait 1" };
+
+        static System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<FenteRel.DecalLayer>> Layers => FenteRel.CarPaintManager.Instance.decalLayerData;
+
+        [Fact]
+        public void J12_DecalsArePlacedMirroredFlippedColouredReorderedAndDeleted()
+        {
+            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnMirror",
+                "press CarDecalsPaintView.OnHorizontalScale" }).ToArray());
+            Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode);
+            Play.Run(new[] { "press CarDecalsPaintView.OnColorButton", "press ColorSettingsView.SetCustomColor #FF0000", "press CarDecalsPaintView.OnPaintDecal", "wait 1" }
+                .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1" }).ToArray());
+            Assert.Equal(new[] { ("#FF0000", false), ("#FFFFFF", true) }, Layers["Right"].Select(l => (l.DecalColor, l.FlipX)));
+            Assert.Equal("#FF0000", Layers["Left"].Single().DecalColor);
+
+            Play.Run("press DecalLayerViewItem.OnSortRight", "wait 1");
+            Assert.Equal(new[] { ("#FFFFFF", 1), ("#FF0000", 2) }, Layers["Right"].Select(l => (l.DecalColor, l.DecalLayerOrder)));
+            Play.Run("press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Assert.Equal("#FF0000", Cars.CarPaintData["Right"].Single().DecalColor);
+        }
     }
 }

@@ -51,7 +51,7 @@ namespace FenteRel
 
         private bool m_MouseClicked;
         private SpriteRenderer m_CanvasBase;
-        private Dictionary<PaintCameraMode, Vector3> paintInitPositionList;
+        [SerializeField] private Dictionary<PaintCameraMode, Vector3> paintInitPositionList;
 
         public bool Enable
         {
