@@ -144,5 +144,25 @@ namespace Tests
             Play.Run("press DecalLayerViewItem.OnDeleteLayer", "wait 1");
             Assert.Equal("#FF0000", Cars.CarPaintData["Right"].Single().DecalColor);
         }
+    
+        [Fact]
+        public void J13_PayingForDecalsTakesCoinsAndSavesThemLeavingUnpaidDropsThem()
+        {
+            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnMirror", "press CarDecalsPaintView.OnPaintDecal",
+                "wait 1", "press CarDecalsView.OnCart", "wait 1" }).ToArray());
+            Assert.Contains("coinCostText: 600", Play.Run("show carDecalsCartView"));
+            Play.Run("press CarDecalsCartView.OnPay", "wait 2");
+            Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
+
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 1000, (ok, amount) => { });
+            Play.Run("wait 2", "press CarDecalsCartView.OnPay", "wait 3");
+            Assert.Equal(400, Server.Currency["KC"]);
+            Assert.True(Cars.CarPaintData["Right"].Single().IsPaid);
+            Assert.Contains("\"paid\":true", Server.Internal["Kia Optima"]);
+
+            Play.Run(PlaceDecal.Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "press CarDecalsView.OnBack", "press ConfirmationView.OnNegativeReply", "wait 1" }).ToArray());
+            Assert.Single(Layers["Right"]);
+            Assert.Single(Cars.CarPaintData["Right"]);
+        }
     }
 }
