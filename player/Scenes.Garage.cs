@@ -18,6 +18,8 @@ namespace Player
             var painter = paint.GetComponent<FenteRel.CarPaintManager>();
             painter.brushCursor = Child(paint, "Brush").AddComponent<SpriteRenderer>();
             painter.mirrorBrushCursor = Child(paint, "Mirror Brush").AddComponent<SpriteRenderer>();
+            painter.brushCursor.gameObject.SetActive(false);
+            painter.mirrorBrushCursor.gameObject.SetActive(false);
             paint.AddComponent<FenteRel.PaintSystem.CarPaintTransformController>().target = painter.brushCursor.transform;
             Set(paint, "CarPaintManager", "paintInitPositionList", System.Enum.GetValues(typeof(FenteRel.PaintCameraMode)).Cast<FenteRel.PaintCameraMode>().ToDictionary(m => m, m => Vector3.zero));
             painter.decalData = Resources.Load<FenteRel.PaintSystem.DecalData>("Garage/Decals/DecalData");
@@ -45,7 +47,10 @@ namespace Player
                 ui.transform.Find(shown).gameObject.SetActive(true);
             Set(ui, "UIManager", "carSpawnerParent", Child(ui, "CarSpawner").transform);
             Root("GarageAudio", "GarageAudioController");
-            Panel(ui.GetComponentInChildren<MainView>(true), "lockPanel", null, false);
+            var main = ui.GetComponentInChildren<MainView>(true);
+            Panel(main, "lockPanel", null, false);
+            Elements(ui, "MainView", "removeAdsPopups", 2);
+            foreach (var popup in main.removeAdsPopups) popup.gameObject.AddComponent<CanvasGroup>();
 
             var picker = ui.GetComponentInChildren<TorveVel.Templates.CarConfigurations.UI.PanelColorPicker>(true);
             Elements(ui, "PanelColorPicker", "allCurvedRect", 1);

@@ -164,5 +164,41 @@ namespace Tests
             Assert.Single(Layers["Right"]);
             Assert.Single(Cars.CarPaintData["Right"]);
         }
+    
+        [Fact]
+        public void J18_GallerySavesShowsRemovesAndCopiesAFriendsCar()
+        {
+            Customize(new[] { "press PanelCarModification.OnSaveCarInCollection", "wait 1" });
+            Assert.Contains("PLEASE PLACE DECALS", Play.Run("show messageView"));
+            Play.Run(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "click BodyPaint",
+                "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelCarModification.OnSaveCarInCollection", "wait 2" }).ToArray());
+            Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
+            var gallery = Server.Data["CarGalleryData"];
+            Assert.Contains("Kia Optima", gallery);
+
+            Play.Run("press TopBarView.OnProfileButton", "wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2");
+            var shown = UIManager.Instance.carSpawnerParent.GetComponentInChildren<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>();
+            Assert.Equal(CarType.Dummy, shown.GetComponent<CarConfigController>().carType);
+            Assert.Equal("Garage/Decals/Flames/Flame 1", FenteRel.CarPaintManager.Instance.decalLayerData["Right"].Single().DecalPath);
+            Play.Run("press CarCollectionView.OnRemoveCarFromCollectionButton", "wait 2");
+            Assert.Contains("CAR REMOVE SUCCESS", Play.Run("show messageView"));
+            Assert.DoesNotContain("Kia Optima", Server.Data.TryGetValue("CarGalleryData", out var left) ? left : "");
+
+            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Assert.Empty(Cars.Configs["Kia Optima"].DecalData["Right"]);
+            Assert.Equal("0000FFFF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
+            var me = PlayFabServer.session;
+            var friend = PlayFabServer.Login("CustomId", "friend", true).account;
+            PlayFabServer.session = me;
+            friend.Data["CarGalleryData"] = gallery;
+            friend.Data["PlayerProfile"] = Server.Data["PlayerProfile"];
+            UIManager.Instance.playerProfileView.ShowProfilebyId(friend.Id, "Friend");
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 1000, (ok, amount) => { });
+            Play.Run("wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2", "press CarCollectionView.OnCopyPaintData", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.Contains("PAINT DATA UPDATED", Play.Run("show messageView"));
+            Assert.Equal("FF0000FF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
+            Assert.Single(Cars.Configs["Kia Optima"].DecalData["Right"]);
+            Assert.Equal(700, Server.Currency["KC"]);
+        }
     }
 }
