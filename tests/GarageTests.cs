@@ -46,14 +46,19 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_WatchingAnAdLetsTheAdCarBePlayed()
+        public void J10_AdSurveyAndSocialFollowLetTheirCarsBePlayed()
         {
             Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1");
             Assert.False(Data.CanUseUnlockedByWatchAdCar(2));
-            Play.Run("press MainView.OnWatchVideoAd", "wait 2");
+            Play.Run("press MainView.OnWatchVideoAd", "wait 2", "press MainView.LoadNextCar", "wait 1");
             Assert.True(Data.CanUseUnlockedByWatchAdCar(2));
+
+            Assert.False(Data.CanUseUnlockedBySurveyCar(3) || PlayerManager.instance.IsCarFollowedOnSocial(3));
+            Play.Run("press MainView.OnFillServeyForm", "wait 2", "press MainView.OnSocialFollow", "wait 4");
+            Assert.True(Data.CanUseUnlockedBySurveyCar(3));
+            Assert.True(PlayerManager.instance.IsCarFollowedOnSocial(3));
         }
-    
+
         static void Customize(params string[] commands) =>
             Garage(new[] { "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2" }.Concat(commands).ToArray());
 

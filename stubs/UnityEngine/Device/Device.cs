@@ -39,7 +39,8 @@ namespace UnityEngine
     {
         readonly string className;
         public AndroidJavaObject(string className, params object[] args) { this.className = className; Debug.Log("AndroidJavaObject " + className); }
-        T Answer<T>(string what, string member) { Debug.Log("AndroidJava " + what + " " + className + "." + member); return default; }
+        // A device with nothing installed: objects answer with further objects, counts and values are empty.
+        T Answer<T>(string what, string member) { Debug.Log("AndroidJava " + what + " " + className + "." + member); return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + member) : default; }
         public T Call<T>(string methodName, params object[] args) => Answer<T>("Call", methodName);
         public T Get<T>(string fieldName) => Answer<T>("Get", fieldName);
         public T GetStatic<T>(string fieldName) => Answer<T>("GetStatic", fieldName);
