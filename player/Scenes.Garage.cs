@@ -61,6 +61,7 @@ namespace Player
             var rims = Panel(wheels, "rimListView", typeof(UIMotionTween));
             Set(rims.gameObject, "PanelRimList", "uiRimItemPrefab", Resources.Load<GameObject>("Garage/UI/Rim Item"));
             Panel(wheels, "tyreListView", typeof(UIMotionTween));
+            Panel(wheels, "colorPicker");
             Panel(wheels, "tireSettingsView");
             var suspension = (TorveVel.Templates.CarConfigurations.UI.PanelSuspensionConfig)Panel(wheels, "suspensionView");
             suspension.suspensionSlider = Child(suspension.gameObject, "suspensionSlider").AddComponent<UnityEngine.UI.Slider>();

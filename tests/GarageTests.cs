@@ -71,6 +71,9 @@ namespace Tests
             var glass = Cars.WindShieldColor;
             Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
             Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
+            Play.Run("press MainView.LoadNextCar", "wait 2");
+            Assert.Contains("\"B_Color\":\"FF0000FF\"", Server.Internal["Kia Optima"]);
+            Assert.False(Cars.Configs["Kia Optima"].IsUpdated);
         }
 
         [Fact]
@@ -91,6 +94,9 @@ namespace Tests
             Assert.Equal(1, Cars.RimId);
             var wheel = UIManager.Instance.SelectedCar.carTyre.frontAxle.leftWheel;
             Assert.Equal("Rim 2(Clone)", wheel.GetChild(wheel.childCount - 1).name);
+            Play.Run("press ColorSettingsView.SetCustomColor #00FF00");
+            Assert.Equal(Color.green, Cars.RimColor);
+            Assert.Equal(Color.green, wheel.GetComponentInChildren<TorveVel.Templates.CarConfigurations.Tyre>().rimColor);
             Play.Run("press PanelWheelConfig.OnTyreListSelected", "press PanelTyreList.LoadNext", "wait 1");
             Assert.Equal(1, Cars.TyreId);
             Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<TorveVel.Templates.CarConfigurations.Tyre>().tyreTexture.name);
