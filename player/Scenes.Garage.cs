@@ -46,6 +46,7 @@ namespace Player
             foreach (var shown in new[] { "mainView", "carShowcaseCamera", "playerSelectorCamera" })
                 ui.transform.Find(shown).gameObject.SetActive(true);
             Set(ui, "UIManager", "carSpawnerParent", Child(ui, "CarSpawner").transform);
+            Set(ui, "ShowcaseCamera", "positionCurve", AnimationCurve.Linear(0, 0, 1, 1));
             Root("GarageAudio", "GarageAudioController");
             var main = ui.GetComponentInChildren<MainView>(true);
             Panel(main, "lockPanel", null, false);

@@ -1,6 +1,7 @@
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
 using PlayFab;
+using TorveVel.Templates.CarConfigurations;
 using UnityEngine;
 using Xunit;
 
@@ -83,6 +84,10 @@ namespace Tests
             Assert.Equal(1, Cars.SelectedCarEyesIndex);
             Assert.True(UIManager.Instance.SelectedCar.GetCarEyes()[1].activeSelf);
             Assert.False(UIManager.Instance.SelectedCar.GetCarEyes()[0].activeSelf);
+            Play.Run("wait 1");
+            Assert.Equal(80, UIManager.Instance.carShowcaseCamera.clampAngle);
+            var seat = GarageCharacter.Instance.characterUIIndicator.position;
+            Assert.Equal(seat.x + 0.5f, UIManager.Instance.carShowcaseCamera.transform.position.x, 2);
         }
     
         [Fact]
