@@ -93,6 +93,7 @@ namespace Player
             var carItem = Child(ui, "Car Item", "CarListElement");
             carItem.SetActive(false);
             Set(ui, "CarSelectionView", "carItemObj", carItem);
+            Social(ui);
         }
 
         /// <summary>A scroll list on its own child: its cells made from a prefab under Resources/Garage/UI, as many as a 1000 wide view shows.</summary>
