@@ -25,7 +25,9 @@ namespace Tests
         [Fact]
         public void J8_BrowsingCarsShowsAndSavesTheSelectedCar()
         {
-            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
+            Garage("press MainView.LoadNextCar", "press MainView.LoadNextCar", "wait 1");
+            Assert.Equal(1, Cars.SelectedCarId); // a second press within 0.7 s is ignored
+            Play.Run("press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
             Assert.Equal(1, Cars.SelectedCarId);
             var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>().Single();
             Assert.Same(UIManager.Instance.SelectedCar, car);
