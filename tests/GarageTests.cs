@@ -23,13 +23,13 @@ namespace Tests
         static PlayFabServer.Account Server => PlayFabServer.Find(PlayfabManager.Instance.PlayfabID);
 
         [Fact]
-        public void J8_BrowsingCarsShowsAndSavesTheSelectedCar()
+        public void J8_BrowsingSwapsTheCarOnShowAndSelectsIt()
         {
             Garage("press MainView.LoadNextCar", "press MainView.LoadNextCar", "wait 1");
             Assert.Equal(1, Cars.SelectedCarId); // a second press within 0.7 s is ignored
             Play.Run("press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
             Assert.Equal(1, Cars.SelectedCarId);
-            var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>().Single();
+            var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<CarPropertyAssigner>().Single();
             Assert.Same(UIManager.Instance.SelectedCar, car);
             Assert.Equal("Nissan Patrol", car.carName);
         }
@@ -103,10 +103,10 @@ namespace Tests
             Assert.Equal("Rim 2(Clone)", wheel.GetChild(wheel.childCount - 1).name);
             Play.Run("press ColorSettingsView.SetCustomColor #00FF00");
             Assert.Equal(Color.green, Cars.RimColor);
-            Assert.Equal(Color.green, wheel.GetComponentInChildren<TorveVel.Templates.CarConfigurations.Tyre>().rimColor);
+            Assert.Equal(Color.green, wheel.GetComponentInChildren<Tyre>().rimColor);
             Play.Run("press PanelWheelConfig.OnTyreListSelected", "press PanelTyreList.LoadNext", "wait 1");
             Assert.Equal(1, Cars.TyreId);
-            Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<TorveVel.Templates.CarConfigurations.Tyre>().tyreTexture.name);
+            Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<Tyre>().tyreTexture.name);
         }
     
         [Fact]
@@ -195,7 +195,7 @@ namespace Tests
             Assert.Contains("Kia Optima", gallery);
 
             Play.Run("press TopBarView.OnProfileButton", "wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2");
-            var shown = UIManager.Instance.carSpawnerParent.GetComponentInChildren<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>();
+            var shown = UIManager.Instance.carSpawnerParent.GetComponentInChildren<CarPropertyAssigner>();
             Assert.Equal(CarType.Dummy, shown.GetComponent<CarConfigController>().carType);
             Assert.Equal("Garage/Decals/Flames/Flame 1", FenteRel.CarPaintManager.Instance.decalLayerData["Right"].Single().DecalPath);
             Play.Run("press CarCollectionView.OnRemoveCarFromCollectionButton", "wait 2");
