@@ -1,8 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
+using FenteRel;
+using FenteRel.PaintSystem;
 using TorveVel.Templates.CarConfigurations;
+using TorveVel.Templates.CarConfigurations.UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -12,17 +16,17 @@ namespace Player
         /// the driver with ten outfits (the last a police one) and a hand point per weapon.</summary>
         static void Garage()
         {
+            // The paint system: its canvas, the brushes (hidden until a decal is picked), the decal packs and where a brush starts on each side.
             var paint = Root("CarPaintManager", "CarPaintManager");
-            paint.GetComponent<FenteRel.CarPaintManager>().canvasBase = new GameObject("Canvas Base", typeof(SpriteRenderer)).transform;
-            paint.GetComponent<FenteRel.CarPaintManager>().canvasBase.SetParent(paint.transform);
-            var painter = paint.GetComponent<FenteRel.CarPaintManager>();
+            var painter = paint.GetComponent<CarPaintManager>();
+            painter.canvasBase = Child(paint, "Canvas Base").AddComponent<SpriteRenderer>().transform;
             painter.brushCursor = Child(paint, "Brush").AddComponent<SpriteRenderer>();
             painter.mirrorBrushCursor = Child(paint, "Mirror Brush").AddComponent<SpriteRenderer>();
             painter.brushCursor.gameObject.SetActive(false);
             painter.mirrorBrushCursor.gameObject.SetActive(false);
-            paint.AddComponent<FenteRel.PaintSystem.CarPaintTransformController>().target = painter.brushCursor.transform;
-            Set(paint, "CarPaintManager", "paintInitPositionList", System.Enum.GetValues(typeof(FenteRel.PaintCameraMode)).Cast<FenteRel.PaintCameraMode>().ToDictionary(m => m, m => Vector3.zero));
-            painter.decalData = Resources.Load<FenteRel.PaintSystem.DecalData>("Garage/Decals/DecalData");
+            paint.AddComponent<CarPaintTransformController>().target = painter.brushCursor.transform;
+            Set(paint, "CarPaintManager", "paintInitPositionList", System.Enum.GetValues(typeof(PaintCameraMode)).Cast<PaintCameraMode>().ToDictionary(m => m, m => Vector3.zero));
+            painter.decalData = Resources.Load<DecalData>("Garage/Decals/DecalData");
 
             var weapons = DataManager.Instance.weaponConfigs;
             if (weapons == null || weapons.Count == 0)
@@ -53,43 +57,43 @@ namespace Player
             Elements(ui, "MainView", "removeAdsPopups", 2);
             foreach (var popup in main.removeAdsPopups) popup.gameObject.AddComponent<CanvasGroup>();
 
-            var picker = ui.GetComponentInChildren<TorveVel.Templates.CarConfigurations.UI.PanelColorPicker>(true);
+            var picker = ui.GetComponentInChildren<PanelColorPicker>(true);
             Elements(ui, "PanelColorPicker", "allCurvedRect", 1);
             picker.allCurvedRect[0].gameObject.AddComponent<CanvasGroup>();
             picker.presetColorList = new List<Color> { Color.white, new Color(0, 0, 0), Color.red, new Color(0, 0, 1), new Color(1, 1, 0) };
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
-            var wheels = ui.GetComponentInChildren<TorveVel.Templates.CarConfigurations.UI.PanelWheelConfig>(true);
+            var wheels = ui.GetComponentInChildren<PanelWheelConfig>(true);
             var rims = Panel(wheels, "rimListView", typeof(UIMotionTween));
             Set(rims.gameObject, "PanelRimList", "uiRimItemPrefab", Resources.Load<GameObject>("Garage/UI/Rim Item"));
             Panel(wheels, "tyreListView", typeof(UIMotionTween));
             Panel(wheels, "colorPicker");
             Panel(wheels, "tireSettingsView");
-            var suspension = (TorveVel.Templates.CarConfigurations.UI.PanelSuspensionConfig)Panel(wheels, "suspensionView");
-            suspension.suspensionSlider = Child(suspension.gameObject, "suspensionSlider").AddComponent<UnityEngine.UI.Slider>();
+            var suspension = (PanelSuspensionConfig)Panel(wheels, "suspensionView");
+            suspension.suspensionSlider = Child(suspension.gameObject, "suspensionSlider").AddComponent<Slider>();
             suspension.suspensionSlider.onValueChanged.AddListener(_ => suspension.OnSliderChange());
-            var modification = ui.transform.Find("carModificationView").GetComponent<TorveVel.Templates.CarConfigurations.UI.PanelCarModification>();
+            var modification = ui.transform.Find("carModificationView").GetComponent<PanelCarModification>();
             foreach (var popup in new[] { "tyrePopup", "carBodyPopup", "carDecalsPopup", "characterConfigPopup", "carEyesPopup" })
             {
-                var p = (TorveVel.Templates.CarConfigurations.UI.CarElementFloatPopup)Panel(modification, popup, null, false);
+                var p = (CarElementFloatPopup)Panel(modification, popup, null, false);
                 p.animationTarget = (RectTransform)Child(p.gameObject, "animationTarget").AddComponent<CanvasGroup>().transform;
             }
-            var decals = ui.GetComponentInChildren<FenteRel.PaintSystem.CarDecalsView>(true);
+            var decals = ui.GetComponentInChildren<CarDecalsView>(true);
             decals.gameObject.AddComponent<CanvasGroup>();
-            var layers = (FenteRel.PaintSystem.CarDecalsLayerView)Panel(decals, "carDecalsLayerView");
+            var layers = (CarDecalsLayerView)Panel(decals, "carDecalsLayerView");
             foreach (var tween in new[] { "carViewListParent", "decalToggle", "presetsDecal", "normalDecal" }) Panel(layers, tween, null, false);
-            layers.decalsLayerScrollRect = Scroll<UnityEngine.UI.LoopHorizontalScrollRect>(layers, "Decal Layer Item");
-            ((FenteRel.PaintSystem.CarDecalsCategoryView)Panel(decals, "carDecalsCategoryView")).decalsCategoryScrollRect = Scroll<UnityEngine.UI.LoopHorizontalScrollRect>(decals.carDecalsCategoryView, "Decal Category Item");
-            ((FenteRel.PaintSystem.CarDecalsListView)Panel(decals, "carDecalsListView")).decalsListScrollRect = Scroll<UnityEngine.UI.LoopHorizontalScrollRect>(decals.carDecalsListView, "Decal Item");
+            layers.decalsLayerScrollRect = Scroll<LoopHorizontalScrollRect>(layers, "Decal Layer Item");
+            ((CarDecalsCategoryView)Panel(decals, "carDecalsCategoryView")).decalsCategoryScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsCategoryView, "Decal Category Item");
+            ((CarDecalsListView)Panel(decals, "carDecalsListView")).decalsListScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsListView, "Decal Item");
             Panel(Panel(decals, "carDecalsPaintView"), "colorSettingsView");
-            ((FenteRel.PaintSystem.CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<UnityEngine.UI.LoopVerticalScrollRect>(decals.carDecalsCartView, "Decal Cart Item");
+            ((CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<LoopVerticalScrollRect>(decals.carDecalsCartView, "Decal Cart Item");
             // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
             var eyes = Child(modification.gameObject, "PanelCarEyeConfig", "PanelCarEyeConfig");
             eyes.SetActive(false);
             var manager = ui.GetComponent<UIManager>();
             foreach (var (name, open) in new (string, UnityEngine.Events.UnityAction)[] { ("BodyPaint", () => manager.colorPickerView.ShowPanel()),
-                ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("Decals", () => manager.carDecalsView.Show()), ("CarEyes", () => eyes.GetComponent<TorveVel.Templates.CarConfigurations.UI.PanelCarEyeConfig>().ShowPanel()),
+                ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("Decals", () => manager.carDecalsView.Show()), ("CarEyes", () => eyes.GetComponent<PanelCarEyeConfig>().ShowPanel()),
                 ("Character", () => manager.characterConfigPanel.ShowPanel()) })
-                Child(modification.gameObject, name).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(open);
+                Child(modification.gameObject, name).AddComponent<Button>().onClick.AddListener(open);
             var carItem = Child(ui, "Car Item", "CarListElement");
             carItem.SetActive(false);
             Set(ui, "CarSelectionView", "carItemObj", carItem);
@@ -97,7 +101,7 @@ namespace Player
         }
 
         /// <summary>A scroll list on its own child: its cells made from a prefab under Resources/Garage/UI, as many as a 1000 wide view shows.</summary>
-        static T Scroll<T>(Component owner, string item) where T : UnityEngine.UI.LoopScrollRect
+        static T Scroll<T>(Component owner, string item) where T : LoopScrollRect
         {
             var scroll = Child(owner.gameObject, "Scroll").AddComponent<T>();
             scroll.content = (RectTransform)Child(scroll.gameObject, "Content").transform;
