@@ -98,6 +98,8 @@ namespace Player
             carItem.SetActive(false);
             Set(ui, "CarSelectionView", "carItemObj", carItem);
             Social(ui);
+            // Every tween fades the CanvasGroup on its own object; the tweens the fill makes for the views get theirs once the scene is up.
+            EngineHost.Later(() => { foreach (var t in ui.GetComponentsInChildren<UIMotionTween>(true)) if (!t.GetComponent<CanvasGroup>()) t.gameObject.AddComponent<CanvasGroup>(); });
         }
 
         /// <summary>A scroll list on its own child: its cells made from a prefab under Resources/Garage/UI, as many as a 1000 wide view shows.</summary>
