@@ -75,7 +75,9 @@ namespace Player
             var words = rest.Split(' ', 2);
             int dot = words[0].LastIndexOf('.');
             string typeName = words[0].Substring(0, dot), methodName = words[0].Substring(dot + 1);
-            var target = Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.GetType().Name == typeName && b.isActiveAndEnabled);
+            int nth = typeName.Contains('#') ? int.Parse(typeName.Split('#')[1]) - 1 : 0; // Type#N: the N-th active one, in hierarchy order
+            typeName = typeName.Split('#')[0];
+            var target = Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.GetType().Name == typeName && b.isActiveAndEnabled).Skip(nth).FirstOrDefault();
             if (target == null) { Console.WriteLine("no active " + typeName); return; }
             var args = words.Length > 1 ? new[] { words[1] } : new string[0];
             var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)

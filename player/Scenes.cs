@@ -38,6 +38,7 @@ namespace Player
             foreach (var type in new[] { "Guest", "GameService", "GameCenter", "Editor" })
                 if (profiles != null && Type(type + "Profile") is Type t) profiles[Enum.Parse(Type("ProfileType"), type)] = Activator.CreateInstance(t);
             Elements(kept, "ConfirmationView", "buttonText", 2);
+            Shop(kept);
             var initializer = Root("Initializer", "Initializer");
             Set(initializer, "Initializer", "dontDestroyMeObj", kept);
             Set(kept, "DataManager", "carListContainer", Resources.Load("CarListContainer", Type("CarListContainer")));
