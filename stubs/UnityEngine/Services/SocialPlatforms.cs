@@ -1,4 +1,4 @@
-// Stand-in for Unity's Social API: the local user authenticates on a later frame as the player named by GAME_PLAYER_ID / GAME_PLAYER_NAME, and is refused when GAME_PLAYER_ID is unset.
+// Stand-in for Unity's Social API: the local user authenticates half a second later (the sign-in prompt) as the player named by GAME_PLAYER_ID / GAME_PLAYER_NAME, and is refused when GAME_PLAYER_ID is unset.
 using System;
 
 namespace UnityEngine.SocialPlatforms
@@ -31,7 +31,7 @@ namespace UnityEngine.SocialPlatforms
         public void Authenticate(Action<bool> callback)
         {
             string playerId = Environment.GetEnvironmentVariable("GAME_PLAYER_ID");
-            EngineHost.Later(() =>
+            EngineHost.After(0.5f, () =>
             {
                 if (!string.IsNullOrEmpty(playerId))
                 {
