@@ -39,6 +39,7 @@ namespace Player
                 if (profiles != null && Type(type + "Profile") is Type t) profiles[Enum.Parse(Type("ProfileType"), type)] = Activator.CreateInstance(t);
             Elements(kept, "ConfirmationView", "buttonText", 2);
             SocialPopups(kept);
+            Shop(kept);
             var initializer = Root("Initializer", "Initializer");
             Set(initializer, "Initializer", "dontDestroyMeObj", kept);
             Set(kept, "DataManager", "carListContainer", Resources.Load("CarListContainer", Type("CarListContainer")));
