@@ -1,6 +1,7 @@
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
 using PlayFab;
+using TorveVel.Templates.CarConfigurations;
 using UnityEngine;
 using Xunit;
 
@@ -22,11 +23,13 @@ namespace Tests
         static PlayFabServer.Account Server => PlayFabServer.Find(PlayfabManager.Instance.PlayfabID);
 
         [Fact]
-        public void J8_BrowsingCarsShowsAndSavesTheSelectedCar()
+        public void J8_BrowsingSwapsTheCarOnShowAndSelectsIt()
         {
-            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
+            Garage("press MainView.LoadNextCar", "press MainView.LoadNextCar", "wait 1");
+            Assert.Equal(1, Cars.SelectedCarId); // a second press within 0.7 s is ignored
+            Play.Run("press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
             Assert.Equal(1, Cars.SelectedCarId);
-            var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>().Single();
+            var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<CarPropertyAssigner>().Single();
             Assert.Same(UIManager.Instance.SelectedCar, car);
             Assert.Equal("Nissan Patrol", car.carName);
         }
@@ -46,14 +49,19 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_WatchingAnAdLetsTheAdCarBePlayed()
+        public void J10_AdSurveyAndSocialFollowLetTheirCarsBePlayed()
         {
             Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1");
             Assert.False(Data.CanUseUnlockedByWatchAdCar(2));
-            Play.Run("press MainView.OnWatchVideoAd", "wait 2");
+            Play.Run("press MainView.OnWatchVideoAd", "wait 2", "press MainView.LoadNextCar", "wait 1");
             Assert.True(Data.CanUseUnlockedByWatchAdCar(2));
+
+            Assert.False(Data.CanUseUnlockedBySurveyCar(3) || PlayerManager.instance.IsCarFollowedOnSocial(3));
+            Play.Run("press MainView.OnFillServeyForm", "wait 2", "press MainView.OnSocialFollow", "wait 4");
+            Assert.True(Data.CanUseUnlockedBySurveyCar(3));
+            Assert.True(PlayerManager.instance.IsCarFollowedOnSocial(3));
         }
-    
+
         static void Customize(params string[] commands) =>
             Garage(new[] { "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2" }.Concat(commands).ToArray());
 
@@ -66,6 +74,9 @@ namespace Tests
             var glass = Cars.WindShieldColor;
             Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
             Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
+            Play.Run("press MainView.LoadNextCar", "wait 2");
+            Assert.Contains("\"B_Color\":\"FF0000FF\"", Server.Internal["Kia Optima"]);
+            Assert.False(Cars.Configs["Kia Optima"].IsUpdated);
         }
 
         [Fact]
@@ -75,6 +86,10 @@ namespace Tests
             Assert.Equal(1, Cars.SelectedCarEyesIndex);
             Assert.True(UIManager.Instance.SelectedCar.GetCarEyes()[1].activeSelf);
             Assert.False(UIManager.Instance.SelectedCar.GetCarEyes()[0].activeSelf);
+            Play.Run("wait 1");
+            Assert.Equal(80, UIManager.Instance.carShowcaseCamera.clampAngle);
+            var seat = GarageCharacter.Instance.characterUIIndicator.position;
+            Assert.Equal(seat.x + 0.5f, UIManager.Instance.carShowcaseCamera.transform.position.x, 2);
         }
     
         [Fact]
@@ -86,9 +101,12 @@ namespace Tests
             Assert.Equal(1, Cars.RimId);
             var wheel = UIManager.Instance.SelectedCar.carTyre.frontAxle.leftWheel;
             Assert.Equal("Rim 2(Clone)", wheel.GetChild(wheel.childCount - 1).name);
+            Play.Run("press ColorSettingsView.SetCustomColor #00FF00");
+            Assert.Equal(Color.green, Cars.RimColor);
+            Assert.Equal(Color.green, wheel.GetComponentInChildren<Tyre>().rimColor);
             Play.Run("press PanelWheelConfig.OnTyreListSelected", "press PanelTyreList.LoadNext", "wait 1");
             Assert.Equal(1, Cars.TyreId);
-            Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<TorveVel.Templates.CarConfigurations.Tyre>().tyreTexture.name);
+            Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<Tyre>().tyreTexture.name);
         }
     
         [Fact]
@@ -121,6 +139,84 @@ namespace Tests
             Assert.False(rifle.CanUse);
             Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
             Assert.True(rifle.IsUnlocked && rifle.CanUse);
+        }
+    
+        static readonly string[] PlaceDecal = { "press CarDecalsLayerView.OnAddDecalLayer", "wait 1", "press DecalCategoryViewItem.OnDecalCategoryClick", "wait 1",
+            "press DecalViewItem.OnDecalClick", "wait 1" };
+
+        static System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<FenteRel.DecalLayer>> Layers => FenteRel.CarPaintManager.Instance.decalLayerData;
+
+        [Fact]
+        public void J12_DecalsArePlacedMirroredFlippedColouredReorderedAndDeleted()
+        {
+            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnMirror",
+                "press CarDecalsPaintView.OnHorizontalScale" }).ToArray());
+            Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode);
+            Play.Run(new[] { "press CarDecalsPaintView.OnColorButton", "press ColorSettingsView.SetCustomColor #FF0000", "press CarDecalsPaintView.OnPaintDecal", "wait 1" }
+                .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1" }).ToArray());
+            Assert.Equal(new[] { ("#FF0000", false), ("#FFFFFF", true) }, Layers["Right"].Select(l => (l.DecalColor, l.FlipX)));
+            Assert.Equal("#FF0000", Layers["Left"].Single().DecalColor);
+
+            Play.Run("press DecalLayerViewItem.OnSortRight", "wait 1");
+            Assert.Equal(new[] { ("#FFFFFF", 1), ("#FF0000", 2) }, Layers["Right"].Select(l => (l.DecalColor, l.DecalLayerOrder)));
+            Play.Run("press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Assert.Equal("#FF0000", Cars.CarPaintData["Right"].Single().DecalColor);
+        }
+    
+        [Fact]
+        public void J13_PayingForDecalsTakesCoinsAndSavesThemLeavingUnpaidDropsThem()
+        {
+            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnMirror", "press CarDecalsPaintView.OnPaintDecal",
+                "wait 1", "press CarDecalsView.OnCart", "wait 1" }).ToArray());
+            Assert.Contains("coinCostText: 600", Play.Run("show carDecalsCartView"));
+            Play.Run("press CarDecalsCartView.OnPay", "wait 2");
+            Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
+
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 1000, (ok, amount) => { });
+            Play.Run("wait 2", "press CarDecalsCartView.OnPay", "wait 3");
+            Assert.Equal(400, Server.Currency["KC"]);
+            Assert.True(Cars.CarPaintData["Right"].Single().IsPaid);
+            Assert.Contains("\"paid\":true", Server.Internal["Kia Optima"]);
+
+            Play.Run(PlaceDecal.Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "press CarDecalsView.OnBack", "press ConfirmationView.OnNegativeReply", "wait 1" }).ToArray());
+            Assert.Single(Layers["Right"]);
+            Assert.Single(Cars.CarPaintData["Right"]);
+        }
+    
+        [Fact]
+        public void J18_GallerySavesShowsRemovesAndCopiesAFriendsCar()
+        {
+            Customize(new[] { "press PanelCarModification.OnSaveCarInCollection", "wait 1" });
+            Assert.Contains("PLEASE PLACE DECALS", Play.Run("show messageView"));
+            Play.Run(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "click BodyPaint",
+                "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelCarModification.OnSaveCarInCollection", "wait 2" }).ToArray());
+            Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
+            var gallery = Server.Data["CarGalleryData"];
+            Assert.Contains("Kia Optima", gallery);
+
+            Play.Run("press TopBarView.OnProfileButton", "wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2");
+            var shown = UIManager.Instance.carSpawnerParent.GetComponentInChildren<CarPropertyAssigner>();
+            Assert.Equal(CarType.Dummy, shown.GetComponent<CarConfigController>().carType);
+            Assert.Equal("Garage/Decals/Flames/Flame 1", FenteRel.CarPaintManager.Instance.decalLayerData["Right"].Single().DecalPath);
+            Play.Run("press CarCollectionView.OnRemoveCarFromCollectionButton", "wait 2");
+            Assert.Contains("CAR REMOVE SUCCESS", Play.Run("show messageView"));
+            Assert.DoesNotContain("Kia Optima", Server.Data.TryGetValue("CarGalleryData", out var left) ? left : "");
+
+            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Assert.Empty(Cars.Configs["Kia Optima"].DecalData["Right"]);
+            Assert.Equal("0000FFFF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
+            var me = PlayFabServer.session;
+            var friend = PlayFabServer.Login("CustomId", "friend", true).account;
+            PlayFabServer.session = me;
+            friend.Data["CarGalleryData"] = gallery;
+            friend.Data["PlayerProfile"] = Server.Data["PlayerProfile"];
+            UIManager.Instance.playerProfileView.ShowProfilebyId(friend.Id, "Friend");
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 1000, (ok, amount) => { });
+            Play.Run("wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2", "press CarCollectionView.OnCopyPaintData", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.Contains("PAINT DATA UPDATED", Play.Run("show messageView"));
+            Assert.Equal("FF0000FF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
+            Assert.Single(Cars.Configs["Kia Optima"].DecalData["Right"]);
+            Assert.Equal(700, Server.Currency["KC"]);
         }
     }
 }
