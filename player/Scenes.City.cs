@@ -38,6 +38,8 @@ namespace Player
             Trigger("CarWash", new Vector3(0, 0, 120), "CarWashTrigger");
             Trigger("ATM", new Vector3(-20, 0, 0), "ATMTrigger");
 
+            Police(manager);
+
             var input = Root("VehicleInput", "VehicleInputManager", "MobileInput");
             foreach (var buttons in new[] { "throttleButton", "brakeButton", "handBrakeButton", "clutchButtons", "leftButton", "rightButton", "reverseButton", "gearUpButtons", "gearDownButtons", "inputPanels" })
                 Elements(input, "MobileInput", buttons, 3);
@@ -105,6 +107,49 @@ namespace Player
                         }
                         f.SetValue(view, f.FieldType.IsArray ? new[] { tween } : (object)tween);
                     }
+        }
+
+        /// <summary>The police: a checkpoint on the road (its site's first four children are its barriers) with its officer,
+        /// and two police cars with a cop each, waiting hidden for a chase.</summary>
+        static void Police(GameManager manager)
+        {
+            manager.checkPointPolice = Resources.Load<GameObject>("City/CheckPointPolice");
+            CheckPointSite("CheckPoint", new Vector3(0, 0, 200), 0);
+            CheckPointSite("OncomingCheckPoint", new Vector3(8, 0, 200), 180);
+            CheckPointSite("HighwayCheckPoint", new Vector3(8, 0, 400), 180);
+            Root("Outskirts").transform.position = new Vector3(0, 0, 1500);
+
+            var cars = new List<GameObject>();
+            manager.aiCops = new List<AICharacterController>();
+            for (int i = 0; i < 2; i++)
+            {
+                var car = Object.Instantiate(Resources.Load<GameObject>("City/PoliceCar"));
+                car.name = "PoliceCar" + i;
+                car.SetActive(false);
+                cars.Add(car);
+                var cop = Object.Instantiate(Resources.Load<GameObject>("City/Cop"));
+                cop.name = "Cop" + i;
+                cop.SetActive(false);
+                cop.GetComponent<PlayerCarInteractionControl>().attachedCar = car.GetComponent<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>();
+                manager.aiCops.Add(cop.GetComponent<AICharacterController>());
+            }
+            typeof(GameManager).GetField("aiCars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(manager, cars);
+        }
+
+        static void CheckPointSite(string name, Vector3 position, float yaw)
+        {
+            var site = Root(name + "Site");
+            site.transform.position = position;
+            site.transform.rotation = Quaternion.Euler(0, yaw, 0);
+            for (int i = 0; i < 4; i++) Child(site, "Barrier" + i);
+            var gate = Child(Child(site, "Lane"), "Gate");
+            var post = Child(gate, name);
+            Child(Child(Child(post, "Post"), "PoliceStand"), "PoliceCar");
+            var box = post.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            var checkPoint = post.AddComponent<CheckPoint>();
+            checkPoint.checkPointCollider = box;
+            checkPoint.checkPointInstruction = Child(Child(gate, "Instructions"), "Sign").transform;
         }
 
         /// <summary>A place in the city the car or the driver can reach: a trigger box holding the given components.</summary>

@@ -114,5 +114,28 @@ namespace Tests
                 "press GameplayView.OnToggleDrivingMode", "wait 3", "goto Kia Optima(Clone) ATM", "goto Kia Optima(Clone) FuelStation", "wait 2", "press InGamePopupView.OnPositiveCallBack", "wait 3");
             Assert.Equal(400, Coins);
         }
+    
+        [Fact]
+        public void J25_CheckPointStopChaseBountyAndFine()
+        {
+            Drive();
+            Assert.Contains("CHECKING_INITIATED", Play.Run("goto Kia Optima(Clone) CheckPoint", "wait 4", "show informationView"));
+            Assert.False(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+            Assert.Contains("CHECKING_DONE", Play.Run("wait 6", "show informationView"));
+            Assert.True(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+
+            Assert.Contains("WRONG_DIRECTION", Play.Run("goto Kia Optima(Clone) OncomingCheckPoint", "wait 1", "show popUpView"));
+            Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("press InGamePopupView.OnPositiveCallBack", "show messageView"));
+            Assert.Contains("PURSUIT_STARTED", Play.Run("press InGamePopupView.OnNegativeCallback", "wait 1", "show informationView"));
+            Assert.True(GameManager.Instance.isPoliceChasing);
+            Assert.Contains("BOUNTY", Play.Run("wait 10", "goto Kia Optima(Clone) Outskirts", "wait 8", "show gameplayView"));
+            Assert.False(GameManager.Instance.isPoliceChasing);
+            var bounty = Coins;
+            Assert.InRange(bounty, 100, 400);
+
+            Play.Run("goto Kia Optima(Clone) HighwayCheckPoint", "wait 1", "press InGamePopupView.OnPositiveCallBack", "wait 2");
+            Assert.Equal(bounty - 100, Coins);
+            Assert.False(GameManager.Instance.isPoliceChasing);
+        }
     }
 }

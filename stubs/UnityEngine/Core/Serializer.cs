@@ -134,7 +134,11 @@ namespace UnityEngine
                     result.transform.rotation = source.transform.rotation;
                 }
                 foreach (var pair in map.ToList())
-                    if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, from.GetType(), map);
+                    if (pair.Key is Component from && !(from is Transform))
+                    {
+                        CopyFields(from, pair.Value, from.GetType(), map);
+                        foreach (var f in Fields(from.GetType())) if (KeepNull.Contains((from, f.Name))) KeepNull.Add((pair.Value, f.Name)); // a clone keeps the references its original leaves unset
+                    }
             }
             finally { EngineHost.EndDeferred(); }
             return original is GameObject ? result : (Object)map[original];
