@@ -137,5 +137,21 @@ namespace Tests
             Assert.Equal(bounty - 100, Coins);
             Assert.False(GameManager.Instance.isPoliceChasing);
         }
+    
+        [Fact]
+        public void J27_BurnoutWearsTheTyreAndStallsTheEngineBothRepairedByAds()
+        {
+            Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectDriftMode 3");
+            var tyres = GameManager.Instance.playerCar.GetComponent<VPBurnoutManager>();
+            Assert.Contains("ENGINE_STALLED", Play.Run("pointer brakeButton0 down", "pointer throttleButton0 down", "wait 40", "pointer throttleButton0 up", "pointer brakeButton0 up", "show carInfoPopupView"));
+            Assert.False(VehicleInputManager.Instance.IsEngineStarted);
+            Assert.True(tyres.GetTireStrength(0) < 90);
+            Assert.Contains("NEW_TIRE_APPLIED", Play.Run("press DashboardView.OnRepairTyre", "press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
+            Assert.Equal(100, tyres.GetTireStrength(0));
+            Assert.Contains("WATCH_AD_TO_START_STALLED_ENGINE", Play.Run("press DashboardView.OnStartEngine", "show confirmationView"));
+            Assert.Contains("ENGINE_REPAIRED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
+            Play.Run("press DashboardView.OnStartEngine", "wait 2");
+            Assert.True(VehicleInputManager.Instance.IsEngineStarted);
+        }
     }
 }

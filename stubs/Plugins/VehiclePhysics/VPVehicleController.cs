@@ -97,6 +97,8 @@ namespace VehiclePhysics
             float ratio = gear == 0 ? 0 : gearbox.forwardGearRatios[Mathf.Clamp(Mathf.Abs(gear), 1, gearbox.forwardGearRatios.Length) - 1];
             float top = gear == 0 ? 0 : TopSpeed(ratio);
             bool driving = m_EngineWorking && gear != 0 && data.Get(Channel.Stabilizer, Stabilizer.S8Mode) != (int)VPStabilizer.Mode8.Freezed;
+            // Throttle held against the brakes spins the wheels in place (a burnout): they turn at the speed the engine drives them to.
+            float spin = driving && throttle > 0 && brake + handbrake > 0 ? throttle * top : 0;
 
             if (rb != null && !rb.isKinematic)
             {
@@ -114,7 +116,7 @@ namespace VehiclePhysics
             }
 
             float rpm = !m_EngineWorking ? 0 : gear == 0 ? engine.idleRpm + throttle * (engine.rpmLimiterMax - engine.idleRpm)
-                : Mathf.Lerp(engine.idleRpm, engine.rpmLimiterMax, Mathf.Abs(speed) / top);
+                : Mathf.Lerp(engine.idleRpm, engine.rpmLimiterMax, Mathf.Max(Mathf.Abs(speed), spin) / top);
             var vehicleData = data.Get(Channel.Vehicle);
             vehicleData[VehicleData.Speed] = (int)(speed * 1000);
             vehicleData[VehicleData.EngineRpm] = (int)(rpm * 1000);
@@ -125,7 +127,7 @@ namespace VehiclePhysics
             data.Set(Channel.Drivetrain, Drivetrain.automatic, gearbox.autoShift ? 1 : 0);
             foreach (var w in wheelState)
             {
-                w.tireSlip = new Vector2(lateral, handbrake * speed);
+                w.tireSlip = new Vector2(lateral, handbrake * speed + spin);
                 w.combinedTireSlip = Mathf.Clamp01(w.tireSlip.magnitude / 10);
             }
         }
