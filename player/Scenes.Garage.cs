@@ -39,6 +39,7 @@ namespace Player
             foreach (var shown in new[] { "mainView", "carShowcaseCamera", "playerSelectorCamera" })
                 ui.transform.Find(shown).gameObject.SetActive(true);
             Set(ui, "UIManager", "carSpawnerParent", Child(ui, "CarSpawner").transform);
+            Social(ui);
         }
     }
 }
