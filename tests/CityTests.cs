@@ -153,5 +153,22 @@ namespace Tests
             Play.Run("press DashboardView.OnStartEngine", "wait 2");
             Assert.True(VehicleInputManager.Instance.IsEngineStarted);
         }
+    
+        [Fact]
+        public void J26_ReviveByAdOrBackToTheGarage()
+        {
+            Drive();
+            Fuel.currentFuel = 0;
+            Assert.Contains("OUT_OF_FUEL", Play.Run("wait 1", "show gameOverPanel"));
+            Assert.Contains("NO_ENOUGH_GOLD_WATCH_AD", Play.Run("press PanelGameOver.OnRevive", "show messageView"));
+            Play.Run("press PanelGameOver.OnWatchAdAndRevive", "wait 2");
+            Assert.False(InGameUIManager.Instance.gameOverPanel.gameObject.activeSelf);
+            Assert.Equal(Fuel.fuelCapacity, Fuel.currentFuel, 1);
+            Assert.True(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+            Fuel.currentFuel = 0;
+            Play.Run("wait 1", "press PanelGameOver.OnMainMenu", "wait 5");
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("CarGarage").isLoaded);
+            Assert.Null(GameManager.Instance);
+        }
     }
 }
