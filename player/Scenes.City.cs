@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
+using com.FenteRel.KingOfSteering2.CityBuilder;
 using FenteRel.KingOfSteering2;
 using com.FenteRel.VehicleInput;
 using FenteRel.VehicleCamera;
@@ -39,6 +40,7 @@ namespace Player
             Trigger("ATM", new Vector3(-20, 0, 0), "ATMTrigger");
 
             Police(manager);
+            Shop();
 
             var input = Root("VehicleInput", "VehicleInputManager", "MobileInput");
             foreach (var buttons in new[] { "throttleButton", "brakeButton", "handBrakeButton", "clutchButtons", "leftButton", "rightButton", "reverseButton", "gearUpButtons", "gearDownButtons", "inputPanels" })
@@ -53,6 +55,9 @@ namespace Player
             var uiManager = ui.AddComponent<InGameUIManager>();
             Views(ui);
             Tweens(ui);
+            var shops = uiManager.shopItemPacks = Resources.Load<ShopConfig>("City/ShopItems");
+            foreach (var item in shops.shopItemPacks.SelectMany(p => p.items)) item.itemPrefab = Resources.Load<GameObject>("City/ShopItems/" + item.itemName);
+            Set(ui, "ShopView", "itemPrefab", Resources.Load<GameObject>("City/ShopUIItem"));
             Set(ui, "CarInfoPopupView", "icons", new[] { "Default", "Camera", "Fuel", "Coin" }.Select(n => Resources.Load<Sprite>("Icons/" + n)).ToArray());
             var gameplay = ui.transform.Find("gameplayView").gameObject;
             gameplay.SetActive(true);
@@ -134,6 +139,19 @@ namespace Player
                 manager.aiCops.Add(cop.GetComponent<AICharacterController>());
             }
             typeof(GameManager).GetField("aiCars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(manager, cars);
+        }
+
+        /// <summary>A cafe with its counter: walking up to the counter opens its item list.</summary>
+        static void Shop()
+        {
+            var shop = Root("Cafe", "ShopDetails").GetComponent<ShopDetails>();
+            shop.transform.position = new Vector3(30, 0, 0);
+            shop.supportedItemsPackId = "Cafe";
+            shop.shopIndentifier = 1;
+            shop.interactionTrigger = Child(shop.gameObject, "CounterSign");
+            shop.interactionTrigger.AddComponent<MeshRenderer>();
+            Trigger("CafeEntrance", new Vector3(30, 0, -5), "ShopEnterTrigger").GetComponent<ShopEnterTrigger>().targetShop = shop;
+            Trigger("CafeCounter", new Vector3(30, 0, 0), "ShopBuyTrigger").GetComponent<ShopBuyTrigger>().targetShop = shop;
         }
 
         static void CheckPointSite(string name, Vector3 position, float yaw)

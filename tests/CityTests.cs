@@ -170,5 +170,22 @@ namespace Tests
             Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("CarGarage").isLoaded);
             Assert.Null(GameManager.Instance);
         }
+    
+        /// <summary>Out of the car and to the ATM: 500 coins to spend on foot.</summary>
+        static void WalkWithCash() => Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3", "goto John-Opsive(Clone) ATM", "wait 1", "press ConfirmationView.OnPossitiveReply", "wait 3");
+
+        [Fact]
+        public void J28_BuyAtTheCafeCounter()
+        {
+            Drive();
+            WalkWithCash();
+            var shop = Play.Run("goto John-Opsive(Clone) CafeCounter", "wait 1", "show shopView");
+            Assert.Contains("itemNameText: Karak Tea", shop);
+            Assert.Contains("itemNameText: Shawarma", shop);
+            Assert.Contains("DO_YOU_WANT_TO_PURCHASEKarak Tea ?", Play.Run("press ShopUIItem.OnSelectItem", "press ShopSelectedItemView.OnBuyItem", "show confirmationView"));
+            Assert.Contains("PURCHASE_SUCCESS", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
+            Assert.Equal(350, Coins);
+            Assert.NotNull(GameObject.Find("Karak Tea(Clone)"));
+        }
     }
 }
