@@ -25,7 +25,7 @@ namespace Player
             foreach (var c in new[] { "CameraSwitcher", "CameraMonitor", "CameraZoomHandler", "CameraHandler" }) camera.AddComponent(Type(c));
             camera.AddComponent<PlayerCamera>();
             var carCamera = camera.AddComponent<CarCamera>();
-            carCamera.cameraModes = new VehicleCameraMode[] { Mode<DriftPro>("Drift Pro", "View"), Mode<Drift>("Drift", "View"), Mode<Hood>("Hood", "Hood"), Mode<AttachTo>("Interior", "Interior") };
+            carCamera.cameraModes = new VehicleCameraMode[] { Mode<DriftPro>("Drift Pro", "View"), Mode<Drift>("Drift", "View"), Mode<Hood>("Hood", "Hood"), Mode<AttachTo>("Interior", "Interior"), Mode<DriftPro>("Capture", "View") };
             carCamera.attachedCamera = camera.GetComponent<Camera>();
             camera.GetComponent<CameraSwitcher>().carCameraController = carCamera;
 
@@ -62,6 +62,10 @@ namespace Player
             var gameplay = ui.transform.Find("gameplayView").gameObject;
             gameplay.SetActive(true);
             Child(gameplay, "PauseButton").AddComponent<Button>().onClick.AddListener(() => uiManager.pauseView.ShowView());
+            gameplay.GetComponent<GameplayView>().captureCam = carCamera.cameraModes[4];
+            var pause = ui.transform.Find("pauseView").GetComponent<PauseView>();
+            (pause.sfxSlider = Child(pause.gameObject, "sfxSlider").AddComponent<Slider>()).onValueChanged.AddListener(pause.OnSFXSliderValueChange);
+            (pause.musicSlider = Child(pause.gameObject, "musicSlider").AddComponent<Slider>()).onValueChanged.AddListener(pause.OnMusicSliderValueChange);
         }
 
         /// <summary>In the garage: the level, weather and drift mode choices with their slots, and the drift customization controls with their ranges.</summary>

@@ -34,6 +34,7 @@ namespace Player
                 "GalleryImagePicker", "GameRestartManager", "NetworkInitializer", "AudioController", "GameMusic", "UIStyle" })
                 Child(kept, manager, manager);
             Set(kept, "NetworkInitializer", "networkSource", "PUN");
+            Set(kept, "GameMusic", "musicTracks", new[] { "event:/Music/Desert Drive", "event:/Music/City Nights", "event:/Music/Highway" });
             var profiles = Get(kept, "ProfileManager", "profiles") as IDictionary;
             foreach (var type in new[] { "Guest", "GameService", "GameCenter", "Editor" })
                 if (profiles != null && Type(type + "Profile") is Type t) profiles[Enum.Parse(Type("ProfileType"), type)] = Activator.CreateInstance(t);

@@ -187,5 +187,38 @@ namespace Tests
             Assert.Equal(350, Coins);
             Assert.NotNull(GameObject.Find("Karak Tea(Clone)"));
         }
+    
+        [Fact]
+        public void J30_ScreenshotIsSharedAndTheGameGoesOn()
+        {
+            Drive();
+            Play.Run("press GameplayView.OnCaptureScreenShot");
+            Assert.Equal("Capture", GameManager.Instance.raccCamera.CurrentCameraName);
+            Assert.Equal(0, Time.timeScale);
+            Assert.Contains("NativeShare: image", Play.Run("press CaptureView.OnCaptureScreenShot", "wait 2"));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Play.DataDir, "MyImage.png")));
+            Assert.Equal(1, Time.timeScale);
+            Assert.Equal("Drift Pro", GameManager.Instance.raccCamera.CurrentCameraName);
+            Assert.True(InGameUIManager.Instance.gameplayView.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void J31_InGameTogglesAndVolumes()
+        {
+            Drive();
+            Play.Run("press GameplayView.OnCameraChange", "press GameplayView.OnToggleTime false", "wait 2");
+            Assert.Equal("Drift", GameManager.Instance.raccCamera.CurrentCameraName);
+            Assert.Equal(0.25f, Time.timeScale);
+            Play.Run("press GameplayView.OnToggleTime true", "wait 2", "press GameplayView.OnToggleMusic false", "press GameplayView.OnNextTrack");
+            Assert.Equal(1, Time.timeScale);
+            Assert.Equal(0, GameMusic.Instance.currentTrack);
+            Play.Run("press GameplayView.OnToggleMusic true", "press GameplayView.OnNextTrack", "press GameplayView.OnTogglePoliceSiren true");
+            Assert.Equal(1, GameMusic.Instance.currentTrack);
+            Assert.Contains("eulerAngles", Play.Run("press GameplayView.OnResetVehicle"));
+            Play.Run("click PauseButton", "slide sfxSlider 0.3", "slide musicSlider 0.2", "press PauseView.HideView");
+            Assert.Equal(0.2f, InGameUIManager.Instance.pauseView.musicAudio.volume);
+            Assert.Equal(0.3f, PlayerManager.instance.playerData.SFXVol);
+            Assert.Equal(0.2f, PlayerManager.instance.playerData.MusicVol);
+        }
     }
 }
