@@ -220,5 +220,18 @@ namespace Tests
             Assert.Equal(0.3f, PlayerManager.instance.playerData.SFXVol);
             Assert.Equal(0.2f, PlayerManager.instance.playerData.MusicVol);
         }
+    
+        [Fact]
+        public void J32_BackToTheGarageSendsThePlayDuration()
+        {
+            Drive();
+            Play.Run("wait 125", "click PauseButton", "press PauseView.OnJumpToGarage", "wait 5");
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("CarGarage").isLoaded);
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Main").isLoaded);
+            Assert.Equal(1, Time.timeScale);
+            Assert.InRange(PlayerManager.instance.profileData.PDuration, 125u, 140u);
+            Assert.Equal(2, PlayFab.PlayFabServer.Me.Stats["PlayDuration"].Value);
+            Assert.Contains("NativeShare: image", Play.Run("press MainView.OnShare", "wait 2"));
+        }
     }
 }
