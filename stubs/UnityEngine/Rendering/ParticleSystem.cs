@@ -1,6 +1,7 @@
 // Stand-in for Unity's ParticleSystem: playing state for it and its children, and module values as the game writes them; no particles are simulated.
 namespace UnityEngine
 {
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         bool playing, emissionEnabled = true;
