@@ -71,6 +71,7 @@ namespace Player
         /// <summary>In the garage: the level, weather and drift mode choices with their slots, and the drift customization controls with their ranges.</summary>
         static void ModeViews(GameObject ui)
         {
+            foreach (var view in new[] { "gameModeView", "environmentSelectionView", "driftModeSelectionView" }) Tweens(ui.transform.Find(view).gameObject);
             var env = ui.GetComponentInChildren<EnvironmentSelectionView>(true);
             for (int i = 0; i < 4; i++)
             {
@@ -85,6 +86,7 @@ namespace Player
             var custom = Child(drift.gameObject, "DriftCustomizationView").AddComponent<DriftCustomizationView>();
             custom.gameObject.SetActive(false);
             drift.customizeView = custom;
+            Tweens(custom.gameObject);
             Elements(custom.gameObject, "DriftCustomizationView", "gearsParent", 8);
             custom.gearSliders = new Slider[8];
             for (int i = 0; i < 8; i++) custom.gearSliders[i] = Child(custom.gameObject, "Gear" + (i + 1)).AddComponent<Slider>();
