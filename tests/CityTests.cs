@@ -15,7 +15,7 @@ namespace Tests
             Play.Login();
             Play.Run("press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes");
             Play.Run(drift.Length > 0 ? drift : new[] { "press DriftModeSelectionView.OnSelectDriftMode 1" });
-            return Play.Run("wait 1", "press DriftModeSelectionView.OnClose", "press EnvironmentSelectionView." + level, "wait 3",
+            return Play.Run("wait 1", "press EnvironmentSelectionView." + level, "wait 3",
                 "press DashboardView.OnStartEngine", "wait 1");
         }
 
@@ -25,7 +25,8 @@ namespace Tests
         public void J19_CustomDriftSettingsAndWeatherAreSavedAndDriveTheCar()
         {
             Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectCustomizeView", "slide finalDriveSlider 4.5", "slide Gear1 3.2",
-                "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply", "press EnvironmentSelectionView.OnWetherSystem 2");
+                "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply", "press DriftCustomizationView.OnClose",
+                "press DriftModeSelectionView.OnClose", "press EnvironmentSelectionView.OnWetherSystem 2");
             Assert.Equal(5, DataManager.Instance.SelectedDriftMode);
             Assert.Equal(WeatherTypes.Night, DataManager.Instance.SelectedWeather);
             Assert.Equal(3.2f, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios[0]);
