@@ -1,0 +1,238 @@
+using com.FenteRel.KingOfSteering2;
+using com.FenteRel.VehicleInput;
+using UnityEngine;
+using VehiclePhysics;
+using Xunit;
+
+namespace Tests
+{
+    public class CityTests
+    {
+        /// <summary>From a first start through the garage's play button to a single-player level with the engine running.</summary>
+        static string Drive(string level = "OnOfflineHighwaySelect", params string[] drift)
+        {
+            Play.Start();
+            Play.Login();
+            Play.Run("press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes");
+            Play.Run(drift.Length > 0 ? drift : new[] { "press DriftModeSelectionView.OnSelectDriftMode 1" });
+            return Play.Run("wait 1", "press EnvironmentSelectionView." + level, "wait 3",
+                "press DashboardView.OnStartEngine", "wait 1");
+        }
+
+        static VPVehicleController Car => GameManager.Instance.playerCar.GetComponent<VPVehicleController>();
+
+        [Fact]
+        public void J19_CustomDriftSettingsAndWeatherAreSavedAndDriveTheCar()
+        {
+            Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectCustomizeView", "slide finalDriveSlider 4.5", "slide Gear1 3.2",
+                "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply", "press DriftCustomizationView.OnClose",
+                "press DriftModeSelectionView.OnClose", "press EnvironmentSelectionView.OnWetherSystem 2");
+            Assert.Equal(5, DataManager.Instance.SelectedDriftMode);
+            Assert.Equal(WeatherTypes.Night, DataManager.Instance.SelectedWeather);
+            Assert.Equal(3.2f, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios[0]);
+            Assert.Equal(3.2f, Car.gearbox.forwardGearRatios[0]);
+            Assert.Equal(4.5f, Car.differential.gearRatio);
+        }
+
+        [Fact]
+        public void J20_ThrottleMovesTheCarAndTheDashboardShowsTheSpeed()
+        {
+            Drive();
+            var start = Car.transform.position;
+            var shown = Play.Run("pointer throttleButton0 down", "wait 3", "show speedText");
+            Assert.True(Vector3.Distance(start, Car.transform.position) > 10);
+            Assert.Matches("speedText: [1-9][0-9]", shown);
+        }
+    
+        [Fact]
+        public void J21_ControlChoiceManualGearsAndEngineStop()
+        {
+            Drive();
+            Play.Run("click PauseButton", "press PauseView.OnSelectSteeringControl");
+            Assert.Equal(0, Time.timeScale);
+            Assert.Equal(ControlType.SteeringInput, VehicleInputManager.Instance.CurrentInputType);
+            Assert.True(GameObject.Find("inputPanels1").activeSelf);
+            Play.Run("press PauseView.OnSelectGyroControl", "press PauseView.HideView", "press DashboardView.ToggleGearSystem false",
+                "press MobileInput.OnGearUpButton", "press MobileInput.OnGearUpButton", "wait 1");
+            Assert.Equal(1, Time.timeScale);
+            Assert.Equal(ControlType.AccelerometerInput, VehicleInputManager.Instance.CurrentInputType);
+            Assert.Contains("currentGearNumberText: 2", Play.Run("show dashboardView"));
+            Play.Run("press MobileInput.OnStopEngine", "wait 2");
+            Assert.False(VehicleInputManager.Instance.IsEngineStarted);
+        }
+    
+        [Fact]
+        public void J22_GetOutOfTheCarWalkAndGetBackIn()
+        {
+            Drive();
+            var player = GameManager.Instance.player;
+            Assert.Contains("Get out from driving", Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3"));
+            Assert.Equal(PlayerAbilityTypes.FreeRoam, player.runningAbility);
+            Assert.Null(player.transform.parent);
+            Assert.True(InGameUIManager.Instance.playerMovementView.gameObject.activeSelf);
+            Assert.False(VehicleInputManager.Instance.IsInputEnabled);
+            Play.Run("axis Horizontal 1", "wait 0.3", "axis Horizontal 0", "press GameplayView.OnToggleDrivingMode", "wait 3");
+            Assert.Equal(PlayerAbilityTypes.Driving, player.runningAbility);
+            Assert.Same(GameManager.Instance.playerCar.transform, player.transform.root);
+            Assert.True(VehicleInputManager.Instance.IsInputEnabled);
+        }
+    
+        static long Coins => DataManager.Instance.GameCurrency.GetCurrency(CurrencyType.Coin);
+        static FuelController Fuel => GameManager.Instance.playerCar.GetComponent<FuelController>();
+
+        [Fact]
+        public void J23_RefuelAtThePumpByAdAndAnEmptyTankEndsTheGame()
+        {
+            Drive();
+            Play.Run("pointer throttleButton0 down", "wait 2", "pointer throttleButton0 up", "wait 2");
+            Assert.True(Fuel.currentFuel < Fuel.fuelCapacity);
+            Assert.Contains("PAY_FOR_REFUEL", Play.Run("goto Kia Optima(Clone) FuelStation", "wait 2", "show popUpView"));
+            Assert.Contains("REFUILING_COMPLETE", Play.Run("press InGamePopupView.OnVideoAd", "wait 1.6", "show carInfoPopupView"));
+            Assert.True(Fuel.currentFuel > Fuel.fuelCapacity - 0.1f);
+            Fuel.currentFuel = 0;
+            Assert.Contains("titleText: OUT_OF_FUEL", Play.Run("wait 1", "show gameOverPanel"));
+            Assert.False(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+        }
+
+        [Fact]
+        public void J24_CarWashAndAtmCashOnFoot()
+        {
+            Drive();
+            Assert.Contains("WATCH_AD_AND_WASH_CAR", Play.Run("goto Kia Optima(Clone) CarWash", "wait 1", "show confirmationView"));
+            Assert.Contains("CAR_WASHED_SUCCESSFULLY", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 12", "show messageView"));
+            Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3", "goto John-Opsive(Clone) ATM", "wait 1", "press ConfirmationView.OnPossitiveReply", "wait 3");
+            Assert.Equal(500, Coins);
+        }
+
+        [Fact]
+        public void RefuelByCoinsNeedsAHundred()
+        {
+            Drive();
+            Play.Run("goto Kia Optima(Clone) FuelStation", "wait 2");
+            Assert.Contains("NO_ENOUGH_GOLD_REFUEL_WATCH_AD", Play.Run("press InGamePopupView.OnPositiveCallBack", "show messageView"));
+            Play.Run("press InGamePopupView.OnNegativeCallback", "press GameplayView.OnToggleDrivingMode", "wait 3", "goto John-Opsive(Clone) ATM", "wait 1",
+                "press ConfirmationView.OnPossitiveReply", "wait 3", "axis Horizontal 1", "wait 0.3", "axis Horizontal 0", "goto John-Opsive(Clone) Kia Optima(Clone)",
+                "press GameplayView.OnToggleDrivingMode", "wait 3", "goto Kia Optima(Clone) ATM", "goto Kia Optima(Clone) FuelStation", "wait 2", "press InGamePopupView.OnPositiveCallBack", "wait 3");
+            Assert.Equal(400, Coins);
+        }
+    
+        [Fact]
+        public void J25_CheckPointStopChaseBountyAndFine()
+        {
+            Drive();
+            Assert.Contains("CHECKING_INITIATED", Play.Run("goto Kia Optima(Clone) CheckPoint", "wait 4", "show informationView"));
+            Assert.False(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+            Assert.Contains("CHECKING_DONE", Play.Run("wait 6", "show informationView"));
+            Assert.True(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+
+            Assert.Contains("WRONG_DIRECTION", Play.Run("goto Kia Optima(Clone) OncomingCheckPoint", "wait 1", "show popUpView"));
+            Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("press InGamePopupView.OnPositiveCallBack", "show messageView"));
+            Assert.Contains("PURSUIT_STARTED", Play.Run("press InGamePopupView.OnNegativeCallback", "wait 1", "show informationView"));
+            Assert.True(GameManager.Instance.isPoliceChasing);
+            Assert.Contains("BOUNTY", Play.Run("wait 10", "goto Kia Optima(Clone) Outskirts", "wait 8", "show gameplayView"));
+            Assert.False(GameManager.Instance.isPoliceChasing);
+            var bounty = Coins;
+            Assert.InRange(bounty, 100, 400);
+
+            Play.Run("goto Kia Optima(Clone) HighwayCheckPoint", "wait 1", "press InGamePopupView.OnPositiveCallBack", "wait 2");
+            Assert.Equal(bounty - 100, Coins);
+            Assert.False(GameManager.Instance.isPoliceChasing);
+        }
+    
+        [Fact]
+        public void J27_BurnoutWearsTheTyreAndStallsTheEngineBothRepairedByAds()
+        {
+            Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectDriftMode 3");
+            var tyres = GameManager.Instance.playerCar.GetComponent<VPBurnoutManager>();
+            Assert.Contains("ENGINE_STALLED", Play.Run("pointer brakeButton0 down", "pointer throttleButton0 down", "wait 40", "pointer throttleButton0 up", "pointer brakeButton0 up", "show carInfoPopupView"));
+            Assert.False(VehicleInputManager.Instance.IsEngineStarted);
+            Assert.True(tyres.GetTireStrength(0) < 90);
+            Assert.Contains("NEW_TIRE_APPLIED", Play.Run("press DashboardView.OnRepairTyre", "press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
+            Assert.Equal(100, tyres.GetTireStrength(0));
+            Assert.Contains("WATCH_AD_TO_START_STALLED_ENGINE", Play.Run("press DashboardView.OnStartEngine", "show confirmationView"));
+            Assert.Contains("ENGINE_REPAIRED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
+            Play.Run("press DashboardView.OnStartEngine", "wait 2");
+            Assert.True(VehicleInputManager.Instance.IsEngineStarted);
+        }
+    
+        [Fact]
+        public void J26_ReviveByAdOrBackToTheGarage()
+        {
+            Drive();
+            Fuel.currentFuel = 0;
+            Assert.Contains("OUT_OF_FUEL", Play.Run("wait 1", "show gameOverPanel"));
+            Assert.Contains("NO_ENOUGH_GOLD_WATCH_AD", Play.Run("press PanelGameOver.OnRevive", "show messageView"));
+            Play.Run("press PanelGameOver.OnWatchAdAndRevive", "wait 2");
+            Assert.False(InGameUIManager.Instance.gameOverPanel.gameObject.activeSelf);
+            Assert.Equal(Fuel.fuelCapacity, Fuel.currentFuel, 1);
+            Assert.True(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+            Fuel.currentFuel = 0;
+            Play.Run("wait 1", "press PanelGameOver.OnMainMenu", "wait 5");
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("CarGarage").isLoaded);
+            Assert.Null(GameManager.Instance);
+        }
+    
+        /// <summary>Out of the car and to the ATM: 500 coins to spend on foot.</summary>
+        static void WalkWithCash() => Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3", "goto John-Opsive(Clone) ATM", "wait 1", "press ConfirmationView.OnPossitiveReply", "wait 3");
+
+        [Fact]
+        public void J28_BuyAtTheCafeCounter()
+        {
+            Drive();
+            WalkWithCash();
+            var shop = Play.Run("goto John-Opsive(Clone) CafeCounter", "wait 1", "show shopView");
+            Assert.Contains("itemNameText: Karak Tea", shop);
+            Assert.Contains("itemNameText: Shawarma", shop);
+            Assert.Contains("DO_YOU_WANT_TO_PURCHASEKarak Tea ?", Play.Run("press ShopUIItem.OnSelectItem", "press ShopSelectedItemView.OnBuyItem", "show confirmationView"));
+            Assert.Contains("PURCHASE_SUCCESS", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
+            Assert.Equal(350, Coins);
+            Assert.NotNull(GameObject.Find("Karak Tea(Clone)"));
+        }
+    
+        [Fact]
+        public void J30_ScreenshotIsSharedAndTheGameGoesOn()
+        {
+            Drive();
+            Play.Run("press GameplayView.OnCaptureScreenShot");
+            Assert.Equal("Capture", GameManager.Instance.raccCamera.CurrentCameraName);
+            Assert.Equal(0, Time.timeScale);
+            Assert.Contains("NativeShare: image", Play.Run("press CaptureView.OnCaptureScreenShot", "wait 2"));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Play.DataDir, "MyImage.png")));
+            Assert.Equal(1, Time.timeScale);
+            Assert.Equal("Drift Pro", GameManager.Instance.raccCamera.CurrentCameraName);
+            Assert.True(InGameUIManager.Instance.gameplayView.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void J31_InGameTogglesAndVolumes()
+        {
+            Drive();
+            Play.Run("press GameplayView.OnCameraChange", "press GameplayView.OnToggleTime false", "wait 2");
+            Assert.Equal("Drift", GameManager.Instance.raccCamera.CurrentCameraName);
+            Assert.Equal(0.25f, Time.timeScale);
+            Play.Run("press GameplayView.OnToggleTime true", "wait 2", "press GameplayView.OnToggleMusic false", "press GameplayView.OnNextTrack");
+            Assert.Equal(1, Time.timeScale);
+            Assert.Equal(0, GameMusic.Instance.currentTrack);
+            Play.Run("press GameplayView.OnToggleMusic true", "press GameplayView.OnNextTrack", "press GameplayView.OnTogglePoliceSiren true");
+            Assert.Equal(1, GameMusic.Instance.currentTrack);
+            Assert.Contains("eulerAngles", Play.Run("press GameplayView.OnResetVehicle"));
+            Play.Run("click PauseButton", "slide sfxSlider 0.3", "slide musicSlider 0.2", "press PauseView.HideView");
+            Assert.Equal(0.2f, InGameUIManager.Instance.pauseView.musicAudio.volume);
+            Assert.Equal(0.3f, PlayerManager.instance.playerData.SFXVol);
+            Assert.Equal(0.2f, PlayerManager.instance.playerData.MusicVol);
+        }
+    
+        [Fact]
+        public void J32_BackToTheGarageSendsThePlayDuration()
+        {
+            Drive();
+            Play.Run("wait 125", "click PauseButton", "press PauseView.OnJumpToGarage", "wait 5");
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("CarGarage").isLoaded);
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Main").isLoaded);
+            Assert.Equal(1, Time.timeScale);
+            Assert.InRange(PlayerManager.instance.profileData.PDuration, 125u, 140u);
+            Assert.Equal(2, PlayFab.PlayFabServer.Me.Stats["PlayDuration"].Value);
+            Assert.Contains("NativeShare: image", Play.Run("press MainView.OnShare", "wait 2"));
+        }
+    }
+}
