@@ -103,6 +103,7 @@ namespace UnityEngine
             deferred = 0; building = null;
             SceneManager.Reset();
             PlayerPrefs.Reload();
+            Resources.Reset();
             Input.Reset();
             Time.Reset();
         }

@@ -35,6 +35,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        internal static void Reset() => cache.Clear();
         internal static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         static string FileFor(string path, string extension = null)
