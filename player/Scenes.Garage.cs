@@ -29,11 +29,6 @@ namespace Player
             painter.decalData = Resources.Load<DecalData>("Garage/Decals/DecalData");
 
             var weapons = DataManager.Instance.weaponConfigs;
-            if (weapons == null || weapons.Count == 0)
-            {
-                weapons = DataManager.Instance.weaponConfigs = JsonUtility.FromJson<List<WeaponConfig>>(Resources.Load<TextAsset>("Garage/Weapons").text);
-                foreach (var w in weapons) w.weaponPrefab = Resources.Load<GameObject>("Garage/Weapons/" + w.weaponName);
-            }
             var driver = Root("GarageCharacter", "GarageCharacter");
             driver.AddComponent<Rigidbody>();
             var character = driver.GetComponent<GarageCharacter>();

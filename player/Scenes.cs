@@ -48,6 +48,10 @@ namespace Player
             Set(kept, "DataManager", "forceUpdateVersion", 1);
             Set(kept, "DataManager", "version", "1.0");
             Set(kept, "DataManager", "needToPatch", true);
+            // The guns DataManager holds: their settings come with the title data at login.
+            var weapons = JsonUtility.FromJson<System.Collections.Generic.List<com.FenteRel.KingOfSteering2.WeaponConfig>>(Resources.Load<TextAsset>("Garage/Weapons").text);
+            foreach (var w in weapons) w.weaponPrefab = Resources.Load<GameObject>("Garage/Weapons/" + w.weaponName);
+            Set(kept, "DataManager", "weaponConfigs", weapons);
         }
 
         // ---- building blocks ----
