@@ -1,8 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.FenteRel.KingOfSteering2;
+using FenteRel;
+using FenteRel.PaintSystem;
 using TorveVel.Templates.CarConfigurations;
+using TorveVel.Templates.CarConfigurations.UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -12,9 +16,17 @@ namespace Player
         /// the driver with ten outfits (the last a police one) and a hand point per weapon.</summary>
         static void Garage()
         {
+            // The paint system: its canvas, the brushes (hidden until a decal is picked), the decal packs and where a brush starts on each side.
             var paint = Root("CarPaintManager", "CarPaintManager");
-            paint.GetComponent<FenteRel.CarPaintManager>().canvasBase = new GameObject("Canvas Base", typeof(SpriteRenderer)).transform;
-            paint.GetComponent<FenteRel.CarPaintManager>().canvasBase.SetParent(paint.transform);
+            var painter = paint.GetComponent<CarPaintManager>();
+            painter.canvasBase = Child(paint, "Canvas Base").AddComponent<SpriteRenderer>().transform;
+            painter.brushCursor = Child(paint, "Brush").AddComponent<SpriteRenderer>();
+            painter.mirrorBrushCursor = Child(paint, "Mirror Brush").AddComponent<SpriteRenderer>();
+            painter.brushCursor.gameObject.SetActive(false);
+            painter.mirrorBrushCursor.gameObject.SetActive(false);
+            paint.AddComponent<CarPaintTransformController>().target = painter.brushCursor.transform;
+            Set(paint, "CarPaintManager", "paintInitPositionList", System.Enum.GetValues(typeof(PaintCameraMode)).Cast<PaintCameraMode>().ToDictionary(m => m, m => Vector3.zero));
+            painter.decalData = Resources.Load<DecalData>("Garage/Decals/DecalData");
 
             var weapons = DataManager.Instance.weaponConfigs;
             if (weapons == null || weapons.Count == 0)
@@ -39,7 +51,80 @@ namespace Player
             foreach (var shown in new[] { "mainView", "carShowcaseCamera", "playerSelectorCamera" })
                 ui.transform.Find(shown).gameObject.SetActive(true);
             Set(ui, "UIManager", "carSpawnerParent", Child(ui, "CarSpawner").transform);
+            Set(ui, "ShowcaseCamera", "positionCurve", AnimationCurve.Linear(0, 0, 1, 1));
+            Root("GarageAudio", "GarageAudioController");
+            var main = ui.GetComponentInChildren<MainView>(true);
+            Panel(main, "lockPanel", null, false);
+            Elements(ui, "MainView", "removeAdsPopups", 2);
+            foreach (var popup in main.removeAdsPopups) popup.gameObject.AddComponent<CanvasGroup>();
+
+            var picker = ui.GetComponentInChildren<PanelColorPicker>(true);
+            Elements(ui, "PanelColorPicker", "allCurvedRect", 1);
+            picker.allCurvedRect[0].gameObject.AddComponent<CanvasGroup>();
+            picker.presetColorList = new List<Color> { Color.white, new Color(0, 0, 0), Color.red, new Color(0, 0, 1), new Color(1, 1, 0) };
+            foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
+            var wheels = ui.GetComponentInChildren<PanelWheelConfig>(true);
+            var rims = Panel(wheels, "rimListView", typeof(UIMotionTween));
+            Set(rims.gameObject, "PanelRimList", "uiRimItemPrefab", Resources.Load<GameObject>("Garage/UI/Rim Item"));
+            Panel(wheels, "tyreListView", typeof(UIMotionTween));
+            Panel(wheels, "colorPicker");
+            Panel(wheels, "tireSettingsView");
+            var suspension = (PanelSuspensionConfig)Panel(wheels, "suspensionView");
+            suspension.suspensionSlider = Child(suspension.gameObject, "suspensionSlider").AddComponent<Slider>();
+            suspension.suspensionSlider.onValueChanged.AddListener(_ => suspension.OnSliderChange());
+            var modification = ui.transform.Find("carModificationView").GetComponent<PanelCarModification>();
+            foreach (var popup in new[] { "tyrePopup", "carBodyPopup", "carDecalsPopup", "characterConfigPopup", "carEyesPopup" })
+            {
+                var p = (CarElementFloatPopup)Panel(modification, popup, null, false);
+                p.animationTarget = (RectTransform)Child(p.gameObject, "animationTarget").AddComponent<CanvasGroup>().transform;
+            }
+            var decals = ui.GetComponentInChildren<CarDecalsView>(true);
+            decals.gameObject.AddComponent<CanvasGroup>();
+            var layers = (CarDecalsLayerView)Panel(decals, "carDecalsLayerView");
+            foreach (var tween in new[] { "carViewListParent", "decalToggle", "presetsDecal", "normalDecal" }) Panel(layers, tween, null, false);
+            layers.decalsLayerScrollRect = Scroll<LoopHorizontalScrollRect>(layers, "Decal Layer Item");
+            ((CarDecalsCategoryView)Panel(decals, "carDecalsCategoryView")).decalsCategoryScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsCategoryView, "Decal Category Item");
+            ((CarDecalsListView)Panel(decals, "carDecalsListView")).decalsListScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsListView, "Decal Item");
+            Panel(Panel(decals, "carDecalsPaintView"), "colorSettingsView");
+            ((CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<LoopVerticalScrollRect>(decals.carDecalsCartView, "Decal Cart Item");
+            // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
+            var eyes = Child(modification.gameObject, "PanelCarEyeConfig", "PanelCarEyeConfig");
+            eyes.SetActive(false);
+            var manager = ui.GetComponent<UIManager>();
+            foreach (var (name, open) in new (string, UnityEngine.Events.UnityAction)[] { ("BodyPaint", () => manager.colorPickerView.ShowPanel()),
+                ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("Decals", () => manager.carDecalsView.Show()), ("CarEyes", () => eyes.GetComponent<PanelCarEyeConfig>().ShowPanel()),
+                ("Character", () => manager.characterConfigPanel.ShowPanel()) })
+                Child(modification.gameObject, name).AddComponent<Button>().onClick.AddListener(open);
+            var carItem = Child(ui, "Car Item", "CarListElement");
+            carItem.SetActive(false);
+            Set(ui, "CarSelectionView", "carItemObj", carItem);
             Social(ui);
+            // Every tween fades the CanvasGroup on its own object; the tweens the fill makes for the views get theirs once the scene is up.
+            EngineHost.Later(() => { foreach (var t in ui.GetComponentsInChildren<UIMotionTween>(true)) if (!t.GetComponent<CanvasGroup>()) t.gameObject.AddComponent<CanvasGroup>(); });
+        }
+
+        /// <summary>A scroll list on its own child: its cells made from a prefab under Resources/Garage/UI, as many as a 1000 wide view shows.</summary>
+        static T Scroll<T>(Component owner, string item) where T : LoopScrollRect
+        {
+            var scroll = Child(owner.gameObject, "Scroll").AddComponent<T>();
+            scroll.content = (RectTransform)Child(scroll.gameObject, "Content").transform;
+            scroll.viewport = (RectTransform)Child(scroll.gameObject, "Viewport").transform;
+            scroll.viewport.sizeDelta = new Vector2(1000, 1000);
+            scroll.itemPrefab = Resources.Load<GameObject>("Garage/UI/" + item);
+            return scroll;
+        }
+
+        /// <summary>The panel a component's field names, on its own child, hidden until shown, with the CanvasGroup its fades use.</summary>
+        static Component Panel(Component owner, string field, System.Type extra = null, bool hidden = true)
+        {
+            var f = owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var go = Child(owner.gameObject, field);
+            go.AddComponent<CanvasGroup>();
+            if (extra != null) go.AddComponent(extra);
+            var c = go.AddComponent(f.FieldType);
+            f.SetValue(owner, c);
+            go.SetActive(!hidden);
+            return c;
         }
     }
 }

@@ -1,0 +1,222 @@
+using System.Linq;
+using com.FenteRel.KingOfSteering2;
+using PlayFab;
+using TorveVel.Templates.CarConfigurations;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class GarageTests
+    {
+        static DataManager Data => DataManager.Instance;
+        static CarConfigData Cars => Data.CarConfig;
+
+        static void Garage(params string[] commands)
+        {
+            Play.Start();
+            Play.Login();
+            Play.Run("wait 1");
+            Play.Run(commands);
+        }
+
+        static PlayFabServer.Account Server => PlayFabServer.Find(PlayfabManager.Instance.PlayfabID);
+
+        [Fact]
+        public void J8_BrowsingSwapsTheCarOnShowAndSelectsIt()
+        {
+            Garage("press MainView.LoadNextCar", "press MainView.LoadNextCar", "wait 1");
+            Assert.Equal(1, Cars.SelectedCarId); // a second press within 0.7 s is ignored
+            Play.Run("press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
+            Assert.Equal(1, Cars.SelectedCarId);
+            var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<CarPropertyAssigner>().Single();
+            Assert.Same(UIManager.Instance.SelectedCar, car);
+            Assert.Equal("Nissan Patrol", car.carName);
+        }
+
+        [Fact]
+        public void J9_BuyingACarTakesCoinsOnTheServerAndUnlocksIt()
+        {
+            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.OnUnlockCurrentLoadingCar", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
+            Assert.True(Cars.IsCarLocked);
+
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 20000, (ok, amount) => { });
+            Play.Run("wait 2", "press MainView.OnUnlockCurrentLoadingCar", "press ConfirmationView.OnPossitiveReply", "wait 3");
+            Assert.False(Cars.Configs["Nissan Patrol"].IsLocked);
+            Assert.Equal(5000, Server.Currency["KC"]);
+            Assert.Contains("Nissan Patrol", Server.Data["UnlockedCar"]);
+        }
+
+        [Fact]
+        public void J10_AdSurveyAndSocialFollowLetTheirCarsBePlayed()
+        {
+            Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1");
+            Assert.False(Data.CanUseUnlockedByWatchAdCar(2));
+            Play.Run("press MainView.OnWatchVideoAd", "wait 2", "press MainView.LoadNextCar", "wait 1");
+            Assert.True(Data.CanUseUnlockedByWatchAdCar(2));
+
+            Assert.False(Data.CanUseUnlockedBySurveyCar(3) || PlayerManager.instance.IsCarFollowedOnSocial(3));
+            Play.Run("press MainView.OnFillServeyForm", "wait 2", "press MainView.OnSocialFollow", "wait 4");
+            Assert.True(Data.CanUseUnlockedBySurveyCar(3));
+            Assert.True(PlayerManager.instance.IsCarFollowedOnSocial(3));
+        }
+
+        static void Customize(params string[] commands) =>
+            Garage(new[] { "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2" }.Concat(commands).ToArray());
+
+        [Fact]
+        public void J11_PaintingBodyAndWindshieldSavesTheColoursInTheCarConfig()
+        {
+            Customize("click BodyPaint", "wait 1", "press PanelColorPicker.OnSelectColorFromPallete 2",
+                "press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3");
+            Assert.Equal(Color.red, Cars.BodyPaintColor);
+            var glass = Cars.WindShieldColor;
+            Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
+            Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
+            Play.Run("press MainView.LoadNextCar", "wait 2");
+            Assert.Contains("\"B_Color\":\"FF0000FF\"", Server.Internal["Kia Optima"]);
+            Assert.False(Cars.Configs["Kia Optima"].IsUpdated);
+        }
+
+        [Fact]
+        public void J16_CarEyesAndInteriorView()
+        {
+            Customize("click CarEyes", "press PanelCarEyeConfig.OnLoadNextEye", "press PanelCarModification.SetInteriorView");
+            Assert.Equal(1, Cars.SelectedCarEyesIndex);
+            Assert.True(UIManager.Instance.SelectedCar.GetCarEyes()[1].activeSelf);
+            Assert.False(UIManager.Instance.SelectedCar.GetCarEyes()[0].activeSelf);
+            Play.Run("wait 1");
+            Assert.Equal(80, UIManager.Instance.carShowcaseCamera.clampAngle);
+            var seat = GarageCharacter.Instance.characterUIIndicator.position;
+            Assert.Equal(seat.x + 0.5f, UIManager.Instance.carShowcaseCamera.transform.position.x, 2);
+        }
+    
+        [Fact]
+        public void J14_PickingARimRebuildsTheWheelsAndSavesRimId()
+        {
+            Customize("click Wheels", "wait 1", "press PanelWheelConfig.OnRimsSelected", "wait 1");
+            Object.FindObjectsOfType<UIRimItem>()[1].OnSelectRim();
+            Play.Run("wait 1");
+            Assert.Equal(1, Cars.RimId);
+            var wheel = UIManager.Instance.SelectedCar.carTyre.frontAxle.leftWheel;
+            Assert.Equal("Rim 2(Clone)", wheel.GetChild(wheel.childCount - 1).name);
+            Play.Run("press ColorSettingsView.SetCustomColor #00FF00");
+            Assert.Equal(Color.green, Cars.RimColor);
+            Assert.Equal(Color.green, wheel.GetComponentInChildren<Tyre>().rimColor);
+            Play.Run("press PanelWheelConfig.OnTyreListSelected", "press PanelTyreList.LoadNext", "wait 1");
+            Assert.Equal(1, Cars.TyreId);
+            Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<Tyre>().tyreTexture.name);
+        }
+    
+        [Fact]
+        public void J15_SuspensionAndWheelSizeFollowTheSlidersAndReset()
+        {
+            Customize("click Wheels", "wait 1", "press PanelWheelConfig.OnSupsensionSelected", "wait 1", "slide suspensionSlider 0.9",
+                "press PanelWheelConfig.OnWheelSettingsSelected", "wait 1", "slide rimSizeSlider 0.8", "wait 1");
+            var front = UIManager.Instance.SelectedCar.carTyre.frontAxle;
+            Assert.Equal(0.28f, Cars.FrontAxleSuspension, 3);
+            Assert.Equal(0.28f, front.suspensionTargetValue, 3);
+            Assert.Equal(0.8f, Cars.FrontAxelRimSize, 3);
+            Assert.Equal(0.48f, front.rimSize, 3);
+            Play.Run("press PanelWheelConfig.OnResetTyreConfigSelected", "wait 1");
+            Assert.Equal(0.5f, Cars.FrontAxelRimSize, 3);
+            Assert.Equal(0.45f, front.rimSize, 3);
+        }
+    
+        [Fact]
+        public void J17_PoliceOutfitTakesAWeaponAndAnUsedOneComesBackByAds()
+        {
+            Customize("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+            Assert.Equal(9, PlayerManager.instance.playerData.PlayerClothID);
+            Assert.True(Data.IsPolice);
+            Assert.Equal(1, Data.selectedWeaponID);
+            Assert.Equal("Pistol(Clone)", GameObject.Find("GarageCharacter").transform.Find("Pistol Point").GetChild(0).name);
+
+            var rifle = Data.GetWeaponConfigById(2);
+            rifle.OnWeaponUse();
+            Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.False(rifle.CanUse);
+            Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.True(rifle.IsUnlocked && rifle.CanUse);
+        }
+    
+        static readonly string[] PlaceDecal = { "press CarDecalsLayerView.OnAddDecalLayer", "wait 1", "press DecalCategoryViewItem.OnDecalCategoryClick", "wait 1",
+            "press DecalViewItem.OnDecalClick", "wait 1" };
+
+        static System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<FenteRel.DecalLayer>> Layers => FenteRel.CarPaintManager.Instance.decalLayerData;
+
+        [Fact]
+        public void J12_DecalsArePlacedMirroredFlippedColouredReorderedAndDeleted()
+        {
+            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnMirror",
+                "press CarDecalsPaintView.OnHorizontalScale" }).ToArray());
+            Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode);
+            Play.Run(new[] { "press CarDecalsPaintView.OnColorButton", "press ColorSettingsView.SetCustomColor #FF0000", "press CarDecalsPaintView.OnPaintDecal", "wait 1" }
+                .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1" }).ToArray());
+            Assert.Equal(new[] { ("#FF0000", false), ("#FFFFFF", true) }, Layers["Right"].Select(l => (l.DecalColor, l.FlipX)));
+            Assert.Equal("#FF0000", Layers["Left"].Single().DecalColor);
+
+            Play.Run("press DecalLayerViewItem.OnSortRight", "wait 1");
+            Assert.Equal(new[] { ("#FFFFFF", 1), ("#FF0000", 2) }, Layers["Right"].Select(l => (l.DecalColor, l.DecalLayerOrder)));
+            Play.Run("press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Assert.Equal("#FF0000", Cars.CarPaintData["Right"].Single().DecalColor);
+        }
+    
+        [Fact]
+        public void J13_PayingForDecalsTakesCoinsAndSavesThemLeavingUnpaidDropsThem()
+        {
+            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnMirror", "press CarDecalsPaintView.OnPaintDecal",
+                "wait 1", "press CarDecalsView.OnCart", "wait 1" }).ToArray());
+            Assert.Contains("coinCostText: 600", Play.Run("show carDecalsCartView"));
+            Play.Run("press CarDecalsCartView.OnPay", "wait 2");
+            Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
+
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 1000, (ok, amount) => { });
+            Play.Run("wait 2", "press CarDecalsCartView.OnPay", "wait 3");
+            Assert.Equal(400, Server.Currency["KC"]);
+            Assert.True(Cars.CarPaintData["Right"].Single().IsPaid);
+            Assert.Contains("\"paid\":true", Server.Internal["Kia Optima"]);
+
+            Play.Run(PlaceDecal.Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "press CarDecalsView.OnBack", "press ConfirmationView.OnNegativeReply", "wait 1" }).ToArray());
+            Assert.Single(Layers["Right"]);
+            Assert.Single(Cars.CarPaintData["Right"]);
+        }
+    
+        [Fact]
+        public void J18_GallerySavesShowsRemovesAndCopiesAFriendsCar()
+        {
+            Customize(new[] { "press PanelCarModification.OnSaveCarInCollection", "wait 1" });
+            Assert.Contains("PLEASE PLACE DECALS", Play.Run("show messageView"));
+            Play.Run(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "click BodyPaint",
+                "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelCarModification.OnSaveCarInCollection", "wait 2" }).ToArray());
+            Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
+            var gallery = Server.Data["CarGalleryData"];
+            Assert.Contains("Kia Optima", gallery);
+
+            Play.Run("press TopBarView.OnProfileButton", "wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2");
+            var shown = UIManager.Instance.carSpawnerParent.GetComponentInChildren<CarPropertyAssigner>();
+            Assert.Equal(CarType.Dummy, shown.GetComponent<CarConfigController>().carType);
+            Assert.Equal("Garage/Decals/Flames/Flame 1", FenteRel.CarPaintManager.Instance.decalLayerData["Right"].Single().DecalPath);
+            Play.Run("press CarCollectionView.OnRemoveCarFromCollectionButton", "wait 2");
+            Assert.Contains("CAR REMOVE SUCCESS", Play.Run("show messageView"));
+            Assert.DoesNotContain("Kia Optima", Server.Data.TryGetValue("CarGalleryData", out var left) ? left : "");
+
+            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Assert.Empty(Cars.Configs["Kia Optima"].DecalData["Right"]);
+            Assert.Equal("0000FFFF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
+            var me = PlayFabServer.session;
+            var friend = PlayFabServer.Login("CustomId", "friend", true).account;
+            PlayFabServer.session = me;
+            friend.Data["CarGalleryData"] = gallery;
+            friend.Data["PlayerProfile"] = Server.Data["PlayerProfile"];
+            UIManager.Instance.playerProfileView.ShowProfilebyId(friend.Id, "Friend");
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 1000, (ok, amount) => { });
+            Play.Run("wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2", "press CarCollectionView.OnCopyPaintData", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.Contains("PAINT DATA UPDATED", Play.Run("show messageView"));
+            Assert.Equal("FF0000FF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
+            Assert.Single(Cars.Configs["Kia Optima"].DecalData["Right"]);
+            Assert.Equal(700, Server.Currency["KC"]);
+        }
+    }
+}
