@@ -47,10 +47,11 @@ namespace Tests
             ToLobby();
             OthersRoom("Downtown", GameLevelScene.City);
             OthersRoom("Motorway", GameLevelScene.Highway);
-            var shown = Play.Run("press CreateJoinGameView.OnJoinGame", "wait 1", "show GameElement(Clone)", "press GameElementView.OnJoin", "wait 1", "show gameStatView");
+            OthersRoom("Uptown", GameLevelScene.City);
+            var shown = Play.Run("press CreateJoinGameView.OnJoinGame", "wait 1", "show GameElement(Clone)", "press GameElementView#2.OnJoin", "wait 1", "show gameStatView");
             Assert.Contains("Downtown", shown);
             Assert.DoesNotContain("Motorway", shown);
-            Assert.Equal("Downtown", PhotonNetwork.CurrentRoom.Name);
+            Assert.Equal("Uptown", PhotonNetwork.CurrentRoom.Name); // each row shows its own room
             Assert.False(PhotonNetwork.IsMasterClient);
             Assert.Equal(WeatherTypes.Night, DataManager.Instance.SelectedWeather);
             Assert.Contains("userNameText: Other", shown);

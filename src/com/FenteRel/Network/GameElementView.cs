@@ -38,6 +38,7 @@ namespace com.FenteRel.Network {
                 SetNetworkRoom(roomIndex);
             }
         }
+        void ScrollCellIndex(int idx) => SetNetworkRoom(idx);
         public void SetNetworkRoom(int index)
         {
             // Out-of-range indexes are ignored, which leaves the row showing its previous room.
