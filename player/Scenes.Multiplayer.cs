@@ -56,6 +56,7 @@ namespace Player
             gameplay.refillAmmoButton.SetActive(false);
             foreach (var weapon in DataManager.Instance.weaponConfigs)
                 weapon.primaryItem ??= Resources.Load<Opsive.ThirdPersonController.PrimaryItemType>("Network/Items/" + weapon.weaponName);
+            Restaurant();
         }
     }
 }

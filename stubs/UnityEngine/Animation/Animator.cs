@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator: parameters, layer weights, IK goals and the state last crossfaded to are kept as state; no animation plays, but the events of a state's clip reach the object by message at their times.
+// Stand-in for Unity's Animator: parameters, layer weights, IK goals and the state last crossfaded to are kept as state; no animation plays, but the events of a state's clip reach the object by message at their times and its curves drive their float parameters.
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -35,8 +35,11 @@ namespace UnityEngine
         float lookAtWeight;
 
         /// <summary>The controller's clips that carry animation events, by state name (e.g. "Driving.GetInVehicle").</summary>
-        [Serializable] public class StateClip { public string state; public AnimationEvent[] events = new AnimationEvent[0]; }
+        [Serializable] public class StateClip { public string state; public AnimationEvent[] events = new AnimationEvent[0]; public ParameterCurve[] curves = new ParameterCurve[0]; }
+        /// <summary>A clip's curve that sets a float parameter of that name while the state lasts (an animated parameter).</summary>
+        [Serializable] public class ParameterCurve { public string parameter; public AnimationCurve curve = new AnimationCurve(); }
         [SerializeField] List<StateClip> m_Clips = new List<StateClip>();
+        readonly Dictionary<int, float> entered = new Dictionary<int, float>();
 
         public float speed { get; set; } = 1f;
 
@@ -68,10 +71,19 @@ namespace UnityEngine
         {
             int l = layer < 0 ? 0 : layer;
             states[l] = stateHashName;
+            entered[l] = Time.time;
             foreach (var clip in m_Clips.Where(c => StringToHash(c.state) == stateHashName))
                 foreach (var e in clip.events)
                     EngineHost.After(e.time / (speed > 0 ? speed : 1), () => { if (this != null && states[l] == stateHashName) gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver); });
         }
+        void Update()
+        {
+            foreach (var clip in m_Clips)
+                if (clip.curves.Length > 0)
+                    foreach (var l in states.Keys.Where(l => states[l] == StringToHash(clip.state)))
+                        foreach (var c in clip.curves) parameters[c.parameter] = c.curve.Evaluate((Time.time - entered[l]) * speed);
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { fullPathHash = states.TryGetValue(layerIndex, out var h) ? h : 0 };
 
