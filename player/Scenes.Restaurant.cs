@@ -18,7 +18,6 @@ namespace Player
             var restaurant = Root("Restaurant");
             restaurant.transform.position = new Vector3(-40, 0, 30);
             var chair = Trigger("Chair", new Vector3(-40, 0, 30), "ChairTrigger", "ChairConfig");
-            chair.GetComponent<BoxCollider>().size = new Vector3(3, 3, 3);
             chair.transform.SetParent(restaurant.transform);
             var config = chair.GetComponent<ChairConfig>();
             chair.GetComponent<ChairTrigger>().chairConfig = config;

@@ -34,7 +34,7 @@ namespace UnityEngine
         Vector3 lookAtPosition;
         float lookAtWeight;
 
-        /// <summary>The controller's clips that carry animation events, by state name (e.g. "Driving.GetInVehicle").</summary>
+        /// <summary>The controller's clips that carry animation events or parameter curves, by state name (e.g. "Driving.GetInVehicle").</summary>
         [Serializable] public class StateClip { public string state; public AnimationEvent[] events = new AnimationEvent[0]; public ParameterCurve[] curves = new ParameterCurve[0]; }
         /// <summary>A clip's curve that sets a float parameter of that name while the state lasts (an animated parameter).</summary>
         [Serializable] public class ParameterCurve { public string parameter; public AnimationCurve curve = new AnimationCurve(); }
