@@ -55,6 +55,10 @@ namespace Player
             Root("GarageAudio", "GarageAudioController");
             var main = ui.GetComponentInChildren<MainView>(true);
             Panel(main, "lockPanel", null, false);
+            // The main view's own tween hides it for the garage and brings it back (its OnEnable shows the top bar again).
+            main.gameObject.AddComponent<CanvasGroup>();
+            main.allPanelTwins = new[] { main.gameObject.AddComponent<UIMotionTween>() };
+            main.allPanelTwins[0].autoAnimate = false;
             Elements(ui, "MainView", "removeAdsPopups", 2);
             foreach (var popup in main.removeAdsPopups) popup.gameObject.AddComponent<CanvasGroup>();
 

@@ -62,6 +62,8 @@ namespace Tests
             Assert.True(PlayerManager.instance.IsCarFollowedOnSocial(3));
         }
 
+        static readonly string[] BackToMain = { "press PanelCarModification.OnCloseButton", "press CarSelectionView.OnCloseButton", "wait 1" };
+
         static void Customize(params string[] commands) =>
             Garage(new[] { "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2" }.Concat(commands).ToArray());
 
@@ -74,7 +76,7 @@ namespace Tests
             var glass = Cars.WindShieldColor;
             Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
             Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
-            Play.Run("press MainView.LoadNextCar", "wait 2");
+            Play.Run(BackToMain.Concat(new[] { "press MainView.LoadNextCar", "wait 2" }).ToArray());
             Assert.Contains("\"B_Color\":\"FF0000FF\"", Server.Internal["Kia Optima"]);
             Assert.False(Cars.Configs["Kia Optima"].IsUpdated);
         }
@@ -194,7 +196,7 @@ namespace Tests
             var gallery = Server.Data["CarGalleryData"];
             Assert.Contains("Kia Optima", gallery);
 
-            Play.Run("press TopBarView.OnProfileButton", "wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2");
+            Play.Run(BackToMain.Concat(new[] { "press TopBarView.OnProfileButton", "wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2" }).ToArray());
             var shown = UIManager.Instance.carSpawnerParent.GetComponentInChildren<CarPropertyAssigner>();
             Assert.Equal(CarType.Dummy, shown.GetComponent<CarConfigController>().carType);
             Assert.Equal("Garage/Decals/Flames/Flame 1", FenteRel.CarPaintManager.Instance.decalLayerData["Right"].Single().DecalPath);
