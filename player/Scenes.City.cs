@@ -18,7 +18,6 @@ namespace Player
         /// <summary>The levels: one builder for each level's name; in a room the networked match is built instead.</summary>
         static void City()
         {
-            if (PhotonNetwork.InRoom) { Multiplayer(); return; }
             var camera = Root("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
@@ -66,6 +65,7 @@ namespace Player
             var pause = ui.transform.Find("pauseView").GetComponent<PauseView>();
             (pause.sfxSlider = Child(pause.gameObject, "sfxSlider").AddComponent<Slider>()).onValueChanged.AddListener(pause.OnSFXSliderValueChange);
             (pause.musicSlider = Child(pause.gameObject, "musicSlider").AddComponent<Slider>()).onValueChanged.AddListener(pause.OnMusicSliderValueChange);
+            if (PhotonNetwork.InRoom) Multiplayer();
         }
 
         /// <summary>In the garage: the level, weather and drift mode choices with their slots, and the drift customization controls with their ranges.</summary>

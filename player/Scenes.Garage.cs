@@ -29,11 +29,6 @@ namespace Player
             painter.decalData = Resources.Load<DecalData>("Garage/Decals/DecalData");
 
             var weapons = DataManager.Instance.weaponConfigs;
-            if (weapons == null || weapons.Count == 0)
-            {
-                weapons = DataManager.Instance.weaponConfigs = JsonUtility.FromJson<List<WeaponConfig>>(Resources.Load<TextAsset>("Garage/Weapons").text);
-                foreach (var w in weapons) w.weaponPrefab = Resources.Load<GameObject>("Garage/Weapons/" + w.weaponName);
-            }
             var driver = Root("GarageCharacter", "GarageCharacter");
             driver.AddComponent<Rigidbody>();
             var character = driver.GetComponent<GarageCharacter>();
@@ -102,6 +97,7 @@ namespace Player
             var carItem = Child(ui, "Car Item", "CarListElement");
             carItem.SetActive(false);
             Set(ui, "CarSelectionView", "carItemObj", carItem);
+            MultiplayerViews(ui);
             Social(ui);
             // Every tween fades the CanvasGroup on its own object; the tweens the fill makes for the views get theirs once the scene is up.
             EngineHost.Later(() => { foreach (var t in ui.GetComponentsInChildren<UIMotionTween>(true)) if (!t.GetComponent<CanvasGroup>()) t.gameObject.AddComponent<CanvasGroup>(); });
