@@ -112,7 +112,8 @@ namespace Player
         {
             var w = rest.Split(' ');
             if (w[0] == "none") { Input.SetTouches(); return; }
-            Input.SetTouches(new UnityEngine.Touch { position = new Vector2(Number(w[0]), Number(w[1])), phase = w.Length > 2 ? Enum.Parse<TouchPhase>(w[2], true) : TouchPhase.Began });
+            var phase = w.Length % 2 == 1 ? Enum.Parse<TouchPhase>(w[^1], true) : TouchPhase.Began; // touch X1 Y1 [X2 Y2 ...] [phase]: one finger per pair
+            Input.SetTouches(Enumerable.Range(0, w.Length / 2).Select(i => new UnityEngine.Touch { fingerId = i, position = new Vector2(Number(w[2 * i]), Number(w[2 * i + 1])), phase = phase }).ToArray());
         }
 
         /// <summary>A finger down on or up from the UI element NAME: its pointer handlers are called.</summary>

@@ -24,7 +24,8 @@ namespace Player
             painter.mirrorBrushCursor = Child(paint, "Mirror Brush").AddComponent<SpriteRenderer>();
             painter.brushCursor.gameObject.SetActive(false);
             painter.mirrorBrushCursor.gameObject.SetActive(false);
-            paint.AddComponent<CarPaintTransformController>().target = painter.brushCursor.transform;
+            var transformer = paint.AddComponent<CarPaintTransformController>();
+            (transformer.target, transformer.enabled) = (painter.brushCursor.transform, false); // on while a decal is picked
             Set(paint, "CarPaintManager", "paintInitPositionList", System.Enum.GetValues(typeof(PaintCameraMode)).Cast<PaintCameraMode>().ToDictionary(m => m, m => Vector3.zero));
             painter.decalData = Resources.Load<DecalData>("Garage/Decals/DecalData");
 
@@ -61,6 +62,10 @@ namespace Player
             Elements(ui, "PanelColorPicker", "allCurvedRect", 1);
             picker.allCurvedRect[0].gameObject.AddComponent<CanvasGroup>();
             picker.presetColorList = new List<Color> { Color.white, new Color(0, 0, 0), Color.red, new Color(0, 0, 1), new Color(1, 1, 0) };
+            // The gloss slider: its arm (anchorPoint) turns toward the finger; the pixel point on the arm gives the gloss by its height.
+            var gloss = Child(picker.gameObject, "glossyColorPickerGradient", "CurvedGlossySlider").GetComponent<TorveVel.Templates.ColorPicker.CurvedGlossySlider>();
+            (gloss.damp, gloss.glossCurve) = (10, AnimationCurve.Linear(0, 0, 1, 1));
+            EngineHost.Later(() => { gloss.pixelPoint.SetParent(gloss.anchorPoint, false); gloss.pixelPoint.localPosition = new Vector3(0, 30, 0); });
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
             var wheels = ui.GetComponentInChildren<PanelWheelConfig>(true);
             var rims = Panel(wheels, "rimListView", typeof(UIMotionTween));
@@ -79,6 +84,7 @@ namespace Player
             }
             var decals = ui.GetComponentInChildren<CarDecalsView>(true);
             decals.gameObject.AddComponent<CanvasGroup>();
+            Child(decals.gameObject, "TouchArea", "DragGesture"); // the screen behind the decal views: fingers on it move and pinch the decal
             var layers = (CarDecalsLayerView)Panel(decals, "carDecalsLayerView");
             foreach (var tween in new[] { "carViewListParent", "decalToggle", "presetsDecal", "normalDecal" }) Panel(layers, tween, null, false);
             layers.decalsLayerScrollRect = Scroll<LoopHorizontalScrollRect>(layers, "Decal Layer Item");

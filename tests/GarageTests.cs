@@ -70,14 +70,18 @@ namespace Tests
         [Fact]
         public void J11_PaintingBodyAndWindshieldSavesTheColoursInTheCarConfig()
         {
-            Customize("click BodyPaint", "wait 1", "press PanelColorPicker.OnSelectColorFromPallete 2",
-                "press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3");
+            Customize("click BodyPaint", "wait 1", "press PanelColorPicker.OnSelectColorFromPallete 2", "pointer glossyColorPickerGradient down",
+                "touch 40 40", "wait 1", "pointer glossyColorPickerGradient up", "touch none");
+            Assert.Equal(0.8f, Cars.Glossiness, 3);
+            Assert.Equal(315f, Cars.BodyGlossinessAngle, 0);
+            Play.Run("press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3");
             Assert.Equal(Color.red, Cars.BodyPaintColor);
             var glass = Cars.WindShieldColor;
             Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
             Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
             Play.Run(BackToMain.Concat(new[] { "press MainView.LoadNextCar", "wait 2" }).ToArray());
             Assert.Contains("\"B_Color\":\"FF0000FF\"", Server.Internal["Kia Optima"]);
+            Assert.Contains("\"B_Alpha\":315", Server.Internal["Kia Optima"]);
             Assert.False(Cars.Configs["Kia Optima"].IsUpdated);
         }
 
@@ -151,18 +155,19 @@ namespace Tests
         [Fact]
         public void J12_DecalsArePlacedMirroredFlippedColouredReorderedAndDeleted()
         {
-            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnMirror",
-                "press CarDecalsPaintView.OnHorizontalScale" }).ToArray());
-            Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode);
+            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnHorizontalScale",
+                "pointer TouchArea down", "touch 100 100 200 100", "touch 99 100 201 100 moved", "touch none", "pointer TouchArea up", "wait 1", "press CarDecalsPaintView.OnMirror" }).ToArray());
+            Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode); // a 2 px wider pinch: 1 unit wider
             Play.Run(new[] { "press CarDecalsPaintView.OnColorButton", "press ColorSettingsView.SetCustomColor #FF0000", "press CarDecalsPaintView.OnPaintDecal", "wait 1" }
                 .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1" }).ToArray());
             Assert.Equal(new[] { ("#FF0000", false), ("#FFFFFF", true) }, Layers["Right"].Select(l => (l.DecalColor, l.FlipX)));
             Assert.Equal("#FF0000", Layers["Left"].Single().DecalColor);
+            Assert.Equal(new[] { "(2.00, 1.00)", "(1.00, 1.00)", "(2.00, 1.00)" }, Layers["Right"].Concat(Layers["Left"]).Select(l => l.DecalScale.ToString()));
 
             Play.Run("press DecalLayerViewItem.OnSortRight", "wait 1");
             Assert.Equal(new[] { ("#FFFFFF", 1), ("#FF0000", 2) }, Layers["Right"].Select(l => (l.DecalColor, l.DecalLayerOrder)));
             Play.Run("press DecalLayerViewItem.OnDeleteLayer", "wait 1");
-            Assert.Equal("#FF0000", Cars.CarPaintData["Right"].Single().DecalColor);
+            Assert.Equal(("#FF0000", "(2.00, 1.00)"), Cars.CarPaintData["Right"].Select(l => (l.DecalColor, l.DecalScale.ToString())).Single());
         }
     
         [Fact]

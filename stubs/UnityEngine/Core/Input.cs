@@ -37,7 +37,12 @@ namespace UnityEngine
             else { held.Remove(name); releasedAt[name] = Time.frameCount + 1; }
         }
         public static void SetAxis(string name, float value) => axes[name] = value;
-        public static void SetTouches(params Touch[] value) => touchList = value.ToList();
+        /// <summary>Sets the touches (stand-in only): a moved finger's delta is from its last position; the mouse follows the first finger.</summary>
+        public static void SetTouches(params Touch[] value)
+        {
+            touchList = value.Select(t => { foreach (var o in touchList) if (o.fingerId == t.fingerId && t.phase == TouchPhase.Moved) t.deltaPosition = t.position - o.position; return t; }).ToList();
+            if (value.Length > 0) mousePosition = value[0].position;
+        }
         internal static void Reset() { axes.Clear(); held.Clear(); pressedAt.Clear(); releasedAt.Clear(); touchList.Clear(); mousePosition = acceleration = Vector3.zero; }
 
         static bool At(Dictionary<string, int> d, string name) => d.TryGetValue(name, out var f) && f == Time.frameCount;
