@@ -1,4 +1,4 @@
 public enum PlayerControlType
 {
-    None, FreeRoam, Driving, Stop, Car, DRIVING = Driving
+    None, FreeRoam, Driving, Stop, Car
 }

@@ -2,6 +2,6 @@ namespace FenteRel.KOS.Profiles
 {
     public enum ProfileType
     {
-        None, Guest, GameService, GameCenter, Editor, NotAssigned = None
+        None, Guest, GameService, GameCenter, Editor
     }
 }

@@ -2,6 +2,6 @@ namespace TorveVel.Templates.CarConfigurations
 {
     public enum AxelType
     {
-        Front, Rear, All, Extra, FRONT = Front
+        Front, Rear, All, Extra
     }
 }
