@@ -30,7 +30,6 @@ namespace UnityEngine
     public static class QualitySettings
     {
         static int level;
-        public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; Debug.Log("Quality level " + index); }
     }
 

@@ -18,8 +18,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => properties[name] = value;
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public void SetTextureOffset(string name, Vector2 value) => properties[name + "_ST"] = value;
-        public Color GetColor(string name) => properties.TryGetValue(name, out var v) && v is Color c ? c : default;
-        public float GetFloat(string name) => properties.TryGetValue(name, out var v) && v is float f ? f : 0f;
     }
 
     public class Texture : Object
