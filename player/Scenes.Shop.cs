@@ -9,7 +9,7 @@ namespace Player
 {
     public static partial class Scenes
     {
-        /// <summary>The shop, settings and account views of scene 0: each view's own tween, the shop's tabs with an item per
+        /// <summary>The shop, settings and account views of scene 0: each view's own tween, the promo popup's buy button per promo type and its close button, the shop's tabs with an item per
         /// product of the store's catalog and the promo pages, the settings' sliders, the data-update view, the key-to-coin rates.</summary>
         static void Shop(GameObject kept)
         {
@@ -25,6 +25,15 @@ namespace Player
             View<FollowView>().viewTween = Tween<UIScaleTween>(View<FollowView>());
             var claim = View<PromoRewardClaimView>();
             claim.inTween = claim.outTween = Tween<UIScaleTween>(claim);
+            var promo = View<PromoView>();
+            promo.tweens = new[] { Tween<UIMotionTween>(promo) };
+            foreach (var rect in new[] { "buyWithGoldRect", "buyWithRealMoneyRect", "redirectToPageRect" })
+            {
+                var go = Under(promo, rect);
+                Set(kept, "PromoView", rect, go);
+                Under(go.transform, "PromoBuyButton").AddComponent<Button>().onClick.AddListener(promo.OnPositiveButton);
+            }
+            Under(promo, "PromoCloseButton").AddComponent<Button>().onClick.AddListener(promo.OnCloseButton);
 
             var shop = View<InAppView>();
             shop.viewTween = Tween<UIMotionTween>(shop);

@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using com.FenteRel.KingOfSteering2;
 using I2.Loc;
 using PlayFab;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -43,6 +45,7 @@ namespace Tests
         public void J41_FreeGoldAdsPromoOffersAndKeysToCoins()
         {
             Garage();
+            Assert.False(AdditiveUIManager.instance.promoView.gameObject.activeSelf); // no image server: the promo images fail, no popup
             Play.Run("press TopBarView.FreeCoins", "wait 2", "press TopBarView.FreeCoins", "wait 2");
             Assert.Equal(100, Coins);
             Play.Run("press TopBarView.OnAddCoinClick", "press InAppView.OnExclusiveViewButton", "wait 1", "press PromoItem.OnBuyPromoButton", "wait 2",
@@ -55,6 +58,29 @@ namespace Tests
             Assert.Contains("Store: purchase promo_offer_1 -> PaymentDeclined", output);
             Assert.Contains("OpenURL: https://www.youtube.com/c/studio", output);
             Assert.Equal((600, 0), (Coins, Keys));
+        }
+
+        [Fact]
+        public void J41_PromoPopupOnTheMainViewSellsByGoldThenShowsTheNextPromo()
+        {
+            int port = new System.Random().Next(20000, 60000);
+            var files = Directory.CreateTempSubdirectory("cdn-").FullName;
+            Directory.CreateDirectory(Path.Combine(files, "promo"));
+            foreach (var id in new[] { 1, 2 }) File.WriteAllBytes(Path.Combine(files, "promo", id + ".png"), new Texture2D(8, 8).EncodeToPNG());
+            using var server = UploadServer.Server.Start(port, files);
+            Environment.SetEnvironmentVariable("GAME_HOSTS", "cdn.example=http://127.0.0.1:" + port);
+            try
+            {
+                Garage();
+                var popup = AdditiveUIManager.instance.promoView;
+                Assert.True(UIManager.Instance.mainView.gameObject.activeSelf && popup.gameObject.activeSelf);
+                Assert.Equal((1, 8), (popup.currentPromoDetail.id, popup.promoImage.texture.width));
+                Play.Run("press TopBarView.FreeCoins", "wait 2", "press TopBarView.FreeCoins", "wait 2", "press PromoView.OnPositiveButton", "wait 2", "press MessageView.HideView", "wait 3");
+                var account = PlayFabServer.Find(PlayfabManager.Instance.PlayfabID);
+                Assert.Equal((0, 5, 0L, 5L), (account.Currency["KC"], account.Currency["KK"], Coins, Keys));
+                Assert.Equal((true, 2), (popup.gameObject.activeSelf, popup.currentPromoDetail.id)); // the next promo follows
+            }
+            finally { Environment.SetEnvironmentVariable("GAME_HOSTS", null); }
         }
 
         [Fact]
