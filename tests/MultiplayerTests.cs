@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Opsive.ThirdPersonController;
 using Photon.Pun;
 using Photon.Realtime;
+using TorveVel.Templates.CarConfigurations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -77,6 +78,8 @@ namespace Tests
             Play.Run("press CreateJoinGameView.OnCreateGame", "type nameText Room1", "press GameNameView.OnCreateClicked", "wait 2", "press GameStatView.OnStartGame", "wait 3");
         }
 
+        static Texture2D Tyres(int id) => Resources.Load("CarParts/CarTyres/wheel " + id) as Texture2D;
+
         [Fact]
         public void J35_StartsTheMatchSendsAndAppliesCarConfigsAndLeavesToTheGarage()
         {
@@ -100,10 +103,13 @@ namespace Tests
             var view = PhotonServer.Instantiate(other, "NetworkCarController", Vector3.zero, Quaternion.identity).GetComponent<PhotonView>();
             Play.Run("frames 2");
             PhotonServer.RPC(view, "SpawnNetworkCar", 1);
-            PhotonServer.RPC(view, "OnNetworkCarConfig_RPC", JsonConvert.SerializeObject(new NetworkCarConfig { eyeId = 2, rColor = "FF0000", gColor = "000000", bColor = "FFFFFF" }));
+            PhotonServer.RPC(view, "OnNetworkCarConfig_RPC", JsonConvert.SerializeObject(new NetworkCarConfig { eyeId = 2, tId = 3, rColor = "FF0000", gColor = "000000", bColor = "FFFFFF" }));
+            Play.Run("frames 2");
             var car = match.GetCar(other);
             var body = car.transform.Find("Body").GetComponent<MeshRenderer>().material;
-            Assert.Null(body.mainTexture);
+            Assert.Null(body.mainTexture); // not this player's paint
+            Assert.All(car.GetComponentsInChildren<Tyre>(), t => Assert.Equal((Tyres(3), Color.red), (t.tyreTexture, t.rimColor)));
+            Assert.All(match.playerCar.GetComponentsInChildren<Tyre>(), t => Assert.Same(Tyres(DataManager.Instance.CarConfig.TyreId), t.tyreTexture));
             PhotonServer.RPC(view, "OnCarTextureUrl", paint);
             Play.Run("wait 1");
             Assert.NotNull(body.mainTexture);
@@ -120,14 +126,17 @@ namespace Tests
         {
             StartMatch("press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2", "click Character", "wait 2",
                 "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+            Assert.Equal(0, DataManager.Instance.GetWeaponConfigById(1).watchedVideoAdCounter); // the room's interstitial, an AdMob video, rewards nothing
             var me = MultiplayerGameManager.Instance.networkCharacter;
             var inventory = me.GetComponent<Inventory>();
             var pistol = DataManager.Instance.GetCurrentSelectedWeapon().primaryItem;
             Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3", "press GameplayView.OnToggleInventory true", "wait 1");
             Assert.Equal((PlayerAbilityTypes.FreeRoam, 30), (me.runningAbility, inventory.GetItemCount(pistol, true)));
-            Assert.Contains("AMMO_OVER", Play.Run("key Fire1 down", "wait 10", "key Fire1 up", "wait 2", "show refillAmmoButton", "show messageView"));
+            var shown = Play.Run("key Fire1 down", "wait 10", "key Fire1 up", "wait 2", "show refillAmmoButton", "show messageView");
+            Assert.Contains("AMMO_OVER", shown);
+            Assert.Contains("refillAmmoButton (active)", shown);
             Assert.Equal(0, inventory.GetItemCount(pistol, true) + inventory.GetItemCount(pistol, false));
-            Play.Run("click refillAmmoButton", "press ConfirmationView.OnPossitiveReply", "wait 3");
+            Assert.Contains("refillAmmoButton (inactive)", Play.Run("click refillAmmoButton", "press ConfirmationView.OnPossitiveReply", "wait 3", "show refillAmmoButton"));
             Assert.Equal((30, 30), (inventory.GetItemCount(pistol, true), inventory.GetItemCount(pistol, false)));
 
             var other = PhotonServer.Join(PhotonNetwork.CurrentRoom, "Other");

@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -174,11 +175,12 @@ namespace Tests
             using var server = UploadServer.Server.Start(port, uploads);
             Environment.SetEnvironmentVariable("GAME_HOSTS", "api.example=http://127.0.0.1:" + port);
             Kakera.Unimgpicker.TestPickedPath = Path.Combine(uploads, "picked.png");
-            File.WriteAllBytes(Kakera.Unimgpicker.TestPickedPath, new Texture2D(8, 8).EncodeToPNG());
+            File.WriteAllBytes(Kakera.Unimgpicker.TestPickedPath, new Texture2D(1024, 512).EncodeToPNG());
             output = Play.Run("press RewardView.OnCloseButton", "press PlayerProfileView.OnChangeAvtarImageButton", "wait 2", "show messageView");
             Assert.Contains("AVATAR CHANGED SUCCESSFULLY", output);
             Assert.Equal("http://127.0.0.1:" + port + "/files/upload-avatar/" + b + ".jpg", (string)Account(b)["AvatarUrl"]);
-            Assert.True(File.Exists(Path.Combine(uploads, "upload-avatar", b + ".jpg")));
+            var kept = File.ReadAllBytes(Path.Combine(uploads, "upload-avatar", b + ".jpg")); // shrunk to 512 on its longer side
+            Assert.Equal((512, 256), (BinaryPrimitives.ReadInt32BigEndian(kept.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(kept.AsSpan(20))));
             Environment.SetEnvironmentVariable("GAME_HOSTS", null);
         }
 

@@ -48,6 +48,16 @@ namespace UnityEngine
         }
 
         public void Apply() { }
+        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
+        public void SetPixels32(Color32[] colors) => colors.CopyTo(pixels, 0);
+        /// <summary>Gives the texture a new size; its pixels are blank until set.</summary>
+        public bool Resize(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+            pixels = new Color32[width * height];
+            return true;
+        }
 
         /// <summary>Reads from the screen or the active RenderTexture; nothing is drawn there, so what it reads is opaque black.</summary>
         public void ReadPixels(Rect source, int destX, int destY)

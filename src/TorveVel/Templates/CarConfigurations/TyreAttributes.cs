@@ -292,7 +292,7 @@ namespace TorveVel.Templates.CarConfigurations
                 frontAxle.leftTyreComponent.GetComponent<Tyre>().BakeWheel();
                 frontAxle.rightTyreComponent.GetComponent<Tyre>().BakeWheel();
 
-                // Baking rebuilds the tyre meshes, so the saved tyre texture is applied again
+                // Baking rebuilds the tyre meshes, so the car's tyre texture is applied again
                 // afterwards.
                 SetTyreTexturesOnLoad();
             }
@@ -384,8 +384,6 @@ namespace TorveVel.Templates.CarConfigurations
 
         private void SetTyreTexturesOnLoad()
         {
-            // This uses the saved TyreId, not the last texture picked in the menu.
-            selectedTyreTexture = DataManager.Instance.CarConfig.TyreId;
             SetTyreTextures(selectedTyreTexture);
         }
 

@@ -33,6 +33,12 @@ namespace com.FenteRel.KingOfSteering2 {
         /// </summary>
         bool isInterstitialInstedVideo;
 
+        /// <summary>
+        /// Set when a video is asked for and cleared by the next interstitial, so a rewarded video
+        /// that AdMob shows in place of an interstitial grants nothing.
+        /// </summary>
+        bool isVideoRequested;
+
         public bool logAd;
 
         public bool isDevelopmentBuild;
@@ -178,7 +184,10 @@ namespace com.FenteRel.KingOfSteering2 {
         }
         public void OnVideoClosed()
         {
-            RaiseOnVideoAdFinish(adRequestPurpose);
+            if (isVideoRequested)
+            {
+                RaiseOnVideoAdFinish(adRequestPurpose);
+            }
         }
 
         public void OnAdFailed()
@@ -233,6 +242,7 @@ namespace com.FenteRel.KingOfSteering2 {
         void ShowVideoAdByPurpose(VideoAdPurpose adPurpose)
         {
             adRequestPurpose = adPurpose;
+            isVideoRequested = true;
 
             switch (adPurpose)
             {
@@ -398,6 +408,7 @@ namespace com.FenteRel.KingOfSteering2 {
             }
 
             isInterstitialInstedVideo = false;
+            isVideoRequested = false;
             ShowInterstitialAd1(adPlacementView);
         }
 

@@ -3,6 +3,7 @@ using FenteRel.Extentions.EVP5;
 using Sirenix.OdinInspector;
 using com.FenteRel.VehicleInput;
 using FenteRel.PaintSystem;
+using TorveVel.Templates.CarConfigurations;
 
 namespace com.FenteRel.KingOfSteering2
 {
@@ -46,7 +47,11 @@ namespace com.FenteRel.KingOfSteering2
 
             if (carType == CarType.Network)
             {
-                SetPaintData();
+                // Another player's car is painted from its config RPC and texture link.
+                if (GetComponent<CarPropertyAssigner>().GetPhotonView().IsMine)
+                {
+                    SetPaintData();
+                }
                 GetComponent<VehicleControllerHelper>().enabled = false;
                 GetComponent<EVPVehicleLightController>().enabled = false;
             }

@@ -419,6 +419,7 @@ namespace com.FenteRel.KingOfSteering2
 
         public void OnRefillAmmo()
         {
+            refillAmmoButton.SetActive(false);
             MultiplayerGameManager.Instance.networkCharacter.StartAmmoRefill();
         }
 
