@@ -61,11 +61,19 @@ namespace Player
             var picker = ui.GetComponentInChildren<PanelColorPicker>(true);
             Elements(ui, "PanelColorPicker", "allCurvedRect", 1);
             picker.allCurvedRect[0].gameObject.AddComponent<CanvasGroup>();
+            Panel(picker, "colorSettingsView"); // its own, not the decal editor's
             picker.presetColorList = new List<Color> { Color.white, new Color(0, 0, 0), Color.red, new Color(0, 0, 1), new Color(1, 1, 0) };
-            // The gloss slider: its arm (anchorPoint) turns toward the finger; the pixel point on the arm gives the gloss by its height.
+            // The gloss slider: its arm (anchorPoint) turns toward the finger with the thumb at its end; the pixel point in the gradient
+            // tracks the thumb and gives the gloss by its height there.
             var gloss = Child(picker.gameObject, "glossyColorPickerGradient", "CurvedGlossySlider").GetComponent<TorveVel.Templates.ColorPicker.CurvedGlossySlider>();
             (gloss.damp, gloss.glossCurve) = (10, AnimationCurve.Linear(0, 0, 1, 1));
-            EngineHost.Later(() => { gloss.pixelPoint.SetParent(gloss.anchorPoint, false); gloss.pixelPoint.localPosition = new Vector3(0, 30, 0); });
+            EngineHost.Later(() =>
+            {
+                gloss.thumb.transform.SetParent(gloss.anchorPoint, false);
+                gloss.thumb.transform.localPosition = new Vector3(0, 30, 0);
+                gloss.pixelPoint.SetParent(gloss.gradientRect, false);
+                gloss.pixelPoint.gameObject.AddComponent<PositionTracker>().target = gloss.thumb.transform;
+            });
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
             var wheels = ui.GetComponentInChildren<PanelWheelConfig>(true);
             var rims = Panel(wheels, "rimListView", typeof(UIMotionTween));
@@ -90,19 +98,24 @@ namespace Player
             layers.decalsLayerScrollRect = Scroll<LoopHorizontalScrollRect>(layers, "Decal Layer Item");
             ((CarDecalsCategoryView)Panel(decals, "carDecalsCategoryView")).decalsCategoryScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsCategoryView, "Decal Category Item");
             ((CarDecalsListView)Panel(decals, "carDecalsListView")).decalsListScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsListView, "Decal Item");
-            Panel(Panel(decals, "carDecalsPaintView"), "colorSettingsView");
-            ((CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<LoopVerticalScrollRect>(decals.carDecalsCartView, "Decal Cart Item");
+            ((ColorSettingsView)Panel(Panel(decals, "carDecalsPaintView"), "colorSettingsView")).colorPickerType = ColorPickerType.Decal;
+            // The cart fills its rows before it shows itself, so its list sits on the decal view, where the rows are active and load their previews.
+            ((CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<LoopVerticalScrollRect>(decals, "Decal Cart Item");
             // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
             var eyes = Child(modification.gameObject, "PanelCarEyeConfig", "PanelCarEyeConfig");
             eyes.SetActive(false);
             var manager = ui.GetComponent<UIManager>();
+            // Decals closes the modification view: the decal view's way back opens it again.
             foreach (var (name, open) in new (string, UnityEngine.Events.UnityAction)[] { ("BodyPaint", () => manager.colorPickerView.ShowPanel()),
-                ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("Decals", () => manager.carDecalsView.Show()), ("CarEyes", () => eyes.GetComponent<PanelCarEyeConfig>().ShowPanel()),
+                ("Wheels", () => manager.wheelConfigPanel.ShowPanel()), ("Decals", () => { modification.gameObject.SetActive(false); manager.carDecalsView.Show(); }), ("CarEyes", () => eyes.GetComponent<PanelCarEyeConfig>().ShowPanel()),
                 ("Character", () => manager.characterConfigPanel.ShowPanel()) })
                 Child(modification.gameObject, name).AddComponent<Button>().onClick.AddListener(open);
             var carItem = Child(ui, "Car Item", "CarListElement");
             carItem.SetActive(false);
             Set(ui, "CarSelectionView", "carItemObj", carItem);
+            var selection = ui.GetComponentInChildren<CarSelectionView>(true);
+            var carList = selection.scrollSnap = Child(selection.gameObject, "Car List").AddComponent<CustomHorizontalScrollsnap>(); // its own, not the shop's
+            carList.content = carList.transform;
             MultiplayerViews(ui);
             Social(ui);
             // Every tween fades the CanvasGroup on its own object; the tweens the fill makes for the views get theirs once the scene is up.

@@ -32,6 +32,12 @@ namespace Tests
             var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<CarPropertyAssigner>().Single();
             Assert.Same(UIManager.Instance.SelectedCar, car);
             Assert.Equal("Nissan Patrol", car.carName);
+            Assert.Contains("unlockGoldPriceText: 15000", Play.Run("show lockPanel", "show unlockGoldPriceText")); // each car shown sets the lock panel
+            Assert.DoesNotContain("lockPanel (inactive)", Play.Run("show lockPanel"));
+
+            Play.Start(Play.DataDir); // the next start shows the car last selected
+            Play.Run("wait 6");
+            Assert.Equal("Nissan Patrol", UIManager.Instance.SelectedCar.carName);
         }
 
         [Fact]
@@ -46,6 +52,12 @@ namespace Tests
             Assert.False(Cars.Configs["Nissan Patrol"].IsLocked);
             Assert.Equal(5000, Server.Currency["KC"]);
             Assert.Contains("Nissan Patrol", Server.Data["UnlockedCar"]);
+
+            Play.Run("press MainView.OnGarageButton", "wait 1"); // J8: the garage's list holds the unlocked cars, each with its image
+            var items = UIManager.Instance.carSelectionView.GetComponentsInChildren<CarListElement>();
+            Assert.Equal(new[] { "Car Render/Kia Optima", "Car Render/Nissan Patrol" }, items.Select(i => i.itemIcon.texture.name));
+            Play.Run("press CarListElement.OnClickItem", "wait 1");
+            Assert.Equal("Kia Optima", UIManager.Instance.SelectedCar.carName);
         }
 
         [Fact]
@@ -53,13 +65,21 @@ namespace Tests
         {
             Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1");
             Assert.False(Data.CanUseUnlockedByWatchAdCar(2));
+            Assert.Contains("watchVideoAd (active)", Play.Run("show watchVideoAd"));
             Play.Run("press MainView.OnWatchVideoAd", "wait 2", "press MainView.LoadNextCar", "wait 1");
             Assert.True(Data.CanUseUnlockedByWatchAdCar(2));
 
+            Assert.Contains("serveyObj (active)", Play.Run("show serveyObj"));
             Assert.False(Data.CanUseUnlockedBySurveyCar(3) || PlayerManager.instance.IsCarFollowedOnSocial(3));
             Play.Run("press MainView.OnFillServeyForm", "wait 2", "press MainView.OnSocialFollow", "wait 4");
             Assert.True(Data.CanUseUnlockedBySurveyCar(3));
             Assert.True(PlayerManager.instance.IsCarFollowedOnSocial(3));
+
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 25000, (ok, amount) => { }); // a play of the ad car (bought, so it may be played) counts
+            Play.Run("wait 2", "press MainView.LoadPreviousCar", "wait 1", "press MainView.OnUnlockCurrentLoadingCar", "press ConfirmationView.OnPossitiveReply", "wait 3",
+                "press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes", "press DriftModeSelectionView.OnSelectDriftMode 1",
+                "wait 1", "press EnvironmentSelectionView.OnOfflineHighwaySelect", "wait 3");
+            Assert.Equal(2, Data.GetPlayCountForWatchAdOfCar(2));
         }
 
         static readonly string[] BackToMain = { "press PanelCarModification.OnCloseButton", "press CarSelectionView.OnCloseButton", "wait 1" };

@@ -718,8 +718,8 @@ namespace com.FenteRel.KingOfSteering2
             if (dataToStore.Count > 0)
             {
                 PlayfabManager.Instance.UpdateCarDataInUserData(dataToStore, OnUpdateCarDataInUserDataResponce);
-                WriteCarConfigData();
             }
+            WriteCarConfigData();
         }
 
         /// <summary>

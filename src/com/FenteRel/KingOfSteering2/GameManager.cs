@@ -319,6 +319,12 @@ namespace com.FenteRel.KingOfSteering2
 
         void SetAdAndSurveyCounterForSelectedCar()
         {
+            // Each play of an ad or survey car counts toward its adCountToPlay / useCountOfSurveyUnlockedCar.
+            int carId = DataManager.Instance.CarConfig.SelectedCarId;
+            if (DataManager.Instance.CanUseUnlockedByWatchAdCar(carId))
+                DataManager.Instance.AddPlayCountForWatchAdOfCar(carId);
+            if (DataManager.Instance.CanUseUnlockedBySurveyCar(carId))
+                DataManager.Instance.AddPlayCountForSurveyOfCar(carId);
         }
 
         /// <summary>

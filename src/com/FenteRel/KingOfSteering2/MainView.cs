@@ -151,6 +151,7 @@ namespace com.FenteRel.KingOfSteering2
             TextChatManager.onGlobalChatReceived += TextChatManagerOnOnGlobalChatReceived;
 
             PlayerManager.onFriendListUpdated += PlayerManagerOnOnFriendListUpdated;
+            UIManager.onCarChanged += UIManager_onCarChanged;
 
             socialPanel.gameObject.SetActive(false);
 
@@ -185,6 +186,7 @@ namespace com.FenteRel.KingOfSteering2
             //Chat message falg event
             TextChatManager.onGlobalChatReceived -= TextChatManagerOnOnGlobalChatReceived;
             PlayerManager.onFriendListUpdated -= PlayerManagerOnOnFriendListUpdated;
+            UIManager.onCarChanged -= UIManager_onCarChanged;
             // This stops only a coroutine started by name, so the popup loop has to be started
             // with the string form.
             StopCoroutine("ShowRemoveAdsPopup");

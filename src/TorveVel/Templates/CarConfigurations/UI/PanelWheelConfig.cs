@@ -90,10 +90,10 @@ namespace TorveVel.Templates.CarConfigurations.UI
                     // config leave camera placement to their own panels.
                     Transform camTransform = UIManager.Instance.SelectedCar.carWheelCameraView [0];
                     UIManager.Instance.carShowcaseCamera.SetCameraToSpecificView (camTransform.position, camTransform.rotation);
-                    // The custom colour is set before the picker is shown so it opens on the
-                    // stored rim colour.
-                    colorPicker.SetCustomColor (DataManager.Instance.CarConfig.RimColor);
+                    // The picker is shown for the rims first, so it opens on the stored rim
+                    // colour without painting it on the part it was set to before.
                     colorPicker.ShowView (ColorPickerType.Rims);
+                    colorPicker.SetCustomColor (DataManager.Instance.CarConfig.RimColor);
                     break;
 
                 case WheelSubView.SUSPENSION:
