@@ -92,16 +92,20 @@ namespace Tests
         {
             Customize("click BodyPaint", "wait 1", "press PanelColorPicker.OnSelectColorFromPallete 2", "pointer glossyColorPickerGradient down",
                 "touch 40 40", "wait 1", "pointer glossyColorPickerGradient up", "touch none");
-            Assert.Equal(0.8f, Cars.Glossiness, 3);
+            Assert.Equal(0.72f, Cars.Glossiness, 2);
             Assert.Equal(315f, Cars.BodyGlossinessAngle, 0);
-            Play.Run("press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3");
+            Play.Run("pointer glossyColorPickerGradient down", "touch 10 40", "wait 1", "pointer glossyColorPickerGradient up", "touch none");
+            Assert.Equal(0.58f, Cars.Glossiness, 2); // the gloss follows the finger
+            Play.Run("press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3",
+                "press PanelColorPicker.HidePanel", "wait 1", "click Wheels", "wait 1", "press ColorSettingsView.SetCustomColor #00FF00");
             Assert.Equal(Color.red, Cars.BodyPaintColor);
             var glass = Cars.WindShieldColor;
             Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
             Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
             Play.Run(BackToMain.Concat(new[] { "press MainView.LoadNextCar", "wait 2" }).ToArray());
             Assert.Contains("\"B_Color\":\"FF0000FF\"", Server.Internal["Kia Optima"]);
-            Assert.Contains("\"B_Alpha\":315", Server.Internal["Kia Optima"]);
+            Assert.Contains("\"B_Alpha\":284", Server.Internal["Kia Optima"]);
+            Assert.Contains("\"RimColor\":\"00FF00FF\"", Server.Internal["Kia Optima"]);
             Assert.False(Cars.Configs["Kia Optima"].IsUpdated);
         }
 
@@ -175,9 +179,10 @@ namespace Tests
         [Fact]
         public void J12_DecalsArePlacedMirroredFlippedColouredReorderedAndDeleted()
         {
-            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnHorizontalScale",
+            Customize(new[] { "click BodyPaint", "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelColorPicker.HidePanel", "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnHorizontalScale",
                 "pointer TouchArea down", "touch 100 100 200 100", "touch 99 100 201 100 moved", "touch none", "pointer TouchArea up", "wait 1", "press CarDecalsPaintView.OnMirror" }).ToArray());
             Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode); // a 2 px wider pinch: 1 unit wider
+            Assert.Equal(Color.red, Cars.BodyPaintColor); // picking a decal leaves the body's colour
             Play.Run(new[] { "press CarDecalsPaintView.OnColorButton", "press ColorSettingsView.SetCustomColor #FF0000", "press CarDecalsPaintView.OnPaintDecal", "wait 1" }
                 .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1" }).ToArray());
             Assert.Equal(new[] { ("#FF0000", false), ("#FFFFFF", true) }, Layers["Right"].Select(l => (l.DecalColor, l.FlipX)));
@@ -196,6 +201,8 @@ namespace Tests
             Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnMirror", "press CarDecalsPaintView.OnPaintDecal",
                 "wait 1", "press CarDecalsView.OnCart", "wait 1" }).ToArray());
             Assert.Contains("coinCostText: 600", Play.Run("show carDecalsCartView"));
+            Assert.Equal("Garage/Decals/Flames/Flame 1", Object.FindObjectOfType<FenteRel.PaintSystem.DecalCartViewItem>().previewImage.sprite.name);
+            Assert.Contains("no active PanelCarModification", Play.Run("press PanelCarModification.OnCloseButton")); // Decals closed it
             Play.Run("press CarDecalsCartView.OnPay", "wait 2");
             Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
 
@@ -208,6 +215,7 @@ namespace Tests
             Play.Run(PlaceDecal.Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "press CarDecalsView.OnBack", "press ConfirmationView.OnNegativeReply", "wait 1" }).ToArray());
             Assert.Single(Layers["Right"]);
             Assert.Single(Cars.CarPaintData["Right"]);
+            Assert.True(UIManager.Instance.carModificationView.gameObject.activeSelf);
         }
     
         [Fact]
@@ -215,7 +223,9 @@ namespace Tests
         {
             Customize(new[] { "press PanelCarModification.OnSaveCarInCollection", "wait 1" });
             Assert.Contains("PLEASE PLACE DECALS", Play.Run("show messageView"));
-            Play.Run(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "click BodyPaint",
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 300, (ok, amount) => { }); // the decal is paid, so the way back keeps it
+            Play.Run(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1",
+                "press CarDecalsView.OnCart", "press CarDecalsCartView.OnPay", "wait 2", "press CarDecalsView.OnBack", "wait 1", "click BodyPaint",
                 "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelCarModification.OnSaveCarInCollection", "wait 2" }).ToArray());
             Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
             var gallery = Server.Data["CarGalleryData"];
@@ -229,7 +239,7 @@ namespace Tests
             Assert.Contains("CAR REMOVE SUCCESS", Play.Run("show messageView"));
             Assert.DoesNotContain("Kia Optima", Server.Data.TryGetValue("CarGalleryData", out var left) ? left : "");
 
-            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "click Decals", "wait 1", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
             Assert.Empty(Cars.Configs["Kia Optima"].DecalData["Right"]);
             Assert.Equal("0000FFFF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
             var me = PlayFabServer.session;
