@@ -32,8 +32,9 @@ namespace Tests
             var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<CarPropertyAssigner>().Single();
             Assert.Same(UIManager.Instance.SelectedCar, car);
             Assert.Equal("Nissan Patrol", car.carName);
-            Assert.Contains("unlockGoldPriceText: 15000", Play.Run("show lockPanel", "show unlockGoldPriceText")); // each car shown sets the lock panel
-            Assert.DoesNotContain("lockPanel (inactive)", Play.Run("show lockPanel"));
+            var lockPanel = Play.Run("show lockPanel", "show unlockGoldPriceText"); // each car shown sets the lock panel
+            Assert.Contains("lockPanel (active)", lockPanel);
+            Assert.Contains("unlockGoldPriceText: 15000", lockPanel);
 
             Play.Start(Play.DataDir); // the next start shows the car last selected
             Play.Run("wait 6");
@@ -179,7 +180,8 @@ namespace Tests
         [Fact]
         public void J12_DecalsArePlacedMirroredFlippedColouredReorderedAndDeleted()
         {
-            Customize(new[] { "click BodyPaint", "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelColorPicker.HidePanel", "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnHorizontalScale",
+            Customize(new[] { "click BodyPaint", "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelColorPicker.HidePanel", "click Decals", "wait 1" }
+                .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnHorizontalScale",
                 "pointer TouchArea down", "touch 100 100 200 100", "touch 99 100 201 100 moved", "touch none", "pointer TouchArea up", "wait 1", "press CarDecalsPaintView.OnMirror" }).ToArray());
             Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode); // a 2 px wider pinch: 1 unit wider
             Assert.Equal(Color.red, Cars.BodyPaintColor); // picking a decal leaves the body's colour
