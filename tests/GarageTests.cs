@@ -32,6 +32,13 @@ namespace Tests
             var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<CarPropertyAssigner>().Single();
             Assert.Same(UIManager.Instance.SelectedCar, car);
             Assert.Equal("Nissan Patrol", car.carName);
+            var lockPanel = Play.Run("show lockPanel", "show unlockGoldPriceText"); // each car shown sets the lock panel
+            Assert.Contains("lockPanel (active)", lockPanel);
+            Assert.Contains("unlockGoldPriceText: 15000", lockPanel);
+
+            Play.Start(Play.DataDir); // the next start shows the car last selected
+            Play.Run("wait 6");
+            Assert.Equal("Nissan Patrol", UIManager.Instance.SelectedCar.carName);
         }
 
         [Fact]
@@ -46,6 +53,12 @@ namespace Tests
             Assert.False(Cars.Configs["Nissan Patrol"].IsLocked);
             Assert.Equal(5000, Server.Currency["KC"]);
             Assert.Contains("Nissan Patrol", Server.Data["UnlockedCar"]);
+
+            Play.Run("press MainView.OnGarageButton", "wait 1"); // J8: the garage's list holds the unlocked cars, each with its image
+            var items = UIManager.Instance.carSelectionView.GetComponentsInChildren<CarListElement>();
+            Assert.Equal(new[] { "Car Render/Kia Optima", "Car Render/Nissan Patrol" }, items.Select(i => i.itemIcon.texture.name));
+            Play.Run("press CarListElement.OnClickItem", "wait 1");
+            Assert.Equal("Kia Optima", UIManager.Instance.SelectedCar.carName);
         }
 
         [Fact]
@@ -53,13 +66,21 @@ namespace Tests
         {
             Garage("press MainView.LoadNextCar", "wait 1", "press MainView.LoadNextCar", "wait 1");
             Assert.False(Data.CanUseUnlockedByWatchAdCar(2));
+            Assert.Contains("watchVideoAd (active)", Play.Run("show watchVideoAd"));
             Play.Run("press MainView.OnWatchVideoAd", "wait 2", "press MainView.LoadNextCar", "wait 1");
             Assert.True(Data.CanUseUnlockedByWatchAdCar(2));
 
+            Assert.Contains("serveyObj (active)", Play.Run("show serveyObj"));
             Assert.False(Data.CanUseUnlockedBySurveyCar(3) || PlayerManager.instance.IsCarFollowedOnSocial(3));
             Play.Run("press MainView.OnFillServeyForm", "wait 2", "press MainView.OnSocialFollow", "wait 4");
             Assert.True(Data.CanUseUnlockedBySurveyCar(3));
             Assert.True(PlayerManager.instance.IsCarFollowedOnSocial(3));
+
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 25000, (ok, amount) => { }); // a play of the ad car (bought, so it may be played) counts
+            Play.Run("wait 2", "press MainView.LoadPreviousCar", "wait 1", "press MainView.OnUnlockCurrentLoadingCar", "press ConfirmationView.OnPossitiveReply", "wait 3",
+                "press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes", "press DriftModeSelectionView.OnSelectDriftMode 1",
+                "wait 1", "press EnvironmentSelectionView.OnOfflineHighwaySelect", "wait 3");
+            Assert.Equal(2, Data.GetPlayCountForWatchAdOfCar(2));
         }
 
         static readonly string[] BackToMain = { "press PanelCarModification.OnCloseButton", "press CarSelectionView.OnCloseButton", "wait 1" };
@@ -72,16 +93,20 @@ namespace Tests
         {
             Customize("click BodyPaint", "wait 1", "press PanelColorPicker.OnSelectColorFromPallete 2", "pointer glossyColorPickerGradient down",
                 "touch 40 40", "wait 1", "pointer glossyColorPickerGradient up", "touch none");
-            Assert.Equal(0.8f, Cars.Glossiness, 3);
+            Assert.Equal(0.72f, Cars.Glossiness, 2);
             Assert.Equal(315f, Cars.BodyGlossinessAngle, 0);
-            Play.Run("press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3");
+            Play.Run("pointer glossyColorPickerGradient down", "touch 10 40", "wait 1", "pointer glossyColorPickerGradient up", "touch none");
+            Assert.Equal(0.58f, Cars.Glossiness, 2); // the gloss follows the finger
+            Play.Run("press PanelColorPicker.OnTogglePaintClick", "press PanelColorPicker.OnSelectColorFromPallete 3",
+                "press PanelColorPicker.HidePanel", "wait 1", "click Wheels", "wait 1", "press ColorSettingsView.SetCustomColor #00FF00");
             Assert.Equal(Color.red, Cars.BodyPaintColor);
             var glass = Cars.WindShieldColor;
             Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
             Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
             Play.Run(BackToMain.Concat(new[] { "press MainView.LoadNextCar", "wait 2" }).ToArray());
             Assert.Contains("\"B_Color\":\"FF0000FF\"", Server.Internal["Kia Optima"]);
-            Assert.Contains("\"B_Alpha\":315", Server.Internal["Kia Optima"]);
+            Assert.Contains("\"B_Alpha\":284", Server.Internal["Kia Optima"]);
+            Assert.Contains("\"RimColor\":\"00FF00FF\"", Server.Internal["Kia Optima"]);
             Assert.False(Cars.Configs["Kia Optima"].IsUpdated);
         }
 
@@ -155,9 +180,11 @@ namespace Tests
         [Fact]
         public void J12_DecalsArePlacedMirroredFlippedColouredReorderedAndDeleted()
         {
-            Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnHorizontalScale",
+            Customize(new[] { "click BodyPaint", "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelColorPicker.HidePanel", "click Decals", "wait 1" }
+                .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnHorizontalScale",
                 "pointer TouchArea down", "touch 100 100 200 100", "touch 99 100 201 100 moved", "touch none", "pointer TouchArea up", "wait 1", "press CarDecalsPaintView.OnMirror" }).ToArray());
             Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode); // a 2 px wider pinch: 1 unit wider
+            Assert.Equal(Color.red, Cars.BodyPaintColor); // picking a decal leaves the body's colour
             Play.Run(new[] { "press CarDecalsPaintView.OnColorButton", "press ColorSettingsView.SetCustomColor #FF0000", "press CarDecalsPaintView.OnPaintDecal", "wait 1" }
                 .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1" }).ToArray());
             Assert.Equal(new[] { ("#FF0000", false), ("#FFFFFF", true) }, Layers["Right"].Select(l => (l.DecalColor, l.FlipX)));
@@ -176,6 +203,8 @@ namespace Tests
             Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnMirror", "press CarDecalsPaintView.OnPaintDecal",
                 "wait 1", "press CarDecalsView.OnCart", "wait 1" }).ToArray());
             Assert.Contains("coinCostText: 600", Play.Run("show carDecalsCartView"));
+            Assert.Equal("Garage/Decals/Flames/Flame 1", Object.FindObjectOfType<FenteRel.PaintSystem.DecalCartViewItem>().previewImage.sprite.name);
+            Assert.Contains("no active PanelCarModification", Play.Run("press PanelCarModification.OnCloseButton")); // Decals closed it
             Play.Run("press CarDecalsCartView.OnPay", "wait 2");
             Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
 
@@ -188,6 +217,7 @@ namespace Tests
             Play.Run(PlaceDecal.Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "press CarDecalsView.OnBack", "press ConfirmationView.OnNegativeReply", "wait 1" }).ToArray());
             Assert.Single(Layers["Right"]);
             Assert.Single(Cars.CarPaintData["Right"]);
+            Assert.True(UIManager.Instance.carModificationView.gameObject.activeSelf);
         }
     
         [Fact]
@@ -195,7 +225,9 @@ namespace Tests
         {
             Customize(new[] { "press PanelCarModification.OnSaveCarInCollection", "wait 1" });
             Assert.Contains("PLEASE PLACE DECALS", Play.Run("show messageView"));
-            Play.Run(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1", "click BodyPaint",
+            Data.AddUserVirtualCurrency(CurrencyType.Coin, 300, (ok, amount) => { }); // the decal is paid, so the way back keeps it
+            Play.Run(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnPaintDecal", "wait 1",
+                "press CarDecalsView.OnCart", "press CarDecalsCartView.OnPay", "wait 2", "press CarDecalsView.OnBack", "wait 1", "click BodyPaint",
                 "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelCarModification.OnSaveCarInCollection", "wait 2" }).ToArray());
             Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
             var gallery = Server.Data["CarGalleryData"];
@@ -209,7 +241,7 @@ namespace Tests
             Assert.Contains("CAR REMOVE SUCCESS", Play.Run("show messageView"));
             Assert.DoesNotContain("Kia Optima", Server.Data.TryGetValue("CarGalleryData", out var left) ? left : "");
 
-            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "click Decals", "wait 1", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
             Assert.Empty(Cars.Configs["Kia Optima"].DecalData["Right"]);
             Assert.Equal("0000FFFF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
             var me = PlayFabServer.session;
