@@ -47,6 +47,7 @@ namespace Player
                     case "touch": Touch(rest); break;
                     case "goto": Goto(rest); break;
                     case "pointer": Pointer(rest); break;
+                    case "app": EngineHost.Pause(rest == "pause"); break; // app pause|resume: to the background and back; the time between is real time
                     default: Console.WriteLine("unknown command: " + words[0]); return true;
                 }
             }

@@ -23,7 +23,7 @@ namespace Player
             SceneManager.Register("UserHacked", 4, () => Root("HeckDetectedView", "HeckDetectedView"));
         }
 
-        /// <summary>Scene 0: the managers, kept across loads under one root, and the Initializer.</summary>
+        /// <summary>Scene 0: the managers and the Initializer, kept across loads under one root.</summary>
         static void Boot()
         {
             var kept = Root("Managers");
@@ -41,8 +41,8 @@ namespace Player
             Elements(kept, "ConfirmationView", "buttonText", 2);
             SocialPopups(kept);
             Shop(kept);
-            var initializer = Root("Initializer", "Initializer");
-            Set(initializer, "Initializer", "dontDestroyMeObj", kept);
+            kept.AddComponent(Type("Initializer")); // on the root it keeps, which a restart destroys (GameRestartManager)
+            Set(kept, "Initializer", "dontDestroyMeObj", kept);
             Set(kept, "DataManager", "carListContainer", Resources.Load("CarListContainer", Type("CarListContainer")));
             // This build: app version 1 (title data forces an update above it), car data version 1.0, old saves patched.
             Set(kept, "DataManager", "forceUpdateVersion", 1);

@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using com.FenteRel.KingOfSteering2;
 using CodeStage.AntiCheat.ObscuredTypes;
 using FenteRel.KOS.Profiles;
+using Newtonsoft.Json.Linq;
 using PlayFab;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -79,15 +82,26 @@ namespace Tests
         }
 
         [Fact]
-        public void ABannedAccountEndsInTheBanSceneWithTheReasonAtItsNextLogin()
+        public void ALongPauseRestartsFromSceneZeroWithEachKeptObjectOnce()
+        {
+            Play.Start();
+            Play.Login();
+            Object.FindObjectOfType<GameRestartManager>().restartActionTime = 0;
+            var output = Play.Run("app pause", "app resume", "wait 5");
+            Assert.Contains("Load Restart Scene", output);
+            Assert.Single(Regex.Matches(output, "Load Garage Scene"));
+            Assert.Equal(new[] { Player.Scenes.First, "CarGarage" }, Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+            Assert.Single(Object.FindObjectsOfType<Initializer>());
+            Assert.Single(Object.FindObjectsOfType<DataManager>());
+        }
+
+        [Fact]
+        public void ABannedAccountEndsInTheBanSceneWithTheReasonAtItsNextStart()
         {
             Play.Start();
             Play.Login();
             PlayFabServer.Ban(PlayfabManager.Instance.PlayfabID, "cheating");
-            GameObject.FindObjectOfType<GameRestartManager>().restartActionTime = 0;
-            EngineHost.Pause(true);
-            System.Threading.Thread.Sleep(10);
-            EngineHost.Pause(false);
+            Play.Start(Play.DataDir);
             var output = Play.Run("wait 3", "show messageTextEN");
             Assert.True(Loaded("UserBanned"));
             Assert.Contains("Reason : cheating", output);
@@ -98,8 +112,12 @@ namespace Tests
         {
             Play.Start();
             Play.Login();
-            PlayFabClientAPI.LoginWithAndroidDeviceID(new PlayFab.ClientModels.LoginWithAndroidDeviceIDRequest { AndroidDeviceId = SystemInfo.deviceUniqueIdentifier }, r => { }, e => { });
-            Play.Run("wait 12");
+            // A second start sharing the server file logs in to the account: its LastLogin changes in the file.
+            var file = Path.Combine(Play.DataDir, "playfab-server.json");
+            var server = JObject.Parse(File.ReadAllText(file));
+            server[PlayfabManager.Instance.PlayfabID]["LastLogin"] = System.DateTime.UtcNow.AddSeconds(1);
+            File.WriteAllText(file, server.ToString());
+            Play.Run("wait 11");
             Assert.True(Loaded("MultipleLogin"));
         }
 

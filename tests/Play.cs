@@ -18,6 +18,7 @@ namespace Tests
             DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test-").FullName;
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Photon.Pun.PhotonServer.Reset(); // the in-process Photon servers start afresh with the program
+            PlayFab.PlayFabServer.session = null; // and the PlayFab client is not logged in yet
             return Capture(Host.Start);
         }
 

@@ -110,7 +110,13 @@ namespace Tests
             Assert.Equal("ar", PlayFabServer.Find(PlayfabManager.Instance.PlayfabID).Data[PlayerManager.LanguageCode]);
             Assert.Contains("Clipboard: " + PlayfabManager.Instance.PlayfabID, output);
             Assert.Contains("OpenURL: https://www.youtube.com/c/studio", output);
-            LocalizationManager.CurrentLanguage = "English";
+            var dataDir = Play.DataDir;
+            Play.Start(); // another player's first start is in English
+            Assert.Equal("en", LocalizationManager.CurrentLanguageCode);
+            Play.Start(dataDir);
+            Play.Run("wait 5");
+            Assert.Equal("ar", LocalizationManager.CurrentLanguageCode);
+            Assert.Equal("ar", PlayFabServer.Find(PlayfabManager.Instance.PlayfabID).Data[PlayerManager.LanguageCode]);
         }
 
         [Fact]
@@ -156,16 +162,23 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_ResetCarDataThenLoginDownloadsItAgain()
+        public void J6_ResetCarDataThenTheUpdateButtonDownloadsTheServersCars()
         {
             Garage();
             DataManager.Instance.CarConfig.Configs["Kia Optima"].CarEyeId = 3;
             DataManager.Instance.UpdateSingleCarDataOnServer("Kia Optima", DataManager.Instance.CarConfig.Configs["Kia Optima"]);
-            var output = Play.Run("wait 1", "press TopBarView.OnSettingButton", "press GameSettingView.OnResetDataButton", "press ConfirmationView.OnPossitiveReply", "wait 2",
+            Play.Run("wait 1", "press TopBarView.OnSettingButton", "press GameSettingView.OnResetDataButton", "press ConfirmationView.OnPossitiveReply", "wait 2",
                 "press ConfirmationView.OnNegativeReply", "wait 5");
-            Assert.Contains("GetCarDataFromUserData Result : 4", output);
             Assert.Equal(0, DataManager.Instance.CarConfig.Configs["Kia Optima"].CarEyeId);
-            Assert.Contains("\"CarEyeId\":0", PlayFabServer.Find(PlayfabManager.Instance.PlayfabID).Internal["Kia Optima"]);
+            var server = PlayFabServer.Find(PlayfabManager.Instance.PlayfabID).Internal;
+            Assert.Contains("\"CarEyeId\":0", server["Kia Optima"]);
+            server["Kia Optima"] = server["Kia Optima"].Replace("\"CarEyeId\":0", "\"CarEyeId\":2");
+            TopBar();
+            var output = Play.Run("press TopBarView.OnSettingButton", "click UpdateDataButton", "press GameUpdateView.OnUpdateDataButton", "wait 5");
+            Assert.Equal(2, DataManager.Instance.CarConfig.Configs["Kia Optima"].CarEyeId);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "Load Garage Scene"));
+            Assert.Equal(2, UnityEngine.SceneManagement.SceneManager.sceneCount);
+            Assert.False(UnityEngine.Object.FindObjectOfType<GameUpdateView>(true).gameObject.activeSelf);
         }
     }
 }

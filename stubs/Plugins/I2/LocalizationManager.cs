@@ -1,4 +1,4 @@
-// Stand-in for I2 Localization: no language data ships, so a term translates to itself; the current language (English or Arabic) can be changed.
+// Stand-in for I2 Localization: no language data ships, so a term translates to itself; the current language (English or Arabic) can be changed and is kept for the next start.
 using System;
 using System.Linq;
 
@@ -7,7 +7,8 @@ namespace I2.Loc
     public static class LocalizationManager
     {
         static readonly (string name, string code)[] languages = { ("English", "en"), ("Arabic", "ar") };
-        static int current;
+        /// <summary>The chosen language, kept in PlayerPrefs, so a later start begins in it.</summary>
+        static int current => Math.Max(0, Array.FindIndex(languages, l => l.name == UnityEngine.PlayerPrefs.GetString("Language")));
 
         public static event Action OnLocalizeEvent;
 
@@ -26,7 +27,7 @@ namespace I2.Loc
         static void Select(int index)
         {
             if (index < 0 || index == current) return;
-            current = index;
+            UnityEngine.PlayerPrefs.SetString("Language", languages[index].name);
             OnLocalizeEvent?.Invoke();
         }
 

@@ -27,7 +27,7 @@ namespace PlayFab
         internal class Fault : Exception { public PlayFabErrorCode Code; public Fault(PlayFabErrorCode code, string message) : base(message) { Code = code; } }
 
         static Dictionary<string, Account> accounts;
-        static string path;
+        static string path, text;
         /// <summary>The PlayFabId the client API is logged in as.</summary>
         internal static string session;
 
@@ -41,16 +41,19 @@ namespace PlayFab
                 if (p == path) return accounts;
                 path = p;
                 session = null;
-                return accounts = File.Exists(p) ? JsonConvert.DeserializeObject<Dictionary<string, Account>>(File.ReadAllText(p)) : new Dictionary<string, Account>();
+                return Load();
             }
         }
-        internal static void Save() => File.WriteAllText(path, JsonConvert.SerializeObject(accounts, Formatting.Indented));
+        static Dictionary<string, Account> Load() => accounts = (text = File.Exists(path) ? File.ReadAllText(path) : null) != null
+            ? JsonConvert.DeserializeObject<Dictionary<string, Account>>(text) : new Dictionary<string, Account>();
+        internal static void Save() => File.WriteAllText(path, text = JsonConvert.SerializeObject(accounts, Formatting.Indented));
 
         /// <summary>Runs the call now and hands its result or error to the callbacks on the next frame.</summary>
         internal static void Reply<T>(Func<T> work, Action<T> ok, Action<PlayFabError> fail)
         {
             T result = default;
             PlayFabError error = null;
+            if (path != null && File.Exists(path) && File.ReadAllText(path) != text) Load(); // another process sharing the file (a second start) wrote it
             try { result = work(); }
             catch (Fault f) { error = new PlayFabError { Error = f.Code, ErrorMessage = f.Message }; }
             EngineHost.Later(() => { if (error != null) fail?.Invoke(error); else ok?.Invoke(result); });

@@ -56,6 +56,9 @@ namespace com.FenteRel.KingOfSteering2
 
         public void OnUpdateDataButton()
         {
+            DataManager.Instance.OnUpdateUserDataFromServer();
+            HideView();
+            SceneController.Instance.UnloadGarage();
         }
 
         public void OnCancelUpdateDataButton()

@@ -172,9 +172,6 @@ namespace com.FenteRel.KingOfSteering2
 		
 		private void GetBanAndUpdate(string playfabID)
 		{
-			if (!IsPlayfabLoggedIn())
-				return;
-			
 			Debug.LogError ("GetBanAndUpdate");
 			if (string.IsNullOrEmpty(playfabID))
 			{
