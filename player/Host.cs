@@ -154,7 +154,8 @@ namespace Player
         {
             var go = Find(name) ?? Find(name, false);
             if (go == null) { Console.WriteLine("no object named " + name); return; }
-            Console.WriteLine(go.name + (go.activeInHierarchy ? " (active)" : " (inactive)") + ": " + string.Join(", ", go.GetComponents<Component>().Select(c => c.GetType().Name)));
+            Console.WriteLine(go.name + (go.activeInHierarchy ? " (active)" : " (inactive)") + ": " + string.Join(", ", go.GetComponents<Component>()
+                .Select(c => c.GetType().Name + (c is Behaviour { enabled: false } || c is Renderer { enabled: false } ? " (off)" : ""))));
             foreach (var text in go.GetComponentsInChildren<Text>(true).Where(t => !string.IsNullOrEmpty(t.text)))
                 Console.WriteLine("  " + text.name + (text.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text.text);
         }

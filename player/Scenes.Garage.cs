@@ -36,6 +36,7 @@ namespace Player
             var body = Child(driver, "Driver");
             body.AddComponent<Animator>();
             character.ikHandler = body.AddComponent<IKHandler>();
+            body.AddComponent<ApplyCharacterTexture>().renderer = body.AddComponent<SkinnedMeshRenderer>(); // the driver's mesh, hidden in the interior view
             character.playerClothConfigs = Enumerable.Range(0, 10).Select(i => new PlayerClothConfig { clothTextureName = "Outfit " + i, isPolice = i == 9,
                 clothObect = new GameObject("Outfit " + i, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>(), connectedObject = new GameObject[0] }).ToList();
             foreach (var c in character.playerClothConfigs) c.clothObect.transform.SetParent(driver.transform);
@@ -67,10 +68,19 @@ namespace Player
             (gloss.damp, gloss.glossCurve) = (10, AnimationCurve.Linear(0, 0, 1, 1));
             EngineHost.Later(() => { gloss.pixelPoint.SetParent(gloss.anchorPoint, false); gloss.pixelPoint.localPosition = new Vector3(0, 30, 0); });
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
+            // The weapon list's buttons, one a weapon by its id, each with its lock icon.
+            var outfits = ui.GetComponentInChildren<PanelCharacterConfig>(true);
+            outfits.customizeWeaponButtons = weapons.Select(w => Child(outfits.gameObject, w.weaponName + " Button", "InventoryItemView").GetComponent<InventoryItemView>()).ToArray();
+            foreach (var (button, weapon) in outfits.customizeWeaponButtons.Zip(weapons))
+            {
+                button.inventoryId = weapon.weaponID;
+                button.gameObject.AddComponent<Button>().onClick.AddListener(button.OnClickInventory);
+            }
             var wheels = ui.GetComponentInChildren<PanelWheelConfig>(true);
             var rims = Panel(wheels, "rimListView", typeof(UIMotionTween));
             Set(rims.gameObject, "PanelRimList", "uiRimItemPrefab", Resources.Load<GameObject>("Garage/UI/Rim Item"));
-            Panel(wheels, "tyreListView", typeof(UIMotionTween));
+            var tyres = Panel(wheels, "tyreListView", typeof(UIMotionTween));
+            Set(tyres.gameObject, "PanelTyreList", "uiTyreItemPrefab", Resources.Load<GameObject>("Garage/UI/Tyre Item"));
             Panel(wheels, "colorPicker");
             Panel(wheels, "tireSettingsView");
             var suspension = (PanelSuspensionConfig)Panel(wheels, "suspensionView");

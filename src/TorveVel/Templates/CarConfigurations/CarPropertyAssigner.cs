@@ -524,7 +524,7 @@ namespace TorveVel.Templates.CarConfigurations
                 SetTyreRimColor(DataManager.Instance.CarConfig.RimColor, true);
 
                 SetLightBlockerCollider();
-                GetComponent<CarPainter>().UpdateLoaclCarPaintData();
+                GetComponent<CarPainter>().UpdateDecalData();
             }
 
             // The coroutine is started by name, so renaming SetAckermanPosition breaks this call

@@ -11,6 +11,7 @@ namespace TorveVel.Templates.CarConfigurations
         public delegate void OnSelectTyre(int index);
 
         public RectTransform container;
+        [SerializeField] private GameObject uiTyreItemPrefab;
 
         private int selectedTyreIndex;
 
@@ -32,6 +33,7 @@ namespace TorveVel.Templates.CarConfigurations
         // Start is called before the first frame update
         void Start()
         {
+            RefreshContent();
             Initialize();
             RegisterEvents();
         }
@@ -45,8 +47,6 @@ namespace TorveVel.Templates.CarConfigurations
         {
             selectedTyreIndex = index;
 
-            // Nothing ever assigns tyres here, so this always returns early after storing the
-            // index.
             if (tyres == null)
             {
                 return;
@@ -80,9 +80,8 @@ namespace TorveVel.Templates.CarConfigurations
         {
 
             DataManager.Instance.CarConfig.TyreId = index;
-            // Unlike the rim panel, this does not call SetTyre; the highlight is left to listeners
-            // or the next SetTyre call.
             PanelTyreList.OnChangeTyre(index);
+            SetTyre(index);
         }
       
         /// <summary>
@@ -93,8 +92,28 @@ namespace TorveVel.Templates.CarConfigurations
         {
      
             totalTyres = GetTyreCount();
-            selectedTyreIndex = DataManager.Instance.CarConfig.TyreId;
+            SetTyre(DataManager.Instance.CarConfig.TyreId);
           
+        }
+
+        /// <summary>
+        /// Built as the rim list is: one item per tyre texture, item i showing "wheel i".
+        /// </summary>
+        void RefreshContent()
+        {
+            tyres = new List<UITyreItem>();
+
+            for (int i = 0; i < GetTyreCount(); i++)
+            {
+                GameObject obj = Instantiate(uiTyreItemPrefab);
+
+                obj.transform.SetParent(container);
+                obj.transform.localPosition = Vector3.zero;
+                obj.transform.localScale = Vector3.one;
+                obj.GetComponent<UITyreItem>().Initialize(Resources.Load<Sprite>("CarParts/CarTyres/wheel " + i), i, OnChangeTyreCallBack);
+
+                tyres.Add(obj.GetComponent<UITyreItem>());
+            }
         }
 
         int GetTyreCount()

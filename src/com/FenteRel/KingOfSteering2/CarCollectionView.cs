@@ -168,7 +168,7 @@ namespace com.FenteRel.KingOfSteering2
                     // local car are kept.
                     DataManager.Instance.CarConfig.Configs[carData.Name].DecalData = carData.DecalData;
                     DataManager.Instance.CarConfig.Configs[carData.Name].CarBodyConfig = carData.CarBodyConfig;
-                    DataManager.Instance.UpdateSingleCarDataOnServer(carData.Name, carData);
+                    DataManager.Instance.UpdateSingleCarDataOnServer(carData.Name, DataManager.Instance.CarConfig.Configs[carData.Name]);
 
                     AdditiveUIManager.instance.messageView.ShowView(LocalizationManager.GetTermTranslation("PAINT DATA UPDATED SUCCESSFULLY"));
                 }

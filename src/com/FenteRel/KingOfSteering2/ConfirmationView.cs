@@ -18,6 +18,7 @@ namespace com.FenteRel.KingOfSteering2
         #region PRIVATE FIELDS
         private Action possitiveAxn;
         private Action negativeAxn;
+        private int shownCount;
         #endregion
 
         #region PUBLIC FUNCTIONS
@@ -36,6 +37,7 @@ namespace com.FenteRel.KingOfSteering2
                 }
             }
 
+            shownCount++;
             messageText.text = text;
             this.possitiveAxn = possitiveAxn;
             this.negativeAxn = negativeAxn;
@@ -113,18 +115,20 @@ namespace com.FenteRel.KingOfSteering2
         #region EVENT FUNCTIONS
         /// <summary>
         /// The callback runs before the dialog hides, so the callback can open another dialog on
-        /// this view. If it does, the pending deactivation still hides that dialog.
+        /// this view; the dialog then stays up with the new question.
         /// </summary>
         public void OnPossitiveReply()
         {
+            int shown = shownCount;
             possitiveAxn?.Invoke();
-            HideView();
+            if (shown == shownCount) HideView();
         }
 
         public void OnNegativeReply()
         {
+            int shown = shownCount;
             negativeAxn?.Invoke();
-            HideView();
+            if (shown == shownCount) HideView();
         }
         #endregion
     }

@@ -19,9 +19,10 @@ namespace com.FenteRel.KingOfSteering2
 
         public void ShowView(string title, string descriptions, float autoHideTime = 2.5f, bool autoHide = true)
         {
-            // Stops a pending hide coroutine so a new message is not switched off by the previous
-            // one. An Invoke already queued is not cancelled by this.
+            // Stops a pending hide (coroutine or queued Invoke) so a new message is not switched off
+            // by the previous one.
             StopAllCoroutines();
+            CancelInvoke("HideView");
 
             gameObject.SetActive(true);
             sparksParticles.Play();

@@ -214,7 +214,8 @@ namespace com.FenteRel.KingOfSteering2
                 carGallery.carCollectionList = new Dictionary<string, CarConfig>();
             }
 
-            carGallery.carCollectionList[carName] = carData;
+            // A copy, so later changes to the car don't change what was saved.
+            carGallery.carCollectionList[carName] = JsonConvert.DeserializeObject<CarConfig>(JsonConvert.SerializeObject(carData));
 
             Dictionary<string, string> dataToUpdate = new Dictionary<string, string>();
             dataToUpdate.Add(CarGalleryDataKey, JsonConvert.SerializeObject(carGallery));
