@@ -150,7 +150,7 @@ namespace Tests
             Assert.Contains("NEW_TIRE_APPLIED", Play.Run("press DashboardView.OnRepairTyre", "press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
             Assert.Equal(100, tyres.GetTireStrength(0));
             Assert.Contains("WATCH_AD_TO_START_STALLED_ENGINE", Play.Run("press DashboardView.OnStartEngine", "show confirmationView"));
-            Assert.Contains("ENGINE_REPAIRED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
+            Assert.Matches("informationView \\(active\\)(.|\n)*ENGINE_REPAIRED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView")); // not closed by the tyre banner's hide
             Play.Run("press DashboardView.OnStartEngine", "wait 2");
             Assert.True(VehicleInputManager.Instance.IsEngineStarted);
         }

@@ -92,6 +92,7 @@ namespace Tests
             Assert.Equal(1, Cars.SelectedCarEyesIndex);
             Assert.True(UIManager.Instance.SelectedCar.GetCarEyes()[1].activeSelf);
             Assert.False(UIManager.Instance.SelectedCar.GetCarEyes()[0].activeSelf);
+            Assert.False(GarageCharacter.Instance.ikHandler.GetComponent<SkinnedMeshRenderer>().enabled); // the driver is hidden inside
             Play.Run("wait 1");
             Assert.Equal(80, UIManager.Instance.carShowcaseCamera.clampAngle);
             var seat = GarageCharacter.Instance.characterUIIndicator.position;
@@ -110,9 +111,9 @@ namespace Tests
             Play.Run("press ColorSettingsView.SetCustomColor #00FF00");
             Assert.Equal(Color.green, Cars.RimColor);
             Assert.Equal(Color.green, wheel.GetComponentInChildren<Tyre>().rimColor);
-            Play.Run("press PanelWheelConfig.OnTyreListSelected", "press PanelTyreList.LoadNext", "wait 1");
-            Assert.Equal(1, Cars.TyreId);
-            Assert.Equal("CarParts/CarTyres/wheel 1", wheel.GetComponentInChildren<Tyre>().tyreTexture.name);
+            Play.Run("press PanelWheelConfig.OnTyreListSelected", "wait 1", "press UITyreItem#3.OnSelectTyre", "wait 1");
+            Assert.Equal(2, Cars.TyreId);
+            Assert.Equal("CarParts/CarTyres/wheel 2", wheel.GetComponentInChildren<Tyre>().tyreTexture.name);
         }
     
         [Fact]
@@ -125,6 +126,8 @@ namespace Tests
             Assert.Equal(0.28f, front.suspensionTargetValue, 3);
             Assert.Equal(0.8f, Cars.FrontAxelRimSize, 3);
             Assert.Equal(0.48f, front.rimSize, 3);
+            Play.Run("slide tireHeightSlider 1", "wait 1"); // a wheel of (0.48 + 0.25) / 2 outgrows targetWheelRadius 0.36: rolled back
+            Assert.Equal(0.5f, Cars.FrontAxelTyreDiameter, 3);
             Play.Run("press PanelWheelConfig.OnResetTyreConfigSelected", "wait 1");
             Assert.Equal(0.5f, Cars.FrontAxelRimSize, 3);
             Assert.Equal(0.45f, front.rimSize, 3);
@@ -133,18 +136,23 @@ namespace Tests
         [Fact]
         public void J17_PoliceOutfitTakesAWeaponAndAnUsedOneComesBackByAds()
         {
-            Customize("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+            Customize();
+            var rifle = Data.GetWeaponConfigById(2);
+            rifle.OnWeaponUse();
+            Play.Run("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
             Assert.Equal(9, PlayerManager.instance.playerData.PlayerClothID);
             Assert.True(Data.IsPolice);
             Assert.Equal(1, Data.selectedWeaponID);
             Assert.Equal("Pistol(Clone)", GameObject.Find("GarageCharacter").transform.Find("Pistol Point").GetChild(0).name);
 
-            var rifle = Data.GetWeaponConfigById(2);
-            rifle.OnWeaponUse();
+            var lockIcon = UIManager.Instance.characterConfigPanel.customizeWeaponButtons[1].lockIcon;
+            Assert.True(lockIcon.activeSelf);
             Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
             Assert.False(rifle.CanUse);
             Play.Run("press PanelCharacterConfig.OnWeaponSelected 2", "press ConfirmationView.OnPossitiveReply", "wait 2");
             Assert.True(rifle.IsUnlocked && rifle.CanUse);
+            Assert.False(lockIcon.activeSelf);
+            Assert.Equal(2, Data.selectedWeaponID); // equipped by its button after the unlocking ad
         }
     
         static readonly string[] PlaceDecal = { "press CarDecalsLayerView.OnAddDecalLayer", "wait 1", "press DecalCategoryViewItem.OnDecalCategoryClick", "wait 1",
@@ -200,6 +208,8 @@ namespace Tests
             Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
             var gallery = Server.Data["CarGalleryData"];
             Assert.Contains("Kia Optima", gallery);
+            Play.Run("click BodyPaint", "press PanelColorPicker.OnSelectColorFromPallete 3");
+            Assert.Equal("FF0000FF", PlayerManager.instance.carGallery.carCollectionList["Kia Optima"].CarBodyConfig.B_Color); // the gallery keeps what was saved
 
             Play.Run(BackToMain.Concat(new[] { "press TopBarView.OnProfileButton", "wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2" }).ToArray());
             var shown = UIManager.Instance.carSpawnerParent.GetComponentInChildren<CarPropertyAssigner>();
@@ -208,10 +218,9 @@ namespace Tests
             Play.Run("press CarCollectionView.OnRemoveCarFromCollectionButton", "wait 2");
             Assert.Contains("CAR REMOVE SUCCESS", Play.Run("show messageView"));
             Assert.DoesNotContain("Kia Optima", Server.Data.TryGetValue("CarGalleryData", out var left) ? left : "");
-
-            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
-            Assert.Empty(Cars.Configs["Kia Optima"].DecalData["Right"]);
+            Assert.Same(Cars.Configs["Kia Optima"].DecalData, FenteRel.CarPaintManager.Instance.decalLayerData); // the garage car's own decals again
             Assert.Equal("0000FFFF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
+            Cars.RimId = 2; // this car's own wheels: kept by a paint copy and uploaded with it
             var me = PlayFabServer.session;
             var friend = PlayFabServer.Login("CustomId", "friend", true).account;
             PlayFabServer.session = me;
@@ -219,11 +228,17 @@ namespace Tests
             friend.Data["PlayerProfile"] = Server.Data["PlayerProfile"];
             UIManager.Instance.playerProfileView.ShowProfilebyId(friend.Id, "Friend");
             Data.AddUserVirtualCurrency(CurrencyType.Coin, 1000, (ok, amount) => { });
-            Play.Run("wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2", "press CarCollectionView.OnCopyPaintData", "press ConfirmationView.OnPossitiveReply", "wait 2");
-            Assert.Contains("PAINT DATA UPDATED", Play.Run("show messageView"));
+            Play.Run("wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2", "press CarCollectionView.OnCopyPaintData", "press ConfirmationView.OnPossitiveReply", "wait 1");
+            Assert.Contains("TO PLACE ALL DECALS YOU HAVE TO PAY 300", Play.Run("show confirmationView")); // asked after REPLACE CAR DECAL DATA, it stays up
+            Assert.Contains("PAINT DATA UPDATED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show messageView"));
             Assert.Equal("FF0000FF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
             Assert.Single(Cars.Configs["Kia Optima"].DecalData["Right"]);
             Assert.Equal(700, Server.Currency["KC"]);
+            Assert.Contains("\"R_Id\":2", Server.Internal["Kia Optima"]);
+
+            Play.Start(Play.DataDir); // a new start: the car on show brings its decals (uploaded with the copy) to the paint manager
+            Play.Run("wait 6", "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2", "press PanelCarModification.OnSaveCarInCollection", "wait 2");
+            Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
         }
     }
 }
