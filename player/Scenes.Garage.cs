@@ -69,9 +69,9 @@ namespace Player
             EngineHost.Later(() => { gloss.pixelPoint.SetParent(gloss.anchorPoint, false); gloss.pixelPoint.localPosition = new Vector3(0, 30, 0); });
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
             // The weapon list's buttons, one a weapon by its id, each with its lock icon.
-            var outfits = ui.GetComponentInChildren<PanelCharacterConfig>(true);
-            outfits.customizeWeaponButtons = weapons.Select(w => Child(outfits.gameObject, w.weaponName + " Button", "InventoryItemView").GetComponent<InventoryItemView>()).ToArray();
-            foreach (var (button, weapon) in outfits.customizeWeaponButtons.Zip(weapons))
+            var characterPanel = ui.GetComponentInChildren<PanelCharacterConfig>(true);
+            characterPanel.customizeWeaponButtons = weapons.Select(w => Child(characterPanel.gameObject, w.weaponName, "InventoryItemView").GetComponent<InventoryItemView>()).ToArray();
+            foreach (var (button, weapon) in characterPanel.customizeWeaponButtons.Zip(weapons))
             {
                 button.inventoryId = weapon.weaponID;
                 button.gameObject.AddComponent<Button>().onClick.AddListener(button.OnClickInventory);
