@@ -208,7 +208,7 @@ namespace Tests
             Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
             var gallery = Server.Data["CarGalleryData"];
             Assert.Contains("Kia Optima", gallery);
-            Play.Run("click BodyPaint", "press PanelColorPicker.OnSelectColorFromPallete 3");
+            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3");
             Assert.Equal("FF0000FF", PlayerManager.instance.carGallery.carCollectionList["Kia Optima"].CarBodyConfig.B_Color); // the gallery keeps what was saved
 
             Play.Run(BackToMain.Concat(new[] { "press TopBarView.OnProfileButton", "wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2" }).ToArray());
@@ -218,7 +218,10 @@ namespace Tests
             Play.Run("press CarCollectionView.OnRemoveCarFromCollectionButton", "wait 2");
             Assert.Contains("CAR REMOVE SUCCESS", Play.Run("show messageView"));
             Assert.DoesNotContain("Kia Optima", Server.Data.TryGetValue("CarGalleryData", out var left) ? left : "");
-            Assert.Same(Cars.Configs["Kia Optima"].DecalData, FenteRel.CarPaintManager.Instance.decalLayerData); // the garage car's own decals again
+            Assert.Same(Cars.Configs["Kia Optima"].DecalData, FenteRel.CarPaintManager.Instance.decalLayerData); // closed: the garage car's decals again
+
+            Play.Run("press PanelColorPicker.OnSelectColorFromPallete 3", "press DecalLayerViewItem.OnDeleteLayer", "wait 1");
+            Assert.Empty(Cars.Configs["Kia Optima"].DecalData["Right"]);
             Assert.Equal("0000FFFF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
             Cars.RimId = 2; // this car's own wheels: kept by a paint copy and uploaded with it
             var me = PlayFabServer.session;
@@ -228,13 +231,17 @@ namespace Tests
             friend.Data["PlayerProfile"] = Server.Data["PlayerProfile"];
             UIManager.Instance.playerProfileView.ShowProfilebyId(friend.Id, "Friend");
             Data.AddUserVirtualCurrency(CurrencyType.Coin, 1000, (ok, amount) => { });
-            Play.Run("wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2", "press CarCollectionView.OnCopyPaintData", "press ConfirmationView.OnPossitiveReply", "wait 1");
-            Assert.Contains("TO PLACE ALL DECALS YOU HAVE TO PAY 300", Play.Run("show confirmationView")); // asked after REPLACE CAR DECAL DATA, it stays up
-            Assert.Contains("PAINT DATA UPDATED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show messageView"));
+            Play.Run("wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2", "press CarCollectionView.OnCopyPaintData", "press ConfirmationView.OnPossitiveReply", "wait 2");
+            Assert.Contains("PAINT DATA UPDATED", Play.Run("show messageView"));
             Assert.Equal("FF0000FF", Cars.Configs["Kia Optima"].CarBodyConfig.B_Color);
             Assert.Single(Cars.Configs["Kia Optima"].DecalData["Right"]);
             Assert.Equal(700, Server.Currency["KC"]);
             Assert.Contains("\"R_Id\":2", Server.Internal["Kia Optima"]);
+
+            Play.Run("press CarCollectionView.OnCopyFullCarData", "press ConfirmationView.OnPossitiveReply", "wait 1");
+            Assert.Contains("TO PLACE ALL DECALS YOU HAVE TO PAY 300", Play.Run("show confirmationView")); // asked after REPLACE CAR DECAL DATA, it stays up
+            Assert.Contains("CAR DATA UPDATED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show messageView"));
+            Assert.Equal(400, Server.Currency["KC"]);
 
             Play.Start(Play.DataDir); // a new start: the car on show brings its decals (uploaded with the copy) to the paint manager
             Play.Run("wait 6", "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2", "press PanelCarModification.OnSaveCarInCollection", "wait 2");
