@@ -5,7 +5,6 @@ using com.FenteRel.KingOfSteering2.CityBuilder;
 using FenteRel.KingOfSteering2;
 using com.FenteRel.VehicleInput;
 using FenteRel.VehicleCamera;
-using Photon.Pun;
 using UnityEngine;
 using UnityEngine.UI;
 using CarCamera = FenteRel.VehicleCamera.CameraController;
@@ -15,7 +14,7 @@ namespace Player
 {
     public static partial class Scenes
     {
-        /// <summary>The levels: one builder for each level's name; in a room the networked match is built instead.</summary>
+        /// <summary>The levels: one builder for each level's name, the networked match's parts in each (the game's own mode checks switch them on or off).</summary>
         static void City()
         {
             var camera = Root("Main Camera");
@@ -24,7 +23,16 @@ namespace Player
             foreach (var c in new[] { "CameraSwitcher", "CameraMonitor", "CameraZoomHandler", "CameraHandler" }) camera.AddComponent(Type(c));
             camera.AddComponent<PlayerCamera>();
             var carCamera = camera.AddComponent<CarCamera>();
-            carCamera.cameraModes = new VehicleCameraMode[] { Mode<DriftPro>("Drift Pro", "View"), Mode<Drift>("Drift", "View"), Mode<Hood>("Hood", "Hood"), Mode<AttachTo>("Interior", "Interior"), Mode<DriftPro>("Capture", "View") };
+            // The chase modes' ranges: the view widens (and Drift Pro's distance closes in) up to 200 km/h, its damping follows the turn.
+            var pro = new[] { Mode<DriftPro>("Drift Pro", "View"), Mode<DriftPro>("Capture", "View") };
+            foreach (var mode in pro)
+            {
+                mode.fovRange = Range(55, 70); mode.fovVelocityRange = Range(0, 200); mode.distanceRange = Range(7, 10);
+                mode.rotationDampingRange = Range(2, 5); mode.rotationVelocityRange = Range(0, 200); mode.offsetVelocityRange = Range(0, 200);
+            }
+            var drift = Mode<Drift>("Drift", "View");
+            drift.fovRange = Range(55, 70); drift.fovVelocityRange = Range(0, 200); drift.offsetVelocityRange = Range(0, 200);
+            carCamera.cameraModes = new VehicleCameraMode[] { pro[0], drift, Mode<Hood>("Hood", "Hood"), Mode<AttachTo>("Interior", "Interior"), pro[1] };
             carCamera.attachedCamera = camera.GetComponent<Camera>();
             camera.GetComponent<CameraSwitcher>().carCameraController = carCamera;
 
@@ -65,7 +73,7 @@ namespace Player
             var pause = ui.transform.Find("pauseView").GetComponent<PauseView>();
             (pause.sfxSlider = Child(pause.gameObject, "sfxSlider").AddComponent<Slider>()).onValueChanged.AddListener(pause.OnSFXSliderValueChange);
             (pause.musicSlider = Child(pause.gameObject, "musicSlider").AddComponent<Slider>()).onValueChanged.AddListener(pause.OnMusicSliderValueChange);
-            if (PhotonNetwork.InRoom) Multiplayer();
+            Multiplayer();
         }
 
         /// <summary>In the garage: the level, weather and drift mode choices with their slots, and the drift customization controls with their ranges.</summary>
@@ -98,6 +106,10 @@ namespace Player
                 typeof(DriftCustomizationView).GetField(name).SetValue(custom, slider);
             }
             foreach (var slider in custom.gearSliders) { slider.minValue = 0.5f; slider.maxValue = 5; }
+            var gearModified = new System.Action[] { custom.FirstGearModified, custom.SecondGearModified, custom.ThirdGearModified, custom.FourthGearModified,
+                custom.FifthGearModified, custom.SixthGearModified, custom.SeventhGearModified, custom.EightthGearModified };
+            for (int i = 0; i < 8; i++) { var modified = gearModified[i]; custom.gearSliders[i].onValueChanged.AddListener(_ => modified()); }
+            custom.totalGearsSlider.onValueChanged.AddListener(_ => custom.TotalGearsModified());
         }
 
         /// <summary>Each view animates itself: its tween fields point at a tween on its own object, with the canvas group it fades.</summary>
@@ -187,6 +199,8 @@ namespace Player
             foreach (var c in components) go.AddComponent(Type(c));
             return go;
         }
+
+        static RangedFloat Range(float min, float max) => new RangedFloat { minValue = min, maxValue = max };
 
         static T Mode<T>(string name, string config) where T : VehicleCameraMode
         {

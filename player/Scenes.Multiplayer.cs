@@ -40,7 +40,7 @@ namespace Player
 
         /// <summary>What a level holds in a networked match, beside the level itself: the manager that spawns this player's
         /// networked car and character at the spawn points, seen by the level's car camera, names shown over the cars; the
-        /// ammo refill button hidden until the ammo is out; each weapon's item type, the one its item on the character holds.</summary>
+        /// ammo refill button hidden until the ammo is out.</summary>
         static void Multiplayer()
         {
             var match = Root("MultiplayerGameManager");
@@ -54,8 +54,6 @@ namespace Player
             gameplay.refillAmmoButton = Child(gameplay.gameObject, "refillAmmoButton");
             gameplay.refillAmmoButton.AddComponent<Button>().onClick.AddListener(gameplay.OnRefillAmmo);
             gameplay.refillAmmoButton.SetActive(false);
-            foreach (var weapon in DataManager.Instance.weaponConfigs)
-                weapon.primaryItem ??= Resources.Load<Opsive.ThirdPersonController.PrimaryItemType>("Network/Items/" + weapon.weaponName);
             Restaurant();
         }
     }

@@ -51,6 +51,7 @@ namespace Player
             // The guns DataManager holds: their settings come with the title data at login.
             var weapons = JsonUtility.FromJson<System.Collections.Generic.List<com.FenteRel.KingOfSteering2.WeaponConfig>>(Resources.Load<TextAsset>("Garage/Weapons").text);
             foreach (var w in weapons) w.weaponPrefab = Resources.Load<GameObject>("Garage/Weapons/" + w.weaponName);
+            foreach (var w in weapons) w.primaryItem = Resources.Load<Opsive.ThirdPersonController.PrimaryItemType>("Network/Items/" + w.weaponName); // the item type its item in a match holds
             Set(kept, "DataManager", "weaponConfigs", weapons);
         }
 

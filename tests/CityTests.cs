@@ -14,8 +14,8 @@ namespace Tests
             Play.Start();
             Play.Login();
             Play.Run("press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes");
-            Play.Run(drift.Length > 0 ? drift : new[] { "press DriftModeSelectionView.OnSelectDriftMode 1" });
-            return Play.Run("wait 1", "press EnvironmentSelectionView." + level, "wait 3",
+            var shown = Play.Run(drift.Length > 0 ? drift : new[] { "press DriftModeSelectionView.OnSelectDriftMode 1" });
+            return shown + Play.Run("wait 1", "press EnvironmentSelectionView." + level, "wait 3",
                 "press DashboardView.OnStartEngine", "wait 1");
         }
 
@@ -24,13 +24,14 @@ namespace Tests
         [Fact]
         public void J19_CustomDriftSettingsAndWeatherAreSavedAndDriveTheCar()
         {
-            Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectCustomizeView", "slide finalDriveSlider 4.5", "slide Gear1 3.2",
-                "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply", "press DriftCustomizationView.OnClose",
+            var shown = Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectCustomizeView", "slide finalDriveSlider 4.5", "slide Gear1 2",
+                "slide totalGearsSlider 4", "show gearsParent4", "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply", "press DriftCustomizationView.OnClose",
                 "press DriftModeSelectionView.OnClose", "press EnvironmentSelectionView.OnWetherSystem 2");
             Assert.Equal(5, DataManager.Instance.SelectedDriftMode);
             Assert.Equal(WeatherTypes.Night, DataManager.Instance.SelectedWeather);
-            Assert.Equal(3.2f, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios[0]);
-            Assert.Equal(3.2f, Car.gearbox.forwardGearRatios[0]);
+            Assert.Contains("gearsParent4 (inactive)", shown);
+            Assert.Equal(new[] { 2f, 2f, 1.5f, 1.1f }, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios); // the second gear follows the first down
+            Assert.Equal(2f, Car.gearbox.forwardGearRatios[0]);
             Assert.Equal(4.5f, Car.differential.gearRatio);
         }
 
@@ -42,6 +43,16 @@ namespace Tests
             var shown = Play.Run("pointer throttleButton0 down", "wait 3", "show speedText");
             Assert.True(Vector3.Distance(start, Car.transform.position) > 10);
             Assert.Matches("speedText: [1-9][0-9]", shown);
+            Assert.InRange(Vector3.Distance(Camera.main.transform.position, Car.transform.position), 7, 11); // Drift Pro follows behind
+            Assert.False(MultiplayerGameManager.Instance.enabled); // the match's manager is in every level, off in single player
+        }
+
+        [Fact]
+        public void EngineStallsOnlyInBurnoutMode()
+        {
+            Drive();
+            Play.Run("pointer brakeButton0 down", "pointer throttleButton0 down", "wait 40");
+            Assert.True(VehicleInputManager.Instance.IsEngineStarted);
         }
     
         [Fact]
@@ -86,12 +97,23 @@ namespace Tests
             Drive();
             Play.Run("pointer throttleButton0 down", "wait 2", "pointer throttleButton0 up", "wait 2");
             Assert.True(Fuel.currentFuel < Fuel.fuelCapacity);
-            Assert.Contains("PAY_FOR_REFUEL", Play.Run("goto Kia Optima(Clone) FuelStation", "wait 2", "show popUpView"));
+            Assert.Contains("PAY_FOR_REFUEL", Play.Run("goto Kia Optima(Clone) FuelStation", "pointer throttleButton0 down", "wait 2", "pointer throttleButton0 up", "show popUpView"));
+            Assert.InRange(Vector3.Distance(GameObject.Find("FuelStation").transform.position, Car.transform.position), 0, 6); // held at the pump
             Assert.Contains("REFUILING_COMPLETE", Play.Run("press InGamePopupView.OnVideoAd", "wait 1.6", "show carInfoPopupView"));
             Assert.True(Fuel.currentFuel > Fuel.fuelCapacity - 0.1f);
-            Fuel.currentFuel = 0;
-            Assert.Contains("titleText: OUT_OF_FUEL", Play.Run("wait 1", "show gameOverPanel"));
+            Play.Run("goto Kia Optima(Clone) Outskirts", "pointer throttleButton0 down", "wait 5");
+            Fuel.currentFuel = 0; // at full throttle above 60 km/h: held, it stops
+            Assert.Contains("titleText: OUT_OF_FUEL", Play.Run("wait 8", "show gameOverPanel"));
             Assert.False(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
+        }
+
+        [Fact]
+        public void DrivingPastThePumpLetsTheCarGo()
+        {
+            Drive();
+            Assert.Contains("popUpView (inactive)", Play.Run("pointer throttleButton0 down", "wait 7", "show popUpView"));
+            Assert.InRange(Car.transform.position.z, 70, 1000);
+            Assert.True(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
         }
 
         [Fact]
@@ -129,7 +151,15 @@ namespace Tests
             Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("press InGamePopupView.OnPositiveCallBack", "show messageView"));
             Assert.Contains("PURSUIT_STARTED", Play.Run("press InGamePopupView.OnNegativeCallback", "wait 1", "show informationView"));
             Assert.True(GameManager.Instance.isPoliceChasing);
-            Assert.Contains("BOUNTY", Play.Run("wait 10", "goto Kia Optima(Clone) Outskirts", "wait 8", "show gameplayView"));
+            var police = GameObject.Find("PoliceCar0");
+            var siren = police.GetComponent<PoliceSound>().policeSound;
+            Assert.True(siren.isPlaying);
+            Play.Run("wait 3", "press GameplayView.OnTogglePoliceSiren false");
+            Assert.InRange(Vector3.Distance(police.transform.position, Car.transform.position), 0, 15); // the police close in
+            Assert.False(siren.isPlaying);
+            Play.Run("press GameplayView.OnTogglePoliceSiren true");
+            Assert.True(siren.isPlaying);
+            Assert.Contains("BOUNTY", Play.Run("goto Kia Optima(Clone) ATM", "wait 7", "goto Kia Optima(Clone) Outskirts", "wait 8", "show gameplayView")); // away from them a while, then out of reach
             Assert.False(GameManager.Instance.isPoliceChasing);
             var bounty = Coins;
             Assert.InRange(bounty, 100, 400);
@@ -209,6 +239,7 @@ namespace Tests
             Drive();
             Play.Run("press GameplayView.OnCameraChange", "press GameplayView.OnToggleTime false", "wait 2");
             Assert.Equal("Drift", GameManager.Instance.raccCamera.CurrentCameraName);
+            Assert.InRange(Camera.main.fieldOfView, 55, 70);
             Assert.Equal(0.25f, Time.timeScale);
             Play.Run("press GameplayView.OnToggleTime true", "wait 2", "press GameplayView.OnToggleMusic false", "press GameplayView.OnNextTrack");
             Assert.Equal(1, Time.timeScale);

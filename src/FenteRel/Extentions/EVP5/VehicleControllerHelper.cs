@@ -36,6 +36,7 @@ namespace FenteRel.Extentions.EVP5
 
         void FixedUpdate()
         {
+            // The player's input is not written while the car is held, so the car reads this on its next step.
             if (!CanControll)
             {
                 m_Vehicle.data.Set(InputChannel, ThrottleInputId, 0);

@@ -61,12 +61,17 @@ namespace com.FenteRel.KingOfSteering2
 
         private void OnTriggerExit(Collider collider)
         {
-            // Exit checks a different tag from entry, "PlayerCar".
-            if (collider.tag == "PlayerCar")
+            if (collider.tag == "Player")
             {
                 isInTrigger = false;
                 isRefuelStart = false;
                 FuelController fuelController = collider.GetComponentInParent<FuelController>();
+                // A car that drives past the pump is let go and not asked to pay.
+                if (fuelController != null)
+                {
+                    CancelInvoke("AskForPayMoney");
+                    fuelController.CancelFueling();
+                }
             }
         }
 

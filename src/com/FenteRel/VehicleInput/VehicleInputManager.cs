@@ -3,6 +3,7 @@ using I2.Loc;
 using System;
 using System.Collections;
 using FenteRel.VPExtensions;
+using FenteRel.Extentions.EVP5;
 using TorveVel.Templates.CarConfigurations;
 using UnityEngine;
 using UnityEngine.Events;
@@ -246,7 +247,8 @@ namespace com.FenteRel.VehicleInput
         {
             if (vehicle && m_currentInput)
             {
-                if (IsInputEnabled)
+                // A car its VehicleControllerHelper holds keeps the helper's throttle and brake.
+                if (IsInputEnabled && vehicle.GetComponent<VehicleControllerHelper>().CanControll)
                 {
                     FixedUpdateVehicleInput();
                 }
