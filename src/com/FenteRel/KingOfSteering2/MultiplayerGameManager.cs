@@ -48,8 +48,8 @@ namespace com.FenteRel.KingOfSteering2
             listPlayerCars = new Dictionary<Player, CarPropertyAssigner>();
             listPlayerCharacters = new Dictionary<Player, PlayerControlNetwork>();
             // In single player the component disables itself, so OnDisable unsubscribes the
-            // network callbacks right after OnEnable subscribed them. Start does not run on the
-            // disabled component, so nothing networked is spawned.
+            // network callbacks right after OnEnable subscribed them. Start still runs on a
+            // disabled component and spawns networked objects.
             if (DataManager.Instance.gameType == DataManager.GameTye.Local)
             {
                 enabled = false;
