@@ -36,9 +36,10 @@ namespace Tests
             Assert.Contains("lockPanel (active)", lockPanel);
             Assert.Contains("unlockGoldPriceText: 15000", lockPanel);
 
-            Play.Start(Play.DataDir); // the next start shows the car last selected
-            Play.Run("wait 6");
+            Play.Start(Play.DataDir); // the next start shows the car last selected, its price and the top bar
+            Assert.Contains("unlockGoldPriceText: 15000", Play.Run("wait 6", "show unlockGoldPriceText"));
             Assert.Equal("Nissan Patrol", UIManager.Instance.SelectedCar.carName);
+            Assert.True(AdditiveUIManager.instance.topBarView.gameObject.activeSelf);
         }
 
         [Fact]

@@ -418,8 +418,10 @@ namespace com.FenteRel.KingOfSteering2
             else
             {
                 lockPanel.AnimatePanelIn();
-                // The "0" format prints the price with no decimals.
-                unlockGoldPriceText.text = UIManager.Instance.SelectedCar.unlockGoldPrice.ToString("0");
+                // The "0" format prints the price with no decimals. It is read from the garage
+                // prefab, as at the scene's start the selected car is not spawned yet.
+                unlockGoldPriceText.text = DataManager.Instance.carListContainer.GetCarByCarIndexInContainer(DataManager.Instance.CarConfig.SelectedCarId, CarType.Garage)
+                    .GetComponent<TorveVel.Templates.CarConfigurations.CarPropertyAssigner>().unlockGoldPrice.ToString("0");
             }
         }
 
