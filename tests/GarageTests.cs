@@ -54,6 +54,7 @@ namespace Tests
             Assert.False(Cars.Configs["Nissan Patrol"].IsLocked);
             Assert.Equal(5000, Server.Currency["KC"]);
             Assert.Contains("Nissan Patrol", Server.Data["UnlockedCar"]);
+            Assert.Contains("lockPanel (inactive)", Play.Run("show lockPanel")); // the bought car may be played at once
 
             Play.Run("press MainView.OnGarageButton", "wait 1"); // J8: the garage's list holds the unlocked cars, each with its image
             var items = UIManager.Instance.carSelectionView.GetComponentsInChildren<CarListElement>();

@@ -698,6 +698,7 @@ namespace com.FenteRel.KingOfSteering2
                         // The car is unlocked locally only after the server confirms the
                         // subtraction.
                         DataManager.Instance.CarConfig.IsCarLocked = false;
+                        CheckForUnlockedCar();
                         DataManager.Instance.UpdateSelectedCarDataOnServer();
                         AdditiveUIManager.instance.messageView.ShowView(LocalizationManager.GetTermTranslation("CAR_UNLOCKED_SUCCESSFULLY"), false, 1.5f);
                         ContentManager.Instance.UpdateUnlockedCarDataToUserTitleDataOnServer(new string[] { DataManager.Instance.CarConfig.SelectedCarName });
