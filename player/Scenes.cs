@@ -44,9 +44,11 @@ namespace Player
             kept.AddComponent(Type("Initializer")); // on the root it keeps, which a restart destroys (GameRestartManager)
             Set(kept, "Initializer", "dontDestroyMeObj", kept);
             Set(kept, "DataManager", "carListContainer", Resources.Load("CarListContainer", Type("CarListContainer")));
-            // This build: app version 1 (title data forces an update above it), car data version 1.0, old saves patched.
+            // This build: app version 1 (title data forces an update above it), car data version 1.0, old saves patched,
+            // the server's car data cleaned up once (server clean-up version 1.0).
             Set(kept, "DataManager", "forceUpdateVersion", 1);
             Set(kept, "DataManager", "version", "1.0");
+            Set(kept, "DataManager", "forceDataUpdateOnServerVersion", "1.0");
             Set(kept, "DataManager", "needToPatch", true);
             // The guns DataManager holds: their settings come with the title data at login.
             var weapons = JsonUtility.FromJson<System.Collections.Generic.List<com.FenteRel.KingOfSteering2.WeaponConfig>>(Resources.Load<TextAsset>("Garage/Weapons").text);

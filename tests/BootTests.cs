@@ -50,10 +50,10 @@ namespace Tests
         public void ASecondStartLogsInByItselfToTheSameAccount()
         {
             Play.Start();
-            Play.Login();
+            Assert.Contains("Data Update Success", Play.Login()); // the server's car data cleaned up once, not at every login
             var id = PlayfabManager.Instance.PlayfabID;
             Play.Start(Play.DataDir);
-            Play.Run("wait 5");
+            Assert.DoesNotContain("Data Update Success", Play.Run("wait 5"));
             Assert.False(Ui.termsAndConditionView.gameObject.activeSelf);
             Assert.Equal(id, PlayfabManager.Instance.PlayfabID);
             Assert.True(Loaded("CarGarage"));
