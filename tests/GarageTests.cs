@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using com.FenteRel.KingOfSteering2;
 using PlayFab;
 using TorveVel.Templates.CarConfigurations;
@@ -105,11 +107,25 @@ namespace Tests
             var glass = Cars.WindShieldColor;
             Assert.Equal((0f, 0f, 1f), (glass.r, glass.g, glass.b));
             Assert.True(Cars.Configs["Kia Optima"].IsUpdated);
+            AssertPainted(UIManager.Instance.SelectedCar);
             Play.Run(BackToMain.Concat(new[] { "press MainView.LoadNextCar", "wait 2" }).ToArray());
             Assert.Contains("\"B_Color\":\"FF0000FF\"", Server.Internal["Kia Optima"]);
             Assert.Contains("\"B_Alpha\":284", Server.Internal["Kia Optima"]);
             Assert.Contains("\"RimColor\":\"00FF00FF\"", Server.Internal["Kia Optima"]);
             Assert.False(Cars.Configs["Kia Optima"].IsUpdated);
+            Play.Run("press MainView.LoadPreviousCar", "wait 1", "press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes",
+                "press DriftModeSelectionView.OnSelectDriftMode 1", "wait 1", "press EnvironmentSelectionView.OnOfflineHighwaySelect", "wait 3");
+            AssertPainted(GameManager.Instance.playerCar); // and the level car after play
+        }
+
+        /// <summary>The painted body texture and gloss are on the body's material, the glass colour on the glass's (the engine keeps what the game sets there).</summary>
+        static void AssertPainted(Component car)
+        {
+            object Set(string part, string property) => ((Dictionary<string, object>)typeof(Material).GetField("properties", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(car.transform.Find(part).GetComponent<MeshRenderer>().material))[property];
+            Assert.Same(FenteRel.CarPaintManager.Instance.canvasTexture, Set("Body", "_MainTex"));
+            Assert.Equal(0.58f, (float)Set("Body", "_Glossiness"), 2);
+            Assert.Equal(Cars.WindShieldColor, Set("Glass", "_Color"));
         }
 
         [Fact]
