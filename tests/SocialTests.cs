@@ -175,12 +175,18 @@ namespace Tests
             using var server = UploadServer.Server.Start(port, uploads);
             Environment.SetEnvironmentVariable("GAME_HOSTS", "api.example=http://127.0.0.1:" + port);
             Kakera.Unimgpicker.TestPickedPath = Path.Combine(uploads, "picked.png");
-            File.WriteAllBytes(Kakera.Unimgpicker.TestPickedPath, new Texture2D(1024, 512).EncodeToPNG());
+            Color32 P(int x, int y) => new Color32((byte)x, (byte)y, (byte)(x / 4 ^ y), 255);
+            var picked = new Texture2D(1024, 512);
+            picked.SetPixels32(Enumerable.Range(0, 1024 * 512).Select(i => P(i % 1024, i / 1024)).ToArray());
+            File.WriteAllBytes(Kakera.Unimgpicker.TestPickedPath, picked.EncodeToPNG());
             output = Play.Run("press RewardView.OnCloseButton", "press PlayerProfileView.OnChangeAvtarImageButton", "wait 2", "show messageView");
             Assert.Contains("AVATAR CHANGED SUCCESSFULLY", output);
             Assert.Equal("http://127.0.0.1:" + port + "/files/upload-avatar/" + b + ".jpg", (string)Account(b)["AvatarUrl"]);
             var kept = File.ReadAllBytes(Path.Combine(uploads, "upload-avatar", b + ".jpg")); // shrunk to 512 on its longer side
             Assert.Equal((512, 256), (BinaryPrimitives.ReadInt32BigEndian(kept.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(kept.AsSpan(20))));
+            var www = new WWW("file://" + Path.Combine(uploads, "upload-avatar", b + ".jpg"));
+            Play.Run("frames 1");
+            Assert.Equal(Enumerable.Range(0, 512 * 256).Select(i => P(i % 512 * 2, i / 512 * 2)), www.texture.GetPixels32()); // the pattern, every other pixel
             Environment.SetEnvironmentVariable("GAME_HOSTS", null);
         }
 

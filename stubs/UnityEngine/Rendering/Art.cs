@@ -1,4 +1,4 @@
-// Stand-in for Unity's art assets: materials keep their properties, textures their size and pixels, sprites their texture; all are blank placeholders.
+// Stand-in for Unity's art assets: materials keep their properties, textures their size and pixels, sprites their texture; a texture read from a PNG file holds its pixels, the rest are blank placeholders.
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 
@@ -39,11 +39,11 @@ namespace UnityEngine
             pixels = new Color32[width * height];
         }
 
-        /// <summary>A texture of the size an image file's PNG header gives (its pixels are not decoded), else 8 by 8.</summary>
+        /// <summary>A texture of a PNG file's size and pixels (blank pixels for an interlaced PNG), else 8 by 8.</summary>
         internal static Texture2D FromImage(byte[] data)
         {
             var t = new Texture2D();
-            if (Png.Size(data, out int w, out int h)) { t.width = w; t.height = h; t.pixels = new Color32[w * h]; }
+            if (Png.Size(data, out int w, out int h)) { t.width = w; t.height = h; t.pixels = Png.Decode(data, out _, out _) ?? new Color32[w * h]; }
             return t;
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for Unity's PNG encoding (not a Unity type): writes RGBA pixels as a PNG file's bytes and reads an image's size from its PNG header.
+// Stand-in for Unity's PNG encoding (not a Unity type): writes RGBA pixels as a PNG file's bytes and reads an image's size and pixels back from a PNG file.
+using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -58,6 +59,58 @@ namespace UnityEngine.Rendering
             width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
             height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
             return true;
+        }
+
+        /// <summary>A PNG file's pixels, bottom row first as a texture holds them (any colour type, bit depth and row filter;
+        /// not interlaced), else null.</summary>
+        internal static Color32[] Decode(byte[] data, out int width, out int height)
+        {
+            if (!Size(data, out width, out height) || data.Length < 29 || data[28] != 0) return null;
+            int depth = data[24], type = data[25], channels = type == 2 ? 3 : type == 4 ? 2 : type == 6 ? 4 : 1;
+            var idat = new MemoryStream();
+            byte[] palette = null, alpha = null;
+            for (int i = 8; i + 8 <= data.Length;)
+            {
+                int len = data[i] << 24 | data[i + 1] << 16 | data[i + 2] << 8 | data[i + 3];
+                string kind = Encoding.ASCII.GetString(data, i + 4, 4);
+                if (kind == "IDAT") idat.Write(data, i + 8, len);
+                else if (kind == "PLTE") palette = data[(i + 8)..(i + 8 + len)];
+                else if (kind == "tRNS") alpha = data[(i + 8)..(i + 8 + len)];
+                i += 12 + len;
+            }
+            var raw = new MemoryStream();
+            idat.Position = 0;
+            using (var z = new ZLibStream(idat, CompressionMode.Decompress)) z.CopyTo(raw);
+            byte[] rows = raw.ToArray();
+            int stride = (width * channels * depth + 7) / 8, bpp = Math.Max(1, channels * depth / 8);
+            if (rows.Length < height * (stride + 1)) return null;
+            var pixels = new Color32[width * height];
+            byte[] line = new byte[stride], prev = new byte[stride];
+            int[] s = new int[4];
+            for (int y = 0; y < height; y++)
+            {
+                int f = rows[y * (stride + 1)];
+                for (int x = 0; x < stride; x++)
+                {
+                    int a = x >= bpp ? line[x - bpp] : 0, b = prev[x], c = x >= bpp ? prev[x - bpp] : 0, pa = Math.Abs(b - c), pb = Math.Abs(a - c), pc = Math.Abs(a + b - 2 * c);
+                    line[x] = (byte)(rows[y * (stride + 1) + 1 + x] + f switch { 1 => a, 2 => b, 3 => (a + b) / 2, 4 => pa <= pb && pa <= pc ? a : pb <= pc ? b : c, _ => 0 });
+                }
+                for (int x = 0; x < width; x++)
+                {
+                    for (int k = 0; k < channels; k++)
+                    {
+                        int bit = (x * channels + k) * depth; // a 16-bit sample's high byte comes first
+                        s[k] = depth >= 8 ? line[bit / 8] : line[bit / 8] >> (8 - depth - bit % 8) & (1 << depth) - 1;
+                        if (depth < 8 && type == 0) s[k] = s[k] * 255 / ((1 << depth) - 1);
+                    }
+                    pixels[(height - 1 - y) * width + x] = type == 3
+                        ? new Color32(palette[3 * s[0]], palette[3 * s[0] + 1], palette[3 * s[0] + 2], alpha != null && s[0] < alpha.Length ? alpha[s[0]] : (byte)255)
+                        : channels >= 3 ? new Color32((byte)s[0], (byte)s[1], (byte)s[2], (byte)(type == 6 ? s[3] : 255))
+                        : new Color32((byte)s[0], (byte)s[0], (byte)s[0], (byte)(type == 4 ? s[1] : 255));
+                }
+                (line, prev) = (prev, line);
+            }
+            return pixels;
         }
     }
 }
