@@ -27,6 +27,7 @@ namespace Tests
         {
             Garage("press MainView.LoadNextCar", "press MainView.LoadNextCar", "wait 1");
             Assert.Equal(1, Cars.SelectedCarId); // a second press within 0.7 s is ignored
+            Assert.Contains("followUsObj (inactive)", Play.Run("show followUsObj")); // and its prompts: this car asks for no follow
             Play.Run("press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
             Assert.Equal(1, Cars.SelectedCarId);
             var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<CarPropertyAssigner>().Single();
