@@ -76,9 +76,10 @@ namespace Player
                 gloss.pixelPoint.gameObject.AddComponent<PositionTracker>().target = gloss.thumb.transform;
             });
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
-            // The weapon list's buttons, one a weapon by its id, each with its lock icon.
+            // The weapon list view, its own (not the game mode view's), hidden until a police outfit: a button a weapon by its id, each with its lock icon.
             var characterPanel = ui.GetComponentInChildren<PanelCharacterConfig>(true);
-            characterPanel.customizeWeaponButtons = weapons.Select(w => Child(characterPanel.gameObject, w.weaponName, "InventoryItemView").GetComponent<InventoryItemView>()).ToArray();
+            var weaponList = Panel(characterPanel, "weaponListView");
+            characterPanel.customizeWeaponButtons = weapons.Select(w => Child(weaponList.gameObject, w.weaponName, "InventoryItemView").GetComponent<InventoryItemView>()).ToArray();
             foreach (var (button, weapon) in characterPanel.customizeWeaponButtons.Zip(weapons))
             {
                 button.inventoryId = weapon.weaponID;

@@ -167,7 +167,7 @@ namespace Tests
             Customize();
             var rifle = Data.GetWeaponConfigById(2);
             rifle.OnWeaponUse();
-            Play.Run("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+            Play.Run("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "click Pistol", "wait 1");
             Assert.Equal(9, PlayerManager.instance.playerData.PlayerClothID);
             Assert.True(Data.IsPolice);
             Assert.Equal(1, Data.selectedWeaponID);
@@ -181,6 +181,7 @@ namespace Tests
             Assert.True(rifle.IsUnlocked && rifle.CanUse);
             Assert.False(lockIcon.activeSelf);
             Assert.Equal(2, Data.selectedWeaponID); // equipped by its button after the unlocking ad
+            Assert.Contains("no active Button named Pistol", Play.Run("press PanelCharacterConfig.ChangeClothes", "wait 1", "click Pistol")); // outfit 0: the weapon list hides
         }
     
         static readonly string[] PlaceDecal = { "press CarDecalsLayerView.OnAddDecalLayer", "wait 1", "press DecalCategoryViewItem.OnDecalCategoryClick", "wait 1",

@@ -125,7 +125,8 @@ namespace Tests
         public void J36_ShootsUntilTheAmmoIsOutRefillsByAdAndRidesAnotherPlayersCar()
         {
             StartMatch("press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2", "click Character", "wait 2",
-                "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+                "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1",
+                "press PanelCharacterConfig.HidePanel", "wait 1", "press PanelCarModification.OnCloseButton", "press CarSelectionView.OnCloseButton", "wait 1");
             Assert.Equal(0, DataManager.Instance.GetWeaponConfigById(1).watchedVideoAdCounter); // the room's interstitial, an AdMob video, rewards nothing
             var me = MultiplayerGameManager.Instance.networkCharacter;
             var inventory = me.GetComponent<Inventory>();
