@@ -110,8 +110,7 @@ namespace Player
             ((CarDecalsCategoryView)Panel(decals, "carDecalsCategoryView")).decalsCategoryScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsCategoryView, "Decal Category Item");
             ((CarDecalsListView)Panel(decals, "carDecalsListView")).decalsListScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsListView, "Decal Item");
             ((ColorSettingsView)Panel(Panel(decals, "carDecalsPaintView"), "colorSettingsView")).colorPickerType = ColorPickerType.Decal;
-            // The cart fills its rows before it shows itself, so its list sits on the decal view, where the rows are active and load their previews.
-            ((CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<LoopVerticalScrollRect>(decals, "Decal Cart Item");
+            ((CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<LoopVerticalScrollRect>(decals.carDecalsCartView, "Decal Cart Item");
             // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
             var eyes = Child(modification.gameObject, "PanelCarEyeConfig", "PanelCarEyeConfig");
             eyes.SetActive(false);

@@ -215,7 +215,9 @@ namespace Tests
             Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnMirror", "press CarDecalsPaintView.OnPaintDecal",
                 "wait 1", "press CarDecalsView.OnCart", "wait 1" }).ToArray());
             Assert.Contains("coinCostText: 600", Play.Run("show carDecalsCartView"));
-            Assert.Equal("Garage/Decals/Flames/Flame 1", Object.FindObjectOfType<FenteRel.PaintSystem.DecalCartViewItem>().previewImage.sprite.name);
+            var rows = UIManager.Instance.carDecalsView.carDecalsCartView.GetComponentsInChildren<FenteRel.PaintSystem.DecalCartViewItem>(); // a row per layer, in the cart
+            Assert.Equal(2, rows.Length);
+            Assert.Equal("Garage/Decals/Flames/Flame 1", rows[0].previewImage.sprite.name);
             Assert.Contains("no active PanelCarModification", Play.Run("press PanelCarModification.OnCloseButton")); // Decals closed it
             Play.Run("press CarDecalsCartView.OnPay", "wait 2");
             Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));

@@ -29,6 +29,8 @@ namespace FenteRel.PaintSystem
 
         public void Show()
         {
+            gameObject.SetActive(true);
+
             // The list is read fresh on each Show, so layers added since the last visit are
             // included.
             decalLayers = CarPaintManager.Instance.GetAllUnPaidDecalLayers();
@@ -39,8 +41,6 @@ namespace FenteRel.PaintSystem
             decalsCartScrollRect.RefillCells(0);
 
             SetCostAndAdCount();
-
-            gameObject.SetActive(true);
         }
 
         public void Hide()
