@@ -76,9 +76,10 @@ namespace Player
                 gloss.pixelPoint.gameObject.AddComponent<PositionTracker>().target = gloss.thumb.transform;
             });
             foreach (var panel in new[] { "wheelConfigPanel", "characterConfigPanel" }) ui.transform.Find(panel).gameObject.AddComponent<CanvasGroup>();
-            // The weapon list's buttons, one a weapon by its id, each with its lock icon.
+            // The weapon list view, its own (not the game mode view's), hidden until a police outfit: a button a weapon by its id, each with its lock icon.
             var characterPanel = ui.GetComponentInChildren<PanelCharacterConfig>(true);
-            characterPanel.customizeWeaponButtons = weapons.Select(w => Child(characterPanel.gameObject, w.weaponName, "InventoryItemView").GetComponent<InventoryItemView>()).ToArray();
+            var weaponList = Panel(characterPanel, "weaponListView");
+            characterPanel.customizeWeaponButtons = weapons.Select(w => Child(weaponList.gameObject, w.weaponName, "InventoryItemView").GetComponent<InventoryItemView>()).ToArray();
             foreach (var (button, weapon) in characterPanel.customizeWeaponButtons.Zip(weapons))
             {
                 button.inventoryId = weapon.weaponID;
@@ -109,8 +110,7 @@ namespace Player
             ((CarDecalsCategoryView)Panel(decals, "carDecalsCategoryView")).decalsCategoryScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsCategoryView, "Decal Category Item");
             ((CarDecalsListView)Panel(decals, "carDecalsListView")).decalsListScrollRect = Scroll<LoopHorizontalScrollRect>(decals.carDecalsListView, "Decal Item");
             ((ColorSettingsView)Panel(Panel(decals, "carDecalsPaintView"), "colorSettingsView")).colorPickerType = ColorPickerType.Decal;
-            // The cart fills its rows before it shows itself, so its list sits on the decal view, where the rows are active and load their previews.
-            ((CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<LoopVerticalScrollRect>(decals, "Decal Cart Item");
+            ((CarDecalsCartView)Panel(decals, "carDecalsCartView")).decalsCartScrollRect = Scroll<LoopVerticalScrollRect>(decals.carDecalsCartView, "Decal Cart Item");
             // The car's popups open the panels (their buttons on the modification view); the eye panel hangs there hidden.
             var eyes = Child(modification.gameObject, "PanelCarEyeConfig", "PanelCarEyeConfig");
             eyes.SetActive(false);

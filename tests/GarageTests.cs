@@ -29,6 +29,7 @@ namespace Tests
         {
             Garage("press MainView.LoadNextCar", "press MainView.LoadNextCar", "wait 1");
             Assert.Equal(1, Cars.SelectedCarId); // a second press within 0.7 s is ignored
+            Assert.Contains("followUsObj (inactive)", Play.Run("show followUsObj")); // and its prompts: this car asks for no follow
             Play.Run("press MainView.LoadNextCar", "wait 1", "press MainView.LoadPreviousCar", "wait 1");
             Assert.Equal(1, Cars.SelectedCarId);
             var car = UIManager.Instance.carSpawnerParent.GetComponentsInChildren<CarPropertyAssigner>().Single();
@@ -182,7 +183,7 @@ namespace Tests
             Customize();
             var rifle = Data.GetWeaponConfigById(2);
             rifle.OnWeaponUse();
-            Play.Run("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "press PanelCharacterConfig.OnWeaponSelected 1", "wait 1");
+            Play.Run("click Character", "wait 2", "press PanelCharacterConfig.ChangeClothes", "wait 1", "click Pistol", "wait 1");
             Assert.Equal(9, PlayerManager.instance.playerData.PlayerClothID);
             Assert.True(Data.IsPolice);
             Assert.Equal(1, Data.selectedWeaponID);
@@ -196,6 +197,7 @@ namespace Tests
             Assert.True(rifle.IsUnlocked && rifle.CanUse);
             Assert.False(lockIcon.activeSelf);
             Assert.Equal(2, Data.selectedWeaponID); // equipped by its button after the unlocking ad
+            Assert.Contains("no active Button named Pistol", Play.Run("press PanelCharacterConfig.ChangeClothes", "wait 1", "click Pistol")); // outfit 0: the weapon list hides
         }
     
         static readonly string[] PlaceDecal = { "press CarDecalsLayerView.OnAddDecalLayer", "wait 1", "press DecalCategoryViewItem.OnDecalCategoryClick", "wait 1",
@@ -229,7 +231,9 @@ namespace Tests
             Customize(new[] { "click Decals", "wait 1" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnMirror", "press CarDecalsPaintView.OnPaintDecal",
                 "wait 1", "press CarDecalsView.OnCart", "wait 1" }).ToArray());
             Assert.Contains("coinCostText: 600", Play.Run("show carDecalsCartView"));
-            Assert.Equal("Garage/Decals/Flames/Flame 1", Object.FindObjectOfType<FenteRel.PaintSystem.DecalCartViewItem>().previewImage.sprite.name);
+            var rows = UIManager.Instance.carDecalsView.carDecalsCartView.GetComponentsInChildren<FenteRel.PaintSystem.DecalCartViewItem>(); // a row per layer, in the cart
+            Assert.Equal(2, rows.Length);
+            Assert.Equal("Garage/Decals/Flames/Flame 1", rows[0].previewImage.sprite.name);
             Assert.Contains("no active PanelCarModification", Play.Run("press PanelCarModification.OnCloseButton")); // Decals closed it
             Play.Run("press CarDecalsCartView.OnPay", "wait 2");
             Assert.Contains("NOT_ENOUGH_MONEY", Play.Run("show messageView"));
