@@ -62,6 +62,8 @@ namespace Player
             var uiManager = ui.AddComponent<InGameUIManager>();
             Views(ui);
             Tweens(ui);
+            var info = ui.GetComponentInChildren<InformationView>(true);
+            info.inTween = info.endTween = Tween(info.gameObject);
             var shops = uiManager.shopItemPacks = Resources.Load<ShopConfig>("City/ShopItems");
             foreach (var item in shops.shopItemPacks.SelectMany(p => p.items)) item.itemPrefab = Resources.Load<GameObject>("City/ShopItems/" + item.itemName);
             Set(ui, "ShopView", "itemPrefab", Resources.Load<GameObject>("City/ShopUIItem"));

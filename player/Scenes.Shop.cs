@@ -25,6 +25,9 @@ namespace Player
             View<FollowView>().viewTween = Tween<UIScaleTween>(View<FollowView>());
             var claim = View<PromoRewardClaimView>();
             claim.inTween = claim.outTween = Tween<UIScaleTween>(claim);
+            var info = View<InformationView>();
+            info.inTween = info.endTween = Tween<UIScaleTween>(info);
+            View<ShareView>().viewTween = Tween<UIScaleTween>(View<ShareView>());
             var promo = View<PromoView>();
             promo.tweens = new[] { Tween<UIMotionTween>(promo) };
             foreach (var rect in new[] { "buyWithGoldRect", "buyWithRealMoneyRect", "redirectToPageRect" })

@@ -179,6 +179,7 @@ namespace Tests
             Assert.True(tyres.GetTireStrength(0) < 90);
             Assert.Contains("NEW_TIRE_APPLIED", Play.Run("press DashboardView.OnRepairTyre", "press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
             Assert.Equal(100, tyres.GetTireStrength(0));
+            Assert.Empty(AdditiveUIManager.instance.GetComponentsInChildren<UIScaleTween>()); // the level's banner animates itself: no kept view comes up
             Assert.Contains("WATCH_AD_TO_START_STALLED_ENGINE", Play.Run("press DashboardView.OnStartEngine", "show confirmationView"));
             Assert.Matches("informationView \\(active\\)(.|\n)*ENGINE_REPAIRED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView")); // not closed by the tyre banner's hide
             Play.Run("press DashboardView.OnStartEngine", "wait 2");
@@ -216,6 +217,7 @@ namespace Tests
             Assert.Contains("DO_YOU_WANT_TO_PURCHASEKarak Tea ?", Play.Run("press ShopUIItem.OnSelectItem", "press ShopSelectedItemView.OnBuyItem", "show confirmationView"));
             Assert.Contains("PURCHASE_SUCCESS", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
             Assert.Equal(350, Coins);
+            Assert.Same(AdditiveUIManager.instance.informationView.gameObject, Assert.Single(AdditiveUIManager.instance.GetComponentsInChildren<UIScaleTween>()).gameObject); // the banner's own tween, no other view's
             Assert.NotNull(GameObject.Find("Karak Tea(Clone)"));
         }
     
