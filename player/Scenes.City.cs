@@ -64,6 +64,14 @@ namespace Player
             Tweens(ui);
             var info = ui.GetComponentInChildren<InformationView>(true);
             info.inTween = info.endTween = Tween(info.gameObject);
+            // The dashboard's warning icons sit in their gauges, which it hides outside drift mode 3 and Tafger.
+            var dashboard = ui.transform.Find("dashboardView").gameObject;
+            foreach (var (gauge, icons) in new[] { ("engineStallNeedleObject", new[] { "engineStallWarningIcon" }), ("tyreBurnoutSliderObject", new[] { "burnoutWarningIcon", "clickToRepairIcon" }) })
+            {
+                var go = Child(dashboard, gauge);
+                Set(dashboard, "DashboardView", gauge, go);
+                foreach (var icon in icons) Set(dashboard, "DashboardView", icon, Child(go, icon));
+            }
             var shops = uiManager.shopItemPacks = Resources.Load<ShopConfig>("City/ShopItems");
             foreach (var item in shops.shopItemPacks.SelectMany(p => p.items)) item.itemPrefab = Resources.Load<GameObject>("City/ShopItems/" + item.itemName);
             Set(ui, "ShopView", "itemPrefab", Resources.Load<GameObject>("City/ShopUIItem"));

@@ -45,6 +45,7 @@ namespace Tests
             Assert.Matches("speedText: [1-9][0-9]", shown);
             Assert.InRange(Vector3.Distance(Camera.main.transform.position, Car.transform.position), 7, 11); // Drift Pro follows behind
             Assert.False(MultiplayerGameManager.Instance.enabled); // the match's manager is in every level, off in single player
+            Assert.DoesNotContain("Icon (active)", Play.Run("show engineStallWarningIcon", "show burnoutWarningIcon")); // hidden with their gauges outside mode 3
         }
 
         [Fact]
