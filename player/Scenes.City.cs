@@ -64,6 +64,9 @@ namespace Player
             Tweens(ui);
             var info = ui.GetComponentInChildren<InformationView>(true);
             info.inTween = info.endTween = Tween(info.gameObject);
+            ui.GetComponentInChildren<CarInfoPopupView>(true).targetTween = Tween(ui.transform.Find("carInfoPopupView").gameObject);
+            var over = ui.GetComponentInChildren<PanelGameOver>(true); // its banner and its two states, each a panel of its own
+            (over.bannerTween, over.reviveStatePanel, over.gameStatePanel) = (Tween(Child(over.gameObject, "bannerTween")), Tween(Child(over.gameObject, "reviveStatePanel")), Tween(Child(over.gameObject, "gameStatePanel")));
             // The dashboard's warning icons sit in their gauges, which it hides outside drift mode 3 and Tafger.
             var dashboard = ui.transform.Find("dashboardView").gameObject;
             foreach (var (gauge, icons) in new[] { ("engineStallNeedleObject", new[] { "engineStallWarningIcon" }), ("tyreBurnoutSliderObject", new[] { "burnoutWarningIcon", "clickToRepairIcon" }) })
@@ -80,6 +83,9 @@ namespace Player
             gameplay.SetActive(true);
             Child(gameplay, "PauseButton").AddComponent<Button>().onClick.AddListener(() => uiManager.pauseView.ShowView());
             gameplay.GetComponent<GameplayView>().captureCam = carCamera.cameraModes[4];
+            var coins = gameplay.GetComponent<GameplayView>().coinsAnimationView = Child(gameplay, "coinsAnimationView").AddComponent<GameplayEarnCoinsView>();
+            coins.viewTween = Tween(coins.gameObject);
+            coins.gameObject.SetActive(false);
             var pause = ui.transform.Find("pauseView").GetComponent<PauseView>();
             (pause.sfxSlider = Child(pause.gameObject, "sfxSlider").AddComponent<Slider>()).onValueChanged.AddListener(pause.OnSFXSliderValueChange);
             (pause.musicSlider = Child(pause.gameObject, "musicSlider").AddComponent<Slider>()).onValueChanged.AddListener(pause.OnMusicSliderValueChange);

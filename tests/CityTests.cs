@@ -193,6 +193,7 @@ namespace Tests
             Drive();
             Fuel.currentFuel = 0;
             Assert.Contains("OUT_OF_FUEL", Play.Run("wait 1", "show gameOverPanel"));
+            Assert.All(Object.FindObjectsOfType<UIScaleTween>(), t => Assert.Same(InGameUIManager.Instance.gameOverPanel.transform, t.transform.parent)); // its own panels up, no other view
             Assert.Contains("NO_ENOUGH_GOLD_WATCH_AD", Play.Run("press PanelGameOver.OnRevive", "show messageView"));
             Play.Run("press PanelGameOver.OnWatchAdAndRevive", "wait 2");
             Assert.False(InGameUIManager.Instance.gameOverPanel.gameObject.activeSelf);
