@@ -45,6 +45,7 @@ namespace Tests
             Assert.Matches("speedText: [1-9][0-9]", shown);
             Assert.InRange(Vector3.Distance(Camera.main.transform.position, Car.transform.position), 7, 11); // Drift Pro follows behind
             Assert.False(MultiplayerGameManager.Instance.enabled); // the match's manager is in every level, off in single player
+            Assert.DoesNotContain("Icon (active)", Play.Run("show engineStallWarningIcon", "show burnoutWarningIcon")); // hidden with their gauges outside mode 3
         }
 
         [Fact]
@@ -179,6 +180,7 @@ namespace Tests
             Assert.True(tyres.GetTireStrength(0) < 90);
             Assert.Contains("NEW_TIRE_APPLIED", Play.Run("press DashboardView.OnRepairTyre", "press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
             Assert.Equal(100, tyres.GetTireStrength(0));
+            Assert.Empty(AdditiveUIManager.instance.GetComponentsInChildren<UIScaleTween>()); // the level's banner animates itself: no kept view comes up
             Assert.Contains("WATCH_AD_TO_START_STALLED_ENGINE", Play.Run("press DashboardView.OnStartEngine", "show confirmationView"));
             Assert.Matches("informationView \\(active\\)(.|\n)*ENGINE_REPAIRED", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView")); // not closed by the tyre banner's hide
             Play.Run("press DashboardView.OnStartEngine", "wait 2");
@@ -191,6 +193,7 @@ namespace Tests
             Drive();
             Fuel.currentFuel = 0;
             Assert.Contains("OUT_OF_FUEL", Play.Run("wait 1", "show gameOverPanel"));
+            Assert.All(Object.FindObjectsOfType<UIScaleTween>(), t => Assert.Same(InGameUIManager.Instance.gameOverPanel.transform, t.transform.parent)); // its own panels up, no other view
             Assert.Contains("NO_ENOUGH_GOLD_WATCH_AD", Play.Run("press PanelGameOver.OnRevive", "show messageView"));
             Play.Run("press PanelGameOver.OnWatchAdAndRevive", "wait 2");
             Assert.False(InGameUIManager.Instance.gameOverPanel.gameObject.activeSelf);
@@ -216,6 +219,7 @@ namespace Tests
             Assert.Contains("DO_YOU_WANT_TO_PURCHASEKarak Tea ?", Play.Run("press ShopUIItem.OnSelectItem", "press ShopSelectedItemView.OnBuyItem", "show confirmationView"));
             Assert.Contains("PURCHASE_SUCCESS", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
             Assert.Equal(350, Coins);
+            Assert.Same(AdditiveUIManager.instance.informationView.gameObject, Assert.Single(AdditiveUIManager.instance.GetComponentsInChildren<UIScaleTween>()).gameObject); // the banner's own tween, no other view's
             Assert.NotNull(GameObject.Find("Karak Tea(Clone)"));
         }
     
