@@ -61,6 +61,7 @@ namespace Player
             var ui = Root("InGameUI");
             var uiManager = ui.AddComponent<InGameUIManager>();
             Views(ui);
+            Child(ui.transform.Find("shopView").gameObject, "selectionOptionView", "ShopSelectedItemView").SetActive(false); // the shop's own item panel
             Tweens(ui);
             var info = ui.GetComponentInChildren<InformationView>(true);
             info.inTween = info.endTween = Tween(info.gameObject);
@@ -111,6 +112,13 @@ namespace Player
             custom.gameObject.SetActive(false);
             drift.customizeView = custom;
             Tweens(custom.gameObject);
+            foreach (var name in new[] { "tiresTab", "drivelineTab", "gearsTab" }) // each tab a panel of its own
+            {
+                var tab = Child(custom.gameObject, name).AddComponent<DriftCustomizeTab>();
+                (tab.panelTween, tab.onGradient, tab.offGradient) = (Tween(tab.gameObject), Child(tab.gameObject, "onGradient").AddComponent<UnityEngine.UI.Extensions.Gradient>(),
+                    Child(tab.gameObject, "offGradient").AddComponent<UnityEngine.UI.Extensions.Gradient>());
+                typeof(DriftCustomizationView).GetField(name).SetValue(custom, tab);
+            }
             Elements(custom.gameObject, "DriftCustomizationView", "gearsParent", 8);
             custom.gearSliders = new Slider[8];
             for (int i = 0; i < 8; i++) custom.gearSliders[i] = Child(custom.gameObject, "Gear" + (i + 1)).AddComponent<Slider>();

@@ -24,12 +24,13 @@ namespace Tests
         [Fact]
         public void J19_CustomDriftSettingsAndWeatherAreSavedAndDriveTheCar()
         {
-            var shown = Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectCustomizeView", "slide finalDriveSlider 4.5", "slide Gear1 2",
+            var shown = Drive("OnOfflineHighwaySelect", "press DriftModeSelectionView.OnSelectCustomizeView", "wait 1", "show tiresTab", "show drivelineTab", "slide finalDriveSlider 4.5", "slide Gear1 2",
                 "slide totalGearsSlider 4", "show gearsParent4", "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply", "press DriftCustomizationView.OnClose",
                 "press DriftModeSelectionView.OnClose", "press EnvironmentSelectionView.OnWetherSystem 2");
             Assert.Equal(5, DataManager.Instance.SelectedDriftMode);
             Assert.Equal(WeatherTypes.Night, DataManager.Instance.SelectedWeather);
             Assert.Contains("gearsParent4 (inactive)", shown);
+            Assert.Matches("tiresTab \\(active\\)(.|\n)*drivelineTab \\(inactive\\)", shown); // the tyres tab up, each tab a panel of its own
             Assert.Equal(new[] { 2f, 2f, 1.5f, 1.1f }, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios); // the second gear follows the first down
             Assert.Equal(2f, Car.gearbox.forwardGearRatios[0]);
             Assert.Equal(4.5f, Car.differential.gearRatio);
@@ -216,7 +217,9 @@ namespace Tests
             var shop = Play.Run("goto John-Opsive(Clone) CafeCounter", "wait 1", "show shopView");
             Assert.Contains("itemNameText: Karak Tea", shop);
             Assert.Contains("itemNameText: Shawarma", shop);
-            Assert.Contains("DO_YOU_WANT_TO_PURCHASEKarak Tea ?", Play.Run("press ShopUIItem.OnSelectItem", "press ShopSelectedItemView.OnBuyItem", "show confirmationView"));
+            var selected = Play.Run("press ShopUIItem.OnSelectItem", "wait 1", "show inputPanels0", "press ShopSelectedItemView.OnBuyItem", "show confirmationView");
+            Assert.Contains("DO_YOU_WANT_TO_PURCHASEKarak Tea ?", selected);
+            Assert.Contains("inputPanels0 (inactive)", selected); // the item panel animates itself, not the car's controls
             Assert.Contains("PURCHASE_SUCCESS", Play.Run("press ConfirmationView.OnPossitiveReply", "wait 2", "show informationView"));
             Assert.Equal(350, Coins);
             Assert.Same(AdditiveUIManager.instance.informationView.gameObject, Assert.Single(AdditiveUIManager.instance.GetComponentsInChildren<UIScaleTween>()).gameObject); // the banner's own tween, no other view's
