@@ -30,11 +30,14 @@ namespace Player
             View<ShareView>().viewTween = Tween<UIScaleTween>(View<ShareView>());
             var promo = View<PromoView>();
             promo.tweens = new[] { Tween<UIMotionTween>(promo) };
-            foreach (var rect in new[] { "buyWithGoldRect", "buyWithRealMoneyRect", "redirectToPageRect" })
+            // Each rect holds its own text, so a rect turned off hides it; a buy rect also holds the buy button.
+            foreach (var (rect, text, buy) in new[] { ("buyWithGoldRect", "discountedCoinPriceText", true), ("buyWithRealMoneyRect", "discountedPriceText", true),
+                ("redirectToPageRect", null, true), ("discountRect", "discountPercentageText", false), ("promoExpireRect", "expireTimeText", false) })
             {
                 var go = Under(promo, rect);
                 Set(kept, "PromoView", rect, go);
-                Under(go.transform, "PromoBuyButton").AddComponent<Button>().onClick.AddListener(promo.OnPositiveButton);
+                if (text != null) Set(kept, "PromoView", text, Under(go.transform, text).AddComponent<Text>());
+                if (buy) Under(go.transform, "PromoBuyButton").AddComponent<Button>().onClick.AddListener(promo.OnPositiveButton);
             }
             Under(promo, "PromoCloseButton").AddComponent<Button>().onClick.AddListener(promo.OnCloseButton);
 

@@ -79,6 +79,7 @@ namespace Tests
                 var account = PlayFabServer.Find(PlayfabManager.Instance.PlayfabID);
                 Assert.Equal((0, 5, 0L, 5L), (account.Currency["KC"], account.Currency["KK"], Coins, Keys));
                 Assert.Equal((true, 2), (popup.gameObject.activeSelf, popup.currentPromoDetail.id)); // the next promo follows
+                Assert.False(popup.discountedCoinPriceText.gameObject.activeInHierarchy); // promo 1's coin price hidden with its rect
             }
             finally { Environment.SetEnvironmentVariable("GAME_HOSTS", null); }
         }
