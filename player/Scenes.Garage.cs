@@ -52,6 +52,9 @@ namespace Player
             Root("GarageAudio", "GarageAudioController");
             var main = ui.GetComponentInChildren<MainView>(true);
             Panel(main, "lockPanel", null, false);
+            var follow = Child(main.gameObject, "followUsObj"); // the follow prompt, hidden until a car asks for a follow
+            follow.SetActive(false);
+            Set(ui, "MainView", "followUsObj", follow);
             // The main view's own tween hides it for the garage and brings it back (its OnEnable shows the top bar again).
             main.gameObject.AddComponent<CanvasGroup>();
             main.allPanelTwins = new[] { main.gameObject.AddComponent<UIMotionTween>() };

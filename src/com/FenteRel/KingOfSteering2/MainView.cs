@@ -373,10 +373,10 @@ namespace com.FenteRel.KingOfSteering2
         /// </summary>
         void SetViewForUnlocking()
         {
-            // All three prompts start hidden; only the branch for the car's unlock type shows one.
+            // Both prompts start hidden. A car with none of the three unlock types leaves
+            // followUsObj as it was.
             watchVideoAd.SetActive(false);
             serveyObj.SetActive(false);
-            followUsObj.SetActive(false);
 
             // The survey branch applies only while Pollfish is enabled. Otherwise the car falls
             // through to the social and ad checks.
