@@ -43,7 +43,7 @@ namespace UnityEngine
         internal static Texture2D FromImage(byte[] data)
         {
             var t = new Texture2D();
-            if (Png.Size(data, out int w, out int h)) { t.width = w; t.height = h; t.pixels = Png.Decode(data, out _, out _) ?? new Color32[w * h]; }
+            if (Png.Size(data, out int w, out int h)) { t.width = w; t.height = h; t.pixels = Png.Decode(data) ?? new Color32[w * h]; }
             return t;
         }
 

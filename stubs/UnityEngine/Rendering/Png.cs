@@ -63,9 +63,9 @@ namespace UnityEngine.Rendering
 
         /// <summary>A PNG file's pixels, bottom row first as a texture holds them (any colour type, bit depth and row filter;
         /// not interlaced), else null.</summary>
-        internal static Color32[] Decode(byte[] data, out int width, out int height)
+        internal static Color32[] Decode(byte[] data)
         {
-            if (!Size(data, out width, out height) || data.Length < 29 || data[28] != 0) return null;
+            if (!Size(data, out int width, out int height) || data.Length < 29 || data[28] != 0) return null;
             int depth = data[24], type = data[25], channels = type == 2 ? 3 : type == 4 ? 2 : type == 6 ? 4 : 1;
             var idat = new MemoryStream();
             byte[] palette = null, alpha = null;
