@@ -78,6 +78,7 @@ namespace Tests
             var other = new Friend("other");
             other.Subscribe();
             other.Publish("hello all");
+            Assert.Matches("chatObj \\(active\\)(.|\n)*chatObj \\(inactive\\)", Play.Run("wait 0.5", "show chatObj", "wait 1.5", "show chatObj")); // the main view's preview, for 1.5 s
             var output = Play.Run(new[] { "press MainView.OnGlobalChatButton" }.Concat(Say("you idiot", 6)).Concat(new[] { "show globalChatView", "show confirmationView" }).ToArray());
             Assert.Contains("chatMessageText: hello all", output);
             Assert.Equal(5, Regex.Matches(output, "chatMessageText: you \\*\\*\\*\\*\\*").Count);
