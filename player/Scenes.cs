@@ -85,7 +85,7 @@ namespace Player
         static void Views(GameObject owner)
         {
             foreach (var c in owner.GetComponents<MonoBehaviour>())
-                foreach (var f in c.GetType().GetFields())
+                foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
                     if (typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == c.GetType().Assembly)
                         Child(owner, f.Name, f.FieldType.Name).SetActive(false);
         }
