@@ -61,6 +61,7 @@ namespace Player
             var ui = Root("InGameUI");
             var uiManager = ui.AddComponent<InGameUIManager>();
             Views(ui);
+            Hidden(ui.GetComponentInChildren<CaptureView>(true), "logo"); // on the screenshot only
             Child(ui.transform.Find("shopView").gameObject, "selectionOptionView", "ShopSelectedItemView").SetActive(false); // the shop's own item panel
             Tweens(ui);
             var info = ui.GetComponentInChildren<InformationView>(true);
@@ -98,6 +99,7 @@ namespace Player
         {
             foreach (var view in new[] { "gameModeView", "environmentSelectionView", "driftModeSelectionView" }) Tweens(ui.transform.Find(view).gameObject);
             var env = ui.GetComponentInChildren<EnvironmentSelectionView>(true);
+            Hidden(env, "driftModeSelectInstructions"); // when a level is picked with no drift mode
             for (int i = 0; i < 4; i++)
             {
                 var weather = Child(env.gameObject, "Weather" + i);

@@ -52,13 +52,9 @@ namespace Player
             Root("GarageAudio", "GarageAudioController");
             var main = ui.GetComponentInChildren<MainView>(true);
             Panel(main, "lockPanel", null, false);
-            // Shown only when asked for (a car's follow unlock, another player's chat message, a car unlocked): built hidden.
-            foreach (var (owner, component, name) in new[] { (main.gameObject, "MainView", "followUsObj"), (main.gameObject, "MainView", "chatObj"), (ui, "UIManager", "unlockedCarParticles") })
-            {
-                var go = Child(owner, name);
-                go.SetActive(false);
-                Set(ui, component, name, go);
-            }
+            Hidden(main, "followUsObj"); // shown for a car's follow unlock
+            Hidden(main, "chatObj"); // another player's chat message, for 1.5 s
+            Hidden(ui.GetComponent<UIManager>(), "unlockedCarParticles"); // a car unlocked
             // The main view's own tween hides it for the garage and brings it back (its OnEnable shows the top bar again).
             main.gameObject.AddComponent<CanvasGroup>();
             main.allPanelTwins = new[] { main.gameObject.AddComponent<UIMotionTween>() };

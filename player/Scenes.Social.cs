@@ -73,13 +73,7 @@ namespace Player
         }
 
         /// <summary>A badge holding its count, hidden until there is something to count.</summary>
-        static void Badge(Component view, string badge, string count)
-        {
-            var go = Child(view.gameObject, badge);
-            go.SetActive(false);
-            Set(view.gameObject, view.GetType().Name, badge, go);
-            Set(view.gameObject, view.GetType().Name, count, Text(go, count));
-        }
+        static void Badge(Component view, string badge, string count) => Set(view.gameObject, view.GetType().Name, count, Text(Hidden(view, badge), count));
 
         static GameObject Row(string name) => Resources.Load<GameObject>("Social/" + name);
 

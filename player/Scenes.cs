@@ -90,6 +90,15 @@ namespace Player
                         Child(owner, f.Name, f.FieldType.Name).SetActive(false);
         }
 
+        /// <summary>An object the view shows only when asked for (a prompt, a popup, a badge, an effect): built hidden under it.</summary>
+        static GameObject Hidden(Component view, string field)
+        {
+            var go = Child(view.gameObject, field);
+            go.SetActive(false);
+            Set(view.gameObject, view.GetType().Name, field, go);
+            return go;
+        }
+
         /// <summary>An array field that the code indexes gets as many elements as the scene holds, each on its own child object.</summary>
         static void Elements(GameObject root, string component, string field, int count)
         {

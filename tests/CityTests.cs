@@ -13,7 +13,8 @@ namespace Tests
         {
             Play.Start();
             Play.Login();
-            Play.Run("press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes");
+            Assert.Contains("driftModeSelectInstructions (inactive)", Play.Run("press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "show driftModeSelectInstructions")); // no level picked yet
+            Play.Run("press EnvironmentSelectionView.OnSelectDriftModes");
             var shown = Play.Run(drift.Length > 0 ? drift : new[] { "press DriftModeSelectionView.OnSelectDriftMode 1" });
             return shown + Play.Run("wait 1", "press EnvironmentSelectionView." + level, "wait 3",
                 "press DashboardView.OnStartEngine", "wait 1");
@@ -230,7 +231,7 @@ namespace Tests
         public void J30_ScreenshotIsSharedAndTheGameGoesOn()
         {
             Drive();
-            Play.Run("press GameplayView.OnCaptureScreenShot");
+            Assert.Contains("logo (inactive)", Play.Run("press GameplayView.OnCaptureScreenShot", "show logo")); // the logo is on the screenshot only
             Assert.Equal("Capture", GameManager.Instance.raccCamera.CurrentCameraName);
             Assert.Equal(0, Time.timeScale);
             Assert.Contains("NativeShare: image", Play.Run("press CaptureView.OnCaptureScreenShot", "wait 2"));
