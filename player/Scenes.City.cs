@@ -66,7 +66,8 @@ namespace Player
             Tweens(ui);
             var info = ui.GetComponentInChildren<InformationView>(true);
             info.inTween = info.endTween = Tween(info.gameObject);
-            ui.GetComponentInChildren<CarInfoPopupView>(true).targetTween = Tween(ui.transform.Find("carInfoPopupView").gameObject);
+            var popup = ui.GetComponentInChildren<CarInfoPopupView>(true);
+            popup.targetTween = Tween(popup.gameObject);
             var over = ui.GetComponentInChildren<PanelGameOver>(true); // its banner and its two states, each a panel of its own
             (over.bannerTween, over.reviveStatePanel, over.gameStatePanel) = (Tween(Child(over.gameObject, "bannerTween")), Tween(Child(over.gameObject, "reviveStatePanel")), Tween(Child(over.gameObject, "gameStatePanel")));
             // The dashboard's warning icons sit in their gauges, which it hides outside drift mode 3 and Tafger.
