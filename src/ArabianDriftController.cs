@@ -186,7 +186,7 @@ public class ArabianDriftController : VPP.Extension.IDriftController
 		VPTireFrictionModifier[] components = m_Vehicle.gameObject.GetComponents<VPTireFrictionModifier>();
 		for (int i = 0; i < components.Length; i++)
 		{
-			if (components[i].axle == axle && components[i].wheel == wheel)
+			if (components[i] != modifier && components[i].axle == axle && components[i].wheel == wheel)
 			{
 				// Clears existing modifiers on the same axle and wheel. Destroy takes effect at
 				// the end of the frame, not immediately.
