@@ -183,7 +183,7 @@ public class BurnoutDriftController : IDriftController {
     void AddFrictionModifier(int axle, VPTireFrictionModifier.Wheel wheel, ref VPTireFrictionModifier modifier, VehiclePhysics.TireFriction frictionSettings) {
         var components = m_Vehicle.gameObject.GetComponents<VPTireFrictionModifier>();
         for (int i = 0; i < components.Length; i++) {
-            if (components[i].axle == axle && components[i].wheel == wheel)
+            if (components[i] != modifier && components[i].axle == axle && components[i].wheel == wheel)
                 GameObject.Destroy(components[i]);
         }
         if (modifier == null)
