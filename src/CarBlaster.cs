@@ -57,6 +57,11 @@ public class CarBlaster : MonoBehaviour
         EventHandler.RegisterEvent<float, Vector3, Vector3, GameObject>(gameObject, "OnHitBullet", OnHitBullet);
     }
 
+    private void OnDisable()
+    {
+        EventHandler.UnregisterEvent<float, Vector3, Vector3, GameObject>(gameObject, "OnHitBullet", OnHitBullet);
+    }
+
     public void BlastCar()
     {
         // NonAlloc does not allocate memory each invocation of the method. All of the colliders will be filled in the third parameter.
