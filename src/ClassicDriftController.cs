@@ -156,13 +156,13 @@ public class ClassicDriftController : IDriftController {
         AddFrictionModifier(axle: 1, wheel: VPTireFrictionModifier.Wheel.Right, ref m_TireFrictionModifierRearRight, m_DriftConfig.driftFrictionSettings);
     }
     /// <summary>
-    /// Any modifier already on this axle and wheel is destroyed, which takes effect at the end of
+    /// Any other modifier already on this axle and wheel is destroyed, which takes effect at the end of
     /// the frame. The passed field is reused when it is non-null.
     /// </summary>
     void AddFrictionModifier(int axle, VPTireFrictionModifier.Wheel wheel, ref VPTireFrictionModifier modifier, VehiclePhysics.TireFriction frictionSettings) {
         var components = m_Vehicle.gameObject.GetComponents<VPTireFrictionModifier>();
         for (int i = 0; i < components.Length; i++) {
-            if (components[i].axle == axle && components[i].wheel == wheel)
+            if (components[i] != modifier && components[i].axle == axle && components[i].wheel == wheel)
                 GameObject.Destroy(components[i]);
         }
         if (modifier == null)
