@@ -98,7 +98,14 @@ public class CustomizeDriftController : IDriftController
     /// </summary>
     public void FixedUpdateVehicle()
     {
-        SetTireFriction();
+        if (frictionSetter != null)
+        {
+            frictionSetter();
+        }
+        else
+        {
+            SetTireFriction();
+        }
 
         // Yaw torque is zero with no steer, no throttle or standing still; it grows with drift
         // amount through the curve and with speed up to MaxSpeed, after which the speed factor
@@ -346,10 +353,10 @@ public class CustomizeDriftController : IDriftController
         VPTireFrictionModifier[] components = m_Vehicle.gameObject.GetComponents<VPTireFrictionModifier>();
         for (int i = 0; i < components.Length; i++)
         {
-            if (components[i].axle == axle && components[i].wheel == wheel)
+            if (components[i] != modifier && components[i].axle == axle && components[i].wheel == wheel)
             {
-                // Destroy runs at frame end, so the component can still be counted until then; a
-                // modifier held in the field can be destroyed here and still be reused below.
+                // Destroy runs at frame end, so the component can still be counted until then; the
+                // modifier held in the field is kept and reused below.
                 Object.Destroy(components[i]);
             }
         }
