@@ -423,19 +423,12 @@ namespace FenteRel
 
             AdjustMirrorBrushFliping(mirrorLayer, mirrorBrushCursor, brushCursor);
 
-            // Switches to the mirror side first; PaintCameraMode then holds that side, so the
-            // second computation resolves back to the original side, which is shown after a one
-            // second delay.
+            // Switches to the mirror side first, then back to the original raw side, which is
+            // shown after a one second delay.
+            var originalMode = PaintCameraModeRaw;
             SwitchCamera(mirrorLayer);
 
-            mirrorLayer = PaintCameraMode.Left;
-            
-            if (PaintCameraMode == PaintCameraMode.Left)
-            {
-                mirrorLayer = PaintCameraMode.Right;
-            }
-
-            SwitchCamera(mirrorLayer, 1f);
+            SwitchCamera(originalMode, 1f);
         }
 
         public void FlipDecal()
