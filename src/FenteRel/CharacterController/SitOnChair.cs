@@ -127,8 +127,9 @@ namespace FenteRel.CharacterController
         {
             if (AllowChanges())
             {
-                // Sends true here, while the matching method in StandUpFromChair sends false.
-                EventHandler.ExecuteEvent(m_GameObject, "OnAllowGameplayInput", true);
+                // Sends false, as the matching method in StandUpFromChair does; its ActiveControll
+                // sends true again.
+                EventHandler.ExecuteEvent(m_GameObject, "OnAllowGameplayInput", false);
                 // Root motion, a disabled capsule and a kinematic rigidbody let the coroutine
                 // place the transform without physics pushing back. StandUpFromChair's
                 // ActiveControll undoes each of these.
