@@ -82,6 +82,7 @@ namespace FenteRel.Extentions.EVP5
         {
             if (useEmissionMap)
             {
+                cutOffValue = input;
                 lightEmmissionMat.SetFloat("_Cutoff", 1f - cutOffValue);
                 _lensFlare.brightness = 0f;
                 if (cutOffValue >= 1f)
@@ -116,6 +117,7 @@ namespace FenteRel.Extentions.EVP5
                         // stays dark for a left signal.
                         if (transform.localPosition.x > 0f)
                         {
+                            StopCoroutine("UpdateIndicator");
                             cutOffValue = 0f;
                             Lighting(0f);
                         }
@@ -128,6 +130,7 @@ namespace FenteRel.Extentions.EVP5
                     case IndicatorsOn.Right:
                         if (transform.localPosition.x < 0f)
                         {
+                            StopCoroutine("UpdateIndicator");
                             Lighting(0f);
                         }
                         else
