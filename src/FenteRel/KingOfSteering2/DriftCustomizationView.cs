@@ -286,7 +286,7 @@ namespace FenteRel.KingOfSteering2
         /// </summary>
         public void SeventhGearModified()
         {
-            // Seventh gear has no neighbour above to clamp, only the sixth below.
+            gearSliders[7].value = Mathf.Clamp(gearSliders[7].value, gearSliders[7].minValue, gearSliders[6].value);
             gearSliders[5].value = Mathf.Clamp(gearSliders[5].value, gearSliders[6].value, gearSliders[5].value);
         }
 
