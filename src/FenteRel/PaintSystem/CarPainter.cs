@@ -237,9 +237,14 @@ namespace FenteRel.PaintSystem
             {
                 var w = new WWW(url);
                 yield return w;
-                if (w.texture != null)
+                var carTexture = new Texture2D(2, 2);
+                if (string.IsNullOrEmpty(w.error) && carTexture.LoadImage(w.bytes))
                 {
-                    RaiseOnCarPaintTextureUpdated(m_ThisGOInstanceID , w.texture);
+                    RaiseOnCarPaintTextureUpdated(m_ThisGOInstanceID , carTexture);
+                }
+                else
+                {
+                    Destroy(carTexture);
                 }
             }
         }

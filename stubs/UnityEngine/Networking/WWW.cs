@@ -17,7 +17,6 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction
     {
-        byte[] bytes;
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -26,6 +25,7 @@ namespace UnityEngine
 
         public bool isDone { get; private set; }
         public string error { get; private set; }
+        public byte[] bytes { get; private set; }
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
         public Texture2D texture => error == null && bytes != null ? Texture2D.FromImage(bytes) : null;
         public override bool keepWaiting => !isDone;

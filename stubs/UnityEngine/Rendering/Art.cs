@@ -43,8 +43,18 @@ namespace UnityEngine
         internal static Texture2D FromImage(byte[] data)
         {
             var t = new Texture2D();
-            if (Png.Size(data, out int w, out int h)) { t.width = w; t.height = h; t.pixels = Png.Decode(data) ?? new Color32[w * h]; }
+            t.LoadImage(data);
             return t;
+        }
+
+        /// <summary>Takes a PNG file's size and pixels; false, with the texture left as it was, for other data.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (!Png.Size(data, out int w, out int h)) return false;
+            width = w;
+            height = h;
+            pixels = Png.Decode(data) ?? new Color32[w * h];
+            return true;
         }
 
         public void Apply() { }
