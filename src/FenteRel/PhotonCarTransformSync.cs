@@ -42,6 +42,7 @@ namespace FenteRel
         private Rigidbody rb;
 
         private Quaternion correctPlayerRot; //We lerp towards this
+        private bool hasReceivedTransform; // True once any packet carried a transform block
         private Vector3 correctPlayerPos;
         private Vector3 currentVelocity;
         private float updateTime;
@@ -104,7 +105,8 @@ namespace FenteRel
                 //Update remote player
                 if (
                     CarStreamLevel == CarStreamLevel.TransformPos || 
-                    CarStreamLevel == CarStreamLevel.All
+                    CarStreamLevel == CarStreamLevel.All ||
+                    hasReceivedTransform
                 )
                 {
                     //interpolate towards the position.
@@ -248,6 +250,7 @@ namespace FenteRel
                     currentVelocity.x = (int) stream.ReceiveNext() / floatPrecisionToSend;
                     currentVelocity.y = (int) stream.ReceiveNext() / floatPrecisionToSend;
                     currentVelocity.z = (int) stream.ReceiveNext() / floatPrecisionToSend;
+                    hasReceivedTransform = true;
                 }
                 
                 // Stamped on every packet, even one without a transform, because extrapolation
