@@ -27,6 +27,7 @@ namespace FenteRel.ThirdPersonController.Integration.FMod
         {
             if (!soundEvent.Equals(string.Empty))
             {
+                Stop();
                 this.instance = FMODUnity.RuntimeManager.CreateInstance(soundEvent);
 
                 if (instance.isValid())
@@ -42,6 +43,7 @@ namespace FenteRel.ThirdPersonController.Integration.FMod
         {
             if (!soundEvent.Equals(string.Empty))
             {
+                Stop();
                 this.instance = FMODUnity.RuntimeManager.CreateInstance(soundEvent);
 
                 if (instance.isValid())
