@@ -42,7 +42,7 @@ namespace FenteRel.ThirdPersonController.Integration.Photon
         protected override Vector3 FireDirection()
         {
 
-            if (!m_networkCharacter.PhotonView.IsMine)
+            if (m_networkCharacter != null && !m_networkCharacter.PhotonView.IsMine)
             {
                 return m_networkCharacter.m_TargetLookDirectionLookPoint;
             }
