@@ -102,6 +102,8 @@ namespace FenteRel.VPExtensions
 
         public void ResetEngineStall()
         {
+            StopCoroutine("StartEngineStalling");
+            StopCoroutine("StartEngineCoolDown");
             isEngineStalled = false;
             isEngineStallerStarted = false;
             stallAmount = 0f;
@@ -119,6 +121,8 @@ namespace FenteRel.VPExtensions
         /// </summary>
         public void SetEngineStalled()
         {
+            StopCoroutine("StartEngineStalling");
+            StopCoroutine("StartEngineCoolDown");
             if (onEngineBlast != null)
             {
                 onEngineBlast();
