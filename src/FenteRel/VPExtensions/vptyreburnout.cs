@@ -108,6 +108,10 @@ namespace FenteRel.VPExtensions
 
         void Update()
         {
+            // The wheel state may still be pending from WaitAndFetchIndex.
+            if (wheelState == null)
+                return;
+
             // Forward slip (positive y) gives -1. This one sign flips the arc speed, the downward
             // smoke speed, the rim spark heading and the rim heat spin together.
             int directionMultiplier = wheelState.tireSlip.y > 0 ? -1 : 1;
