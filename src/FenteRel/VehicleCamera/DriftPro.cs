@@ -167,9 +167,9 @@ namespace FenteRel.VehicleCamera
             if (adjustRotationDamping)
             {
 
-                // This is the plain gap in degrees between the camera yaw and the target yaw, not
-                // wrapped, so 350 and 10 give 340.
-                angularVelocity = Mathf.Abs(currentRotationAngle - m_smoothTargetAngle);
+                // This is the shortest gap in degrees between the camera yaw and the target yaw,
+                // wrapped, so 350 and 10 give 20.
+                angularVelocity = Mathf.Abs(Mathf.DeltaAngle(currentRotationAngle, m_smoothTargetAngle));
                 // A gap of 0 gives the range maximum, and a gap of at least the maximum gives the
                 // minimum. With a range of 0..500, a gap of 100 gives 400.
                 normalizeAngularVel = Mathf.Lerp(rotationVelocityRange.maxValue, rotationVelocityRange.minValue, angularVelocity / rotationVelocityRange.maxValue);
@@ -177,7 +177,7 @@ namespace FenteRel.VehicleCamera
 
                 // A weight of 0 uses only the gap term and 1 uses only speed. With 400 / 100 = 4,
                 // values above 1 select the top of rotationDampingRange, because Lerp clamps.
-                finalDamp = (normalizeAngularVel / angularVelocity) * (1f - rotationDampAngularToSpeed) + (normalizeVel * rotationDampAngularToSpeed);
+                finalDamp = (rotationDampAngularToSpeed < 1f ? (normalizeAngularVel / angularVelocity) * (1f - rotationDampAngularToSpeed) : 0f) + (normalizeVel * rotationDampAngularToSpeed);
 
                 // Overwrites the serialized rotationDamping, so the adapted value carries over
                 // between frames and replaces the inspector value.
