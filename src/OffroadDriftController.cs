@@ -224,7 +224,7 @@ public class OffroadDriftController : IDriftController
         VPTireFrictionModifier[] components = m_Vehicle.gameObject.GetComponents<VPTireFrictionModifier>();
         for (int i = 0; i < components.Length; i++)
         {
-            if (components[i].axle == axle && components[i].wheel == wheel)
+            if (components[i] != modifier && components[i].axle == axle && components[i].wheel == wheel)
             {
                 Object.Destroy(components[i]);
             }
