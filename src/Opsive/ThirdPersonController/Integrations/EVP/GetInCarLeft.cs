@@ -36,6 +36,8 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
         private CarTriggerProperties carStandPositioner;
         private PhotonView m_View;
         private bool m_CanStartAbility = true;
+        private bool m_MovingToSeat;
+        private Transform m_PrevParent;
 
         protected void OnEnable()
         {
@@ -101,6 +103,7 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             // is picked.
             base.AbilityStarted();
 
+            m_MovingToSeat = true;
             StartCoroutine(MoveToDriverSeat());
 
         }
@@ -140,6 +143,18 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             // Reset the persisted properties.
             m_CanStartAbility = false;
             StopAllCoroutines();
+            if (m_MovingToSeat)
+            {
+                m_MovingToSeat = false;
+                m_Transform.SetParent(m_PrevParent);
+                m_Controller.CapsuleCollider.enabled = true;
+                if (AllowChanges())
+                {
+                    m_Controller.ForceRootMotion = false;
+                }
+                SwitchControllers(true);
+                EventHandler.ExecuteEvent(m_GameObject, "AllowInventory", true);
+            }
             // Wait briefly to allow the exit to finish before allowing an enter.
             Scheduler.Schedule(0.1f, AllowAbilityStart);
         }
@@ -303,6 +318,7 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
 
             m_Controller.CapsuleCollider.enabled = false;
             // Parenting happens on every client, so remote copies also follow the car.
+            m_PrevParent = m_Transform.parent;
             m_Transform.SetParent(contactedCarProperties.leftSideTriggerProperties.standPositioner);
         }
 
@@ -341,7 +357,8 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             m_Transform.localRotation = tr;
 
             // Control goes to the vehicle only at the end; an early stop cancels this coroutine,
-            // and the character is left with input and camera off.
+            // and AbilityStopped gives control back to the character.
+            m_MovingToSeat = false;
             SwitchControllers(false);
         }
     }
