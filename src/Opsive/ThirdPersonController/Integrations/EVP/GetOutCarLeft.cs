@@ -25,20 +25,18 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
         private CarPropertyAssigner contactedCarProperties;
         private Transform carStandPositioner;
         /// <summary>
-        /// Reads the driver door target on every access, fetching the attached car first when none
-        /// is cached; stays at its last value when no car is found.
+        /// Reads the driver door target on every access, fetching the attached car each time;
+        /// stays at its last value when no car is found.
         /// </summary>
         private Transform DoorOuterTransform
         {
             get
             {
-                if (contactedCarProperties != null)
-                    m_DoorOuterTransform = contactedCarProperties.driverSideDoor.outerTarget;
-                else
+                var car = GetCar();
+                if (car != null)
                 {
-                    contactedCarProperties =GetCar();
-                    if (contactedCarProperties != null)
-                        m_DoorOuterTransform = contactedCarProperties.driverSideDoor.outerTarget;
+                    contactedCarProperties = car;
+                    m_DoorOuterTransform = contactedCarProperties.driverSideDoor.outerTarget;
                 }
                 return m_DoorOuterTransform;
             }
