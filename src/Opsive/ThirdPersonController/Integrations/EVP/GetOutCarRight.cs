@@ -25,17 +25,12 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
         private CarPropertyAssigner contactedCarProperties;
         private Transform carStandPositioner;
         /// <summary>
-        /// Reads the right door target each time, fetching the car first when none is cached.
+        /// Reads the right door target of the currently attached car each time.
         /// </summary>
         private Transform DoorOuterTransform {
             get {
-                if (contactedCarProperties != null)
-                    m_DoorOuterTransform = contactedCarProperties.rightSideDoor.outerTarget;
-                else {
-                    contactedCarProperties = GetCar();
-                    if (contactedCarProperties != null)
-                        m_DoorOuterTransform = contactedCarProperties.rightSideDoor.outerTarget;
-                }
+                var car = GetCar();
+                m_DoorOuterTransform = car != null ? car.rightSideDoor.outerTarget : null;
                 return m_DoorOuterTransform;
             }
  
