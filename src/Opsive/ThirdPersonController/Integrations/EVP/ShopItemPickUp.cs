@@ -83,6 +83,14 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
         protected override void AbilityStopped()
         {
             base.AbilityStopped();
+            StopCoroutine("WaitForItem");
+            StopCoroutine("StartInteraction");
+            if (AllowChanges())
+            {
+                m_Controller.ForceRootMotion = false;
+                GetComponent<ControllerHandler>().enabled = true;
+                m_Rigidbody.isKinematic = false;
+            }
             m_CanStartAbility = false;
             pickupObject = null;
             stateName = string.Empty;
@@ -153,9 +161,8 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             float pickupSpeed = 3.3333333f;
             Vector3 startPos = m_Transform.position;
             Vector3 target = this.target.position;
-            // Y is zeroed, so the character is pulled to ground height zero whatever the target's
-            // height.
-            target.y = 0;
+            // Y is kept at the character's starting height, so only the horizontal position is lerped.
+            target.y = startPos.y;
             Quaternion rot = m_Transform.rotation;
             // Read once up front, so only the local owner or a local game moves the transform;
             // other clients just wait out the same time.
