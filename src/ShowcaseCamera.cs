@@ -43,6 +43,7 @@ public partial class ShowcaseCamera : MonoBehaviour {
     float _zDefault, _zDisplace, _upLookRotation;
     float tempStoreZoomFactor;
     private Quaternion initialLocalRotation;
+    private Coroutine viewTransitionRoutine;
     private Vector3 cameraOrbitAngularVelocity, targetRotation, targetFocusPoint, previousPosition;
 
     void Awake() {
@@ -202,10 +203,12 @@ public partial class ShowcaseCamera : MonoBehaviour {
         var interiorView = GarageCharacter.Instance.characterUIIndicator.transform.position;
         interiorView -= Vector3.up * 0.15f;
         interiorView.x += 0.5f;
-        StartCoroutine(AnimateToInteriorView(interiorView));
+        if (viewTransitionRoutine != null) StopCoroutine(viewTransitionRoutine);
+        viewTransitionRoutine = StartCoroutine(AnimateToInteriorView(interiorView));
     }
     public void SetOuterView() {
-        StartCoroutine(AnimateToOuterLookView());
+        if (viewTransitionRoutine != null) StopCoroutine(viewTransitionRoutine);
+        viewTransitionRoutine = StartCoroutine(AnimateToOuterLookView());
     }
 
     public void FreezeMovement(bool state) {
