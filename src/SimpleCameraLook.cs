@@ -50,8 +50,8 @@ public class SimpleCameraLook : MonoBehaviour
 
     float GetNormalizeDistance()
     {
-        // With a range of 5 to 20, a distance of 25 gives (25 - 15) / 20 = 0.5. Distances under 15
+        // With a range of 5 to 20, a distance of 20 gives (20 - 5) / 15 = 1. Distances under 5
         // give a negative value, which Lerp treats as 0.
-        return ((Vector3.Distance(transform.position, target.position) - (minMaxDistance.max - minMaxDistance.min)) / minMaxDistance.max);
+        return ((Vector3.Distance(transform.position, target.position) - minMaxDistance.min) / (minMaxDistance.max - minMaxDistance.min));
     }
 }
