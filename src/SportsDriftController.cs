@@ -232,8 +232,8 @@ public class SportsDriftController : IDriftController
     }
 
     /// <summary>
-    /// Keeps one modifier per axle and wheel pair. Matching components already on the vehicle are
-    /// destroyed before the stored modifier is filled in or a new one is added.
+    /// Keeps one modifier per axle and wheel pair. Other matching components already on the vehicle
+    /// are destroyed before the stored modifier is filled in or a new one is added.
     /// </summary>
     private void AddFrictionModifier(int axle, VPTireFrictionModifier.Wheel wheel, ref VPTireFrictionModifier modifier, TireFriction frictionSettings)
     {
@@ -242,7 +242,7 @@ public class SportsDriftController : IDriftController
 
         for(int i = 0; i < existingModifiers.Length; i++)
         {
-            if(existingModifiers[i].axle == axle && existingModifiers[i].wheel == wheel)
+            if(existingModifiers[i].axle == axle && existingModifiers[i].wheel == wheel && existingModifiers[i] != modifier)
             {
                 // Object.Destroy takes effect at the end of the frame, so the old component still
                 // exists during this call.
