@@ -52,7 +52,7 @@ namespace TorveVel.Templates.CarConfigurations
             // the car is moved in the garage.
             MaintainSeatPosition();
 
-            if (Input.GetKeyDown(KeyCode.W))
+            if (Input.GetKeyDown(KeyCode.W) && controlType != PlayerControlType.Driving)
             {
                 SetHandWeapon();
             }
@@ -295,13 +295,13 @@ namespace TorveVel.Templates.CarConfigurations
 
         private IEnumerator WaitAndExecuteCarInAnimation()
         {
-            // Waits for the turn toward the seat to finish before opening the door.
-            yield return StartCoroutine(MovePlayerToDoorPosition());
-
             if (garageCar == null)
             {
                 garageCar = com.FenteRel.KingOfSteering2.UIManager.Instance.SelectedCar;
             }
+
+            // Waits for the turn toward the seat to finish before opening the door.
+            yield return StartCoroutine(MovePlayerToDoorPosition());
 
             com.FenteRel.KingOfSteering2.CarDoorController door = garageCar.driverSideDoor;
             ikHandler.OpenCarDoorAnimation(true, door);
