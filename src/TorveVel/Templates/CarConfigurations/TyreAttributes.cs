@@ -83,9 +83,9 @@ namespace TorveVel.Templates.CarConfigurations
         }
 
         public void SetDefaultTyreConfigurations(){
-            // suspensionTargetValue is passed as a Lerp fraction for all axles, not as a distance.
+            // The front axle's suspensionTargetValue is turned into a fraction of its range and applied to all axles.
             // Track width comes from the front axle and is applied to both axles.
-            PanelRimList_onSuspensionValueChanged(this.frontAxle.suspensionTargetValue, AxelType.All);
+            PanelRimList_onSuspensionValueChanged(Mathf.InverseLerp(this.frontAxle.suspensionRange.min, this.frontAxle.suspensionRange.max, this.frontAxle.suspensionTargetValue), AxelType.All);
             PanelTireSettings_onTrackWidthChanged(this.frontAxle.wheelAlignment);
         }
 
@@ -456,7 +456,10 @@ namespace TorveVel.Templates.CarConfigurations
                 {
                     tempObj = frontAxle.rightTyreComponent.transform.Find("Tire").Find("Side");
                 }
-                tempObj.gameObject.SetActive(false);
+                if (tempObj != null)
+                {
+                    tempObj.gameObject.SetActive(false);
+                }
             }
             else if (axel == AxelType.Rear)
             {
@@ -470,7 +473,10 @@ namespace TorveVel.Templates.CarConfigurations
                 {
                     tempObj = rearAxle.rightTyreComponent.transform.Find("Tire").Find("Side");
                 }
-                tempObj.gameObject.SetActive(false);
+                if (tempObj != null)
+                {
+                    tempObj.gameObject.SetActive(false);
+                }
             }
         }
 
