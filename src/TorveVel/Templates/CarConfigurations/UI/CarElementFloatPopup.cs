@@ -31,8 +31,11 @@ namespace TorveVel.Templates.CarConfigurations.UI
         Camera uiCamera;
         Camera carCamera;
 
+        Coroutine hideRoutine;
+
         private void OnEnable()
         {
+            hideRoutine = null;
             // Each activation replays the appear animation from alpha 0.
             StartCoroutine(ShowPopupAnimation());
         }
@@ -57,14 +60,20 @@ namespace TorveVel.Templates.CarConfigurations.UI
         public void ClosePopups()
         {
             // Deactivation happens at the end of the hide animation, not immediately.
-            if(gameObject.activeSelf)
-                StartCoroutine(HidePopupAnimation());
+            if(gameObject.activeSelf && hideRoutine == null)
+                hideRoutine = StartCoroutine(HidePopupAnimation());
         }
 
         public void OpenPopup()
         {
             if(!gameObject.activeSelf)
                 gameObject.SetActive(true);
+            else if (hideRoutine != null)
+            {
+                StopCoroutine(hideRoutine);
+                hideRoutine = null;
+                StartCoroutine(ShowPopupAnimation());
+            }
         }
 
         void AdjustPopup()
