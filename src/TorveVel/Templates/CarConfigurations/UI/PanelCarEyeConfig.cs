@@ -17,6 +17,10 @@ namespace TorveVel.Templates.CarConfigurations.UI
         {
              // Counted on every enable because the selected car can change between openings.
              totalCarEyes = UIManager.Instance.SelectedCar.GetTotalCarEyesCount();
+             if (currentSelectedCarEye >= totalCarEyes)
+             {
+                 currentSelectedCarEye = 0;
+             }
         }
 
         public void ShowPanel()
