@@ -132,9 +132,10 @@ namespace TorveVel.Templates.CarConfigurations.UI
         void SearchForClosestTyre()
         {
             List<Transform> activeTyres = GetObjectOnCameraView(carTyresReferences);
-            // The starting distance comes from the full list while indices below refer to
-            // activeTyres, so the stored index belongs to the visible subset.
-            float minimumDis = Vector3.Distance(showCaseCamera.transform.position, carTyresReferences[currentDisplayTyre].position);
+            // The search starts with no candidate; indices below refer to activeTyres, so the
+            // stored index belongs to the visible subset.
+            currentDisplayTyre = 0;
+            float minimumDis = float.MaxValue;
             for (int i = 0; i < activeTyres.Count; i++)
             {
                 float dis = Vector3.Distance(showCaseCamera.transform.position, activeTyres[i].position);
