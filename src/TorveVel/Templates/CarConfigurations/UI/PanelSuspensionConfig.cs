@@ -82,9 +82,17 @@ namespace TorveVel.Templates.CarConfigurations.UI
 
         void TyreAttributes_onTyreValueResetSuccessfully ()
         {
-            // Always writes the front value, whichever axle is selected, and sets the stored
-            // suspension directly rather than a normalised value.
-            suspensionSlider.value = DataManager.Instance.CarConfig.FrontAxleSuspension;
+            // Maps the stored suspension of the selected axle into the slider's normalised range.
+            if (selectedAxel == AxelType.Rear)
+                suspensionSlider.value = DataManager.GetNormalSliderValue (
+                    DataManager.Instance.CarConfig.RearAxleSuspension,
+                    selectedCarTyreAttributes.rearAxle.suspensionRange.min,
+                    selectedCarTyreAttributes.rearAxle.suspensionRange.max);
+            else
+                suspensionSlider.value = DataManager.GetNormalSliderValue (
+                    DataManager.Instance.CarConfig.FrontAxleSuspension,
+                    selectedCarTyreAttributes.frontAxle.suspensionRange.min,
+                    selectedCarTyreAttributes.frontAxle.suspensionRange.max);
         }
 
         #region Behaviour
