@@ -136,8 +136,9 @@ namespace TorveVel.Templates.CarConfigurations.UI
 
         public void ShowPanel ()
         {
-            if (!gameObject.activeSelf)
+            if (!gameObject.activeSelf || GetComponent<CanvasGroup> ().alpha < 1.0f)
             {
+                StopAllCoroutines ();
                 gameObject.SetActive (true);
                 for (int i = 0; i < motionChildren.Length; i++)
                 {
