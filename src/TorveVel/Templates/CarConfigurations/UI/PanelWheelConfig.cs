@@ -48,6 +48,7 @@ namespace TorveVel.Templates.CarConfigurations.UI
                 allTweensRect [i].gameObject.SetActive (true);
             }
 
+            StopAllCoroutines ();
             StartCoroutine (AnimateIn ());
 
             // The rim list is left as is; other sub-views are hidden at once without fading, so it
