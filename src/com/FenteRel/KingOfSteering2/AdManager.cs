@@ -539,8 +539,7 @@ namespace com.FenteRel.KingOfSteering2 {
         #region UnityAd
 
         /// <summary>
-        /// Finished counts as a completed video and Skipped as a failed one; Failed raises no
-        /// event, so listeners waiting on that request get no answer.
+        /// Finished counts as a completed video; Skipped and Failed each count as a failed one.
         /// </summary>
         void HandleShowResult(UnityEngine.Advertisements.ShowResult result)
         {
@@ -555,6 +554,7 @@ namespace com.FenteRel.KingOfSteering2 {
                     LogAd("The ad was skipped before reaching the end.");
                     break;
                 case UnityEngine.Advertisements.ShowResult.Failed:
+                    RaiseOnFaileToFinishVideoAd(adRequestPurpose);
                     LogAd("The ad failed to be shown.");
                     break;
             }
