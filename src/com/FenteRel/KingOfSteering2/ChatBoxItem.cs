@@ -28,6 +28,7 @@ namespace com.FenteRel.KingOfSteering2
         public void SetMessage(string playerId, string playerName, string message, DateTime messageTime, Action action)
         {
             playerPlayfabId = playerId;
+            this.playerName = playerName;
             createdAction = action;
             chatMessageText.text = LocalizationManager.ApplyRTLfix(message);
             if (!isPrivateChatBox)
