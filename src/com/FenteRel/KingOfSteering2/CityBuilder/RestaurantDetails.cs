@@ -17,6 +17,9 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         /// RegisterPlayerWithShop.
         /// </summary>
         private NetworkCharacter interactingPlayer;
+
+        // Pack index of the item last chosen in OnSelectItem.
+        private int selectedPackIndex;
         private GameObject generatedItemObject;
 
 
@@ -150,6 +153,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
 
         public void OnSelectItem(int index)
         {
+            selectedPackIndex = index;
             // Only one preview object exists at a time; the previous selection is destroyed.
             if (generatedItemObject != null)
                 Destroy(generatedItemObject);
@@ -188,7 +192,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         void StartPurchaseInteraction()
         {
             // on visual
-            interactingPlayer.ikHandler.PickupItem(new ItemKeeper() { shopId = restaurantIdentifier, packId = supportedItemsPackId, packIndex = 0 },generatedItemObject);
+            interactingPlayer.ikHandler.PickupItem(new ItemKeeper() { shopId = restaurantIdentifier, packId = supportedItemsPackId, packIndex = selectedPackIndex },generatedItemObject);
 
             // Cleared so the next OnSelectItem does not destroy the object now handed to the
             // player.
