@@ -142,7 +142,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
         public void DoMovement()
         {
             transform.position = Vector3.Lerp(transform.position, targetPos, Time.deltaTime * 8.0f);
-            transform.eulerAngles = Vector3.Lerp(transform.eulerAngles, targeteulerAngles, Time.deltaTime * 8.0f);
+            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(targeteulerAngles), Time.deltaTime * 8.0f);
         }
 
 
