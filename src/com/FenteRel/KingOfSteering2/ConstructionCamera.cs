@@ -296,7 +296,7 @@ namespace com.FenteRel.KingOfSteering2
             // The start pose is taken relative to the rig, so the view camera begins exactly on
             // the race camera and eases to local zero.
             Vector3 newInitPos = thisTransform.InverseTransformPoint(GameManager.Instance.raccCamera.transform.position);
-            Quaternion newInitRot = Quaternion.Inverse(tempViewCamera.rotation) * GameManager.Instance.raccCamera.transform.rotation;
+            Quaternion newInitRot = Quaternion.Inverse(thisTransform.rotation) * GameManager.Instance.raccCamera.transform.rotation;
 
             while (i < 1)
             {
