@@ -135,9 +135,16 @@ namespace com.FenteRel.KingOfSteering2.DataApi
             if (w.error == null)
             {
                 Debug.LogError("Avatar texture Uplodad : " + w.text);
-                var result = JsonConvert.DeserializeObject<Dictionary<string, object>>(w.text);
-                // If the reply parses but has no "url" key, the action is never invoked, so
-                // callers waiting on it get no answer.
+                Dictionary<string, object> result = null;
+                try
+                {
+                    result = JsonConvert.DeserializeObject<Dictionary<string, object>>(w.text);
+                }
+                catch (JsonException e)
+                {
+                    Debug.LogError("Error in upload reply : " + e.Message);
+                }
+                // If the reply does not parse or has no "url" key, the action reports failure.
                 if (result != null && result.ContainsKey("url"))
                 {
                     var path = result["url"].ToString();
@@ -149,6 +156,10 @@ namespace com.FenteRel.KingOfSteering2.DataApi
                     {
                         action.Invoke(false, "FAILED");
                     }
+                }
+                else
+                {
+                    action.Invoke(false, "FAILED");
                 }
             }
             else
