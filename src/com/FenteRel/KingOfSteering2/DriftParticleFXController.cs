@@ -41,8 +41,9 @@ namespace com.FenteRel.KingOfSteering2
         }
 
         public void SetEmmision(float emmision) {
-            // emmision is only a handle if it was taken from a particle system. Here it is never
-            // assigned.
+            // emmision is only a handle if it was taken from a particle system. Here it is taken
+            // from smokeParticles.
+            this.emmision = smokeParticles.emission;
             this.emmision.rateOverDistance = emmision;
         }
 
