@@ -27,9 +27,10 @@ namespace com.FenteRel.KingOfSteering2
         {
             if (isNetworkParticle)
             {
-                // Network values are eased in at 4 × deltaTime. Casting to int truncates, so small
-                // steps toward the target can stall.
-                lastParticleEmission = (int)Mathf.Lerp(lastParticleEmission,particleLastEmision,Time.deltaTime * 4);
+                // Network values are eased in at 4 × deltaTime. The emission is rounded away from its
+                // current value, so small steps still reach the target.
+                float nextParticleEmission = Mathf.Lerp(lastParticleEmission,particleLastEmision,Time.deltaTime * 4);
+                lastParticleEmission = nextParticleEmission > lastParticleEmission ? Mathf.CeilToInt(nextParticleEmission) : Mathf.FloorToInt(nextParticleEmission);
                 lastParticleLife = Vector3.Lerp(lastParticleLife, particleLastLife, Time.deltaTime * 4);
                 // The eased emission value is multiplied by 15 before it is applied.
                 SetEmisionAndLife(lastParticleLife, lastParticleEmission * 15);
