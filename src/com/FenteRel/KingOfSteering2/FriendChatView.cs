@@ -20,6 +20,7 @@ namespace com.FenteRel.KingOfSteering2
         public void ShowView(string playerId, string playerName)
         {
             gameObject.SetActive(true);
+            ClearAllMessages();
             targetChatPlayer = playerId;
             chatTitle.text = LocalizationManager.ApplyRTLfix(playerName, 0, true);
             List<PrivateChatData> chatList = TextChatManager.Instance.GetOldPrivateChatOfPlayerToStartChat(playerId);
