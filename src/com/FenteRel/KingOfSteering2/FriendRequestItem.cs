@@ -44,17 +44,18 @@ namespace com.FenteRel.KingOfSteering2
         public void OnAcceptFriendRequest()
         {
             AdditiveUIManager.instance.loadingPopup.ShowView(LocalizationManager.GetTermTranslation("UPDATING"), false, 1.5f);
-            // playerId is captured when the call starts, but the row may be rebound to another
+            // playerId is captured when the call starts, because the row may be rebound to another
             // request before the callback runs.
-            PlayerManager.instance.AcceptFriendRequest(playerId, (isSuccess, message) =>
+            string requestPlayerId = playerId;
+            PlayerManager.instance.AcceptFriendRequest(requestPlayerId, (isSuccess, message) =>
             {
                 if (isSuccess)
                 {
                     // The push goes out only after a successful accept, and it is sent in the
                     // sender's own language rather than this device's.
-                    PlayerManager.instance.GetLanguageCodeOfPlayer(playerId, (isLangSuccess, langCode) =>
+                    PlayerManager.instance.GetLanguageCodeOfPlayer(requestPlayerId, (isLangSuccess, langCode) =>
                     {
-                        OneSignalManager.Instance.SendPushNotificationToUser(playerId, ProfileManager.Instance.currentProfile.profileName,
+                        OneSignalManager.Instance.SendPushNotificationToUser(requestPlayerId, ProfileManager.Instance.currentProfile.profileName,
                             langCode,  MessageType.AcceptFriendRequest, "ACCEPT YOUR FRIEND REQUEST");
                     });
                 }
