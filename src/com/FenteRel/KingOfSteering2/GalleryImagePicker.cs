@@ -91,9 +91,16 @@ namespace com.FenteRel.KingOfSteering2
             string url = "file://" + path;
             WWW www = new WWW(url);
             yield return www;
-            Texture2D compressedTexture = www.texture;
+            Texture2D compressedTexture = null;
+            if (string.IsNullOrEmpty(www.error))
+            {
+                compressedTexture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+                if (!compressedTexture.LoadImage(www.bytes))
+                    compressedTexture = null;
+            }
             
-            CompressTexture(compressedTexture,512);
+            if (compressedTexture != null)
+                CompressTexture(compressedTexture,512);
             
             if (compressedTexture == null)
             {
