@@ -485,9 +485,11 @@ namespace com.FenteRel.KingOfSteering2
                 aiCops[i].DisableChasing();
             }
 
+            bool wasChasing = isPoliceChasing;
             isPoliceChasing = false;
-            // Any disable, including a reset or game over, ends the chase and pays the bounty.
-            RaiseOnPoliceInvaded();
+            // Any disable of an active chase, including a reset or game over, ends it and pays the bounty.
+            if (wasChasing)
+                RaiseOnPoliceInvaded();
         }
 
         IEnumerator WaitAndExecuteEvents(float seconds, Action eventMethods)
