@@ -45,6 +45,7 @@ namespace UnityEngine.UI
                 if (m_IsOn != was) onValueChanged.Invoke(m_IsOn);
             }
         }
+        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
     }
 
     public class ToggleGroup : UIBehaviour

@@ -225,7 +225,7 @@ namespace com.FenteRel.KingOfSteering2
             {
                 RaiseOnPlayPlayerAnimation(PlayerAnimationTypes.Idle);
             }
-            lieOnGroundAnimationButton.isOn = false;
+            lieOnGroundAnimationButton.SetIsOnWithoutNotify(false);
         }
 
         public void PlayLieOnGroundAnimation(bool value)
@@ -238,7 +238,7 @@ namespace com.FenteRel.KingOfSteering2
             {
                 RaiseOnPlayPlayerAnimation(PlayerAnimationTypes.Idle);
             }
-            sitDownAnimationButton.isOn = false;
+            sitDownAnimationButton.SetIsOnWithoutNotify(false);
         }
 
         public void PlaySaluteAnimation()
