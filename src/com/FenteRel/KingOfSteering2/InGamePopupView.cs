@@ -151,8 +151,10 @@ namespace com.FenteRel.KingOfSteering2
         {
             if (AdManager.Instance.isRemoveAdActive)
             {
-                // With remove-ads active the action runs but the popup is not hidden here.
+                // With remove-ads active the action runs, the popup is hidden and the game resumes.
                 positiveAction();
+                HideView();
+                GameManager.Instance.isGameRunning = true;
             }
             else
             {
