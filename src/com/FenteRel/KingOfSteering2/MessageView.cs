@@ -80,12 +80,13 @@ namespace com.FenteRel.KingOfSteering2
             }
             yield return new WaitForSeconds(longestAnimationTime);
             gameObject.SetActive(false);
-            // The action runs once after hiding, and is then cleared so a later hide won't repeat
+            // The action is cleared and then runs once after hiding, so a later hide won't repeat
             // it.
             if (clickAction != null)
             {
-                clickAction();
+                System.Action action = clickAction;
                 clickAction = null;
+                action();
             }
         }
 
