@@ -742,6 +742,7 @@ namespace com.FenteRel.KingOfSteering2{
             }
 
             Transform targetPos = contactedCarProperties.seatHipPositioner;
+            Vector3 seatDisplace = Vector3.down;
             if (!isInHangoutMode)
             {
                 ikHandler.SetForDrivingMode(contactedCarProperties.leftSteerHandPositioner, contactedCarProperties.rightSteerHandPositioner, contactedCarProperties.leftFeetPositioner, contactedCarProperties.rightFeetPositioner);
@@ -756,6 +757,7 @@ namespace com.FenteRel.KingOfSteering2{
                 contactedCarProperties.SetHangOutState(index, this, true);
 
                 targetPos = hangoutProps.hipPositioner;
+                seatDisplace = hangoutProps.positionDisplace;
             }
 
             // Stops the per-frame follow started in MoveToCarInteractionPosition; if it kept
@@ -777,7 +779,7 @@ namespace com.FenteRel.KingOfSteering2{
             GetComponent<Rigidbody>().isKinematic = true;
             GetComponent<CapsuleCollider>().enabled = false;
             transform.SetParent(targetPos);
-            transform.localPosition = Vector3.down;
+            transform.localPosition = seatDisplace;
             transform.localEulerAngles = Vector3.zero;
             RaiseOnTogglePlayerControl(playerControlType, contactedCarProperties, this);
             TogglePlayerMode(playerControlType, contactedCarProperties, false, isInHangoutMode);
