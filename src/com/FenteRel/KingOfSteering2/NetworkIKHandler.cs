@@ -343,9 +343,11 @@ namespace com.FenteRel.KingOfSteering2
 
             if (type == PlayerAnimationTypes.Idle)
             {
-                // Stopping all coroutines also ends a running item pickup, which then leaves
-                // isPickupRunning set.
+                // Stopping all coroutines also ends a running item pickup, so its state is
+                // reset here.
                 StopAllCoroutines();
+                handLerpTime = 0;
+                isPickupRunning = false;
                 StartCoroutine(AnimateLayerToNormal(.25f, 1.5f));
                 wantFeetIk = false;
 
