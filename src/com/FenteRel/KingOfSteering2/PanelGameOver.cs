@@ -71,7 +71,7 @@ namespace com.FenteRel.KingOfSteering2
             // Play time is raw seconds since the game start as an unformatted float string.
             playTimeText.text = GetPlayTimeString((Time.time - GameManager.Instance.gamePlayStartTime).ToString());
             earnCoinsText.text = GetCoinString(GameManager.Instance.earnBounty.ToString());
-            // A null reviveAction is stored as given; both revive paths invoke it without a check.
+            // A null reviveAction is stored as given; both revive paths skip it when null.
             this.reviveAction = reviveAction;
             if (!forceGameover)
             {
@@ -95,6 +95,7 @@ namespace com.FenteRel.KingOfSteering2
 
             AdManager.Instance.CloseGoogleBannerAd();
             this.reviveCost = UnityEngine.Random.Range(400, 1500);
+            this.reviveAction = null;
 
             reviveDescText.text = GetPayMoneyString(reviveCost);
 
@@ -166,6 +167,8 @@ namespace com.FenteRel.KingOfSteering2
             yield return new WaitForSecondsRealtime(this.bannerTween.animationTime + this.bannerTween.delayTime + 0.5f);
             foreach (UIScaleTween tween in this.reviveStateTweens)
                 tween.AnimatePanelIn();
+            if (this.reviveStatePanel.gameObject.activeSelf)
+                StartCoroutine(ReviveTimer());
             yield return new WaitForSecondsRealtime(0.1f);
         }
 
@@ -208,7 +211,7 @@ namespace com.FenteRel.KingOfSteering2
         {
             this.StopAllCoroutines();
             HidePanel();
-            this.reviveAction();
+            if (this.reviveAction != null) this.reviveAction();
             AdManager.Instance.ShowGoogleBannerAd();
             Time.timeScale = 1f;
             GameManager.Instance.isGameRunning = true;
@@ -231,7 +234,7 @@ namespace com.FenteRel.KingOfSteering2
                 {
                     this.StopAllCoroutines();
                     HidePanel();
-                    this.reviveAction();
+                    if (this.reviveAction != null) this.reviveAction();
                     AdManager.Instance.ShowGoogleBannerAd();
                     Time.timeScale = 1f;
                     GameManager.Instance.isGameRunning = true;
