@@ -49,6 +49,7 @@ namespace com.FenteRel.KingOfSteering2
             // is created.
             if (this.cam == null)
                 cam = GameManager.Instance.raccCamera.attachedCamera;
+            titleText.text = title;
             descText.text = desc;
             gameObject.SetActive(true);
             StartCoroutine(AnimationInHelper());
