@@ -187,8 +187,8 @@ namespace com.FenteRel.KingOfSteering2
 
         public void SmoothCameraOrbit ()
         {
-            // Unlike HangoutCamera, this damping is not scaled by frame time.
-            orbitSpeed = Mathf.SmoothStep(orbitSpeed, 0, orbitDamping);
+            // Like HangoutCamera, this damping is scaled by frame time.
+            orbitSpeed = Mathf.SmoothStep(orbitSpeed, 0, Time.deltaTime * orbitDamping);
 
             targetRotation = thisTransform.localEulerAngles + cameraOrbitAngularVelocity * orbitSpeed;
 
