@@ -83,6 +83,7 @@ namespace com.FenteRel.KingOfSteering2
                 SetTriggerProperties();
             }
 
+            isSwitchingInProcess = true;
             StartCoroutine(WaitAndExecuteCarInAnimation());
         }
 
