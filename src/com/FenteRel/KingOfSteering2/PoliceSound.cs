@@ -11,9 +11,11 @@ namespace com.FenteRel.KingOfSteering2
 
 
         private bool isSoundOn = true;
+        private static bool lastSoundOn = true;
 
         public static void RaiseOnPoliceSoundToggle(bool isSoundOn)
         {
+            lastSoundOn = isSoundOn;
             if (onPoliceSoundToggle != null)
                 onPoliceSoundToggle(isSoundOn);
         }
@@ -22,7 +24,7 @@ namespace com.FenteRel.KingOfSteering2
             // Subscribing and then applying the current state at once keeps a freshly enabled
             // siren in step with the last known setting.
             onPoliceSoundToggle += new OnPoliceSoundToggle(PoliceSound_onPoliceSoundToggle);
-            PoliceSound_onPoliceSoundToggle(isSoundOn);
+            PoliceSound_onPoliceSoundToggle(lastSoundOn);
         }
         void OnDisable()
         {
