@@ -126,10 +126,9 @@ namespace com.FenteRel.KingOfSteering2
         private void OnLinkedProfileConnected()
         {
             Debug.Log("Profile Name : " + currentProfile.profileName + " : " + currentProfile.profileID);
-            // The selected type is saved before linking finishes, so a failed link still leaves
-            // the new type stored.
-            SelectedProfileType = currentProfile.ProfileType;
-            switch (SelectedProfileType)
+            // The selected type is saved only once linking succeeds; a guest profile is saved at once.
+            if (currentProfile.ProfileType == ProfileType.Guest) SelectedProfileType = ProfileType.Guest;
+            switch (currentProfile.ProfileType)
             {
                 case ProfileType.None:
                     break;
@@ -158,6 +157,7 @@ namespace com.FenteRel.KingOfSteering2
             AdditiveUIManager.instance.loadingPopup.HideView();
             if (isSuccess)
             {
+                SelectedProfileType = currentProfile.ProfileType;
                 PlayfabManager.Instance.UpdateDisplayNameToLatestName(currentProfile.profileName);
                 AdditiveUIManager.instance.messageView.ShowView(message.GetTermTranslation(),false,1.5f);
                 AdditiveUIManager.instance.gameSettingView.HideView();
