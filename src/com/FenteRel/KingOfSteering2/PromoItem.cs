@@ -200,7 +200,7 @@ namespace com.FenteRel.KingOfSteering2
                 WWW w=new WWW(imageUrl);
                 yield return w;
                 // On a failed download the loading placeholder stays on and nothing is cached.
-                if (w.texture != null)
+                if (string.IsNullOrEmpty(w.error) && w.texture != null)
                 {
                     // Cached on the shared promo object so other items and later shows reuse it.
                     promo.promoSprite = w.texture;
