@@ -158,7 +158,7 @@ namespace com.FenteRel.KingOfSteering2
                     Destroy(policeRightCheckPoints[i]);
                 }
             }
-            for (int i = 0; i < leftCheckPoints.Count; i++)
+            for (int i = 0; i < rightCheckPoints.Count; i++)
             {
                 if (rightCheckPoints[i].activeSelf != true)
                 {
