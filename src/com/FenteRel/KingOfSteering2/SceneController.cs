@@ -188,11 +188,14 @@ namespace com.FenteRel.KingOfSteering2
             }
             HouseSkipMemory();
             yield return new WaitForSeconds(0.5f);
-            // Reads ope after the null check block; if the unload returned null, this throws
-            // whenever a callback is set.
+            // Reads ope after the null check block; if the unload returned null, no final
+            // progress is reported and the callback is only cleared.
             if (AsyncSceneLoadingProgress != null)
             {
-                AsyncSceneLoadingProgress(ope.progress, ope.isDone);
+                if (ope != null)
+                {
+                    AsyncSceneLoadingProgress(ope.progress, ope.isDone);
+                }
                 AsyncSceneLoadingProgress = null;
             }
         }
