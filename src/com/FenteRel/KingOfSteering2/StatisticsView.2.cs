@@ -43,6 +43,8 @@ namespace com.FenteRel.KingOfSteering2
             statisticsDuration = StatisticsDuration.AllTime;
             // Set the StatisticsType with Likes
             statisticsType = StatisticsType.Likes;
+            // A slide stopped by deactivation never clears the flag, so clear it here
+            isCoroutineActive = false;
             // Show the Initial  View
             InitView();
             // Show the Statistcis list
@@ -280,7 +282,7 @@ namespace com.FenteRel.KingOfSteering2
         System.Collections.IEnumerator StartSelectionAnimation(GameObject selectedObject)
         {
             // Blocks the button handlers until the slide ends. The flag is only cleared at the
-            // end, so if the coroutine is stopped partway the buttons stay blocked.
+            // end, so if the coroutine is stopped partway the buttons stay blocked until ShowView.
             isCoroutineActive = true;
             float i = 0;
             // At rate 2 the slide covers i from 0 to 1 in about half a second, whatever the frame
