@@ -300,7 +300,8 @@ namespace com.FenteRel.KingOfSteering2
             var privateMessage = GetPrivateMessageOfPlayer(playerId);
             if (string.IsNullOrEmpty(privateMessage))
             {
-                return new List<PrivateChatData>();
+                privateChatList = new List<PrivateChatData>();
+                return privateChatList;
             }
 
             privateChatList = JsonConvert.DeserializeObject<List<PrivateChatData>>(privateMessage);
@@ -324,8 +325,9 @@ namespace com.FenteRel.KingOfSteering2
                 type = MessageType.StringMessage,
                 dateTime = PlayfabManager.Now
             };
-            // Appends to the shared privateChatList, so it has to hold this target's history or
-            // the histories will mix.
+            // Reloads this target's stored history into the shared privateChatList before
+            // appending, so messages received since it was loaded are kept.
+            privateChatList = GetPrivateChatHistoryListOfPlayer(targetUserId);
             privateChatList.Add(privateChatData);
             SavePrivateMessageOfPlayer(targetUserId, privateChatList);
             chatController.SendPrivateMessage(targetUserId, JsonConvert.SerializeObject(privateChatData));
@@ -378,6 +380,7 @@ namespace com.FenteRel.KingOfSteering2
         public void UpdatePlayerStatus()
         {
             Debug.Log("UpdatePlayerStatus : ");
+            if (chatController == null) return;
             chatController.UpdatePlayerStatus();
         }
 
