@@ -143,8 +143,8 @@ namespace com.FenteRel.KingOfSteering2
             Quaternion fromRotation = Quaternion.Euler(fromEuler);
             Quaternion toRotation = Quaternion.Euler(toEuler);
 
-            // This wait uses scaled time, unlike the loop below, which follows deltaTime.
-            yield return new WaitForSeconds(delayTime);
+            // This wait follows the same time mode as the loop below.
+            yield return unscaled ? (object)new WaitForSecondsRealtime(delayTime) : new WaitForSeconds(delayTime);
             while (i < 1.0f)
             {
                 i += rate * deltaTime;
@@ -173,7 +173,7 @@ namespace com.FenteRel.KingOfSteering2
 
             panel = GetComponent<CanvasGroup>();
 
-            yield return new WaitForSeconds(delayTime * 0.5f);
+            yield return unscaled ? (object)new WaitForSecondsRealtime(delayTime * 0.5f) : new WaitForSeconds(delayTime * 0.5f);
 
             while (i < 1.0f)
             {
