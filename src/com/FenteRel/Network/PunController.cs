@@ -57,8 +57,10 @@ namespace com.FenteRel.Network
             get
             {
                 // The wrapper is created only after a room has been joined. After leaving, the old
-                // instance stays and is passed a null room.
-                if (room == null && PhotonNetwork.CurrentRoom != null)
+                // instance is dropped and null is returned.
+                if (PhotonNetwork.CurrentRoom == null)
+                    room = null;
+                else if (room == null)
                     room = new NetworkRoom();
 
                 if (room != null)
