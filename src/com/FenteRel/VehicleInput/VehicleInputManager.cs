@@ -700,9 +700,9 @@ namespace com.FenteRel.VehicleInput
         {
             var eulerAngles = vehicle.transform.localEulerAngles;
             Debug.Log("eulerAngles : " + eulerAngles);
-            // localEulerAngles are in the range 0 to 360, so z > 90 covers rolls past 90 degrees
-            // either way. The car is then set upright, lifted 1.6 units and its motion stopped.
-            if (eulerAngles.z > 90)
+            // localEulerAngles are in the range 0 to 360, so z between 90 and 270 covers rolls past
+            // 90 degrees either way. The car is then set upright, lifted 1.6 units and its motion stopped.
+            if (eulerAngles.z > 90 && eulerAngles.z < 270)
             {
                 var rg = vehicle.GetComponent<Rigidbody>();
                 rg.MoveRotation(Quaternion.Euler(0, eulerAngles.y, 0));
