@@ -35,6 +35,7 @@ namespace Tests
             Assert.Equal(new[] { 2f, 2f, 1.5f, 1.1f }, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios); // the second gear follows the first down
             Assert.Equal(2f, Car.gearbox.forwardGearRatios[0]);
             Assert.Equal(4.5f, Car.differential.gearRatio);
+            Assert.Equal(0.5f, Car.tractionControl.ratio); // the default rear-wheel drive eases traction control with the wheel centred
         }
 
         [Fact]
