@@ -36,6 +36,12 @@ namespace Tests
             Assert.Equal(2f, Car.gearbox.forwardGearRatios[0]);
             Assert.Equal(4.5f, Car.differential.gearRatio);
             Assert.Equal(0.5f, Car.tractionControl.ratio); // the default rear-wheel drive eases traction control with the wheel centred
+
+            Play.Start();
+            Play.Login();
+            Play.Run("press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes", "press DriftModeSelectionView.OnSelectCustomizeView", "wait 1",
+                "slide totalGearsSlider 8", "slide Gear8 1", "slide Gear7 0.8", "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply");
+            Assert.Equal(0.8f, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios[7]); // the eighth gear follows the seventh down
         }
 
         [Fact]
