@@ -142,9 +142,7 @@ namespace com.FenteRel.KingOfSteering2.CityBuilder
             // Eases towards the last received pose at rate 8 per second instead of snapping
             // between updates.
             transform.position = Vector3.Lerp(transform.position, targetPos, Time.deltaTime * 8);
-            // Lerping Euler angles per component can swing the long way round when the yaw crosses
-            // 0 or 360.
-            transform.eulerAngles = Vector3.Lerp(transform.eulerAngles, targeteulerAngles, Time.deltaTime * 8);
+            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(targeteulerAngles), Time.deltaTime * 8);
         }
         public void CalculateAnimationMovement()
         {
