@@ -141,6 +141,9 @@ namespace Tests
             Assert.Equal(80, UIManager.Instance.carShowcaseCamera.clampAngle);
             var seat = GarageCharacter.Instance.characterUIIndicator.position;
             Assert.Equal(seat.x + 0.5f, UIManager.Instance.carShowcaseCamera.transform.position.x, 2);
+            // Back out before the 0.6 s move inside has finished: the camera ends outside
+            Play.Run("press PanelCarModification.SetOuterView", "wait 1", "press PanelCarModification.SetInteriorView", "wait 0.2", "press PanelCarModification.SetOuterView", "wait 1");
+            Assert.Equal(0f, UIManager.Instance.carShowcaseCamera.transform.localPosition.magnitude, 2);
         }
     
         [Fact]
