@@ -100,6 +100,7 @@ namespace Tests
             Assert.Equal("http://127.0.0.1:" + port + "/files/upload-paint-texture/" + PlayfabManager.Instance.PlayfabID + ".jpg", paint);
 
             var other = PhotonServer.Join(room, "Other");
+            Assert.False(com.FenteRel.Network.NetworkManager.Instance.AbleToStartGame()); // 2 of 10 players
             var view = PhotonServer.Instantiate(other, "NetworkCarController", Vector3.zero, Quaternion.identity).GetComponent<PhotonView>();
             Play.Run("frames 2");
             PhotonServer.RPC(view, "SpawnNetworkCar", 1);
@@ -118,6 +119,7 @@ namespace Tests
 
             Play.Run("click PauseButton", "press PauseView.ONJumpToGarageFromMultiplayer", "wait 3");
             Assert.False(PhotonNetwork.InRoom);
+            Assert.False(com.FenteRel.Network.NetworkManager.Instance.AbleToStartGame()); // outside a room
             Assert.Equal("CarGarage", SceneManager.GetActiveScene().name);
         }
     
