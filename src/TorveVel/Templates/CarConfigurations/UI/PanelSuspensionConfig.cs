@@ -160,8 +160,9 @@ namespace TorveVel.Templates.CarConfigurations.UI
 
         public void ShowPanel ()
         {
-            if (!gameObject.activeSelf)
+            if (!gameObject.activeSelf || GetComponent<CanvasGroup> ().alpha < 1.0f)
             {
+                StopAllCoroutines ();
                 // Disabled before activating so OnEnable's own SelectFrontSuspension runs with the
                 // layer already off.
                 cameraMovementLayer.SetActive (false);
