@@ -100,6 +100,7 @@ namespace TorveVel.Templates.CarConfigurations.UI
             {
                 allTweensRect[i].gameObject.SetActive(true);
             }
+            StopAllCoroutines();
             StartCoroutine(AnimateIn());
             GarageCharacter.Instance.GetOutOfCar();
             CheckToShowWeaponInfo();
