@@ -178,6 +178,8 @@ namespace Tests
             Play.Run("press PanelWheelConfig.OnResetTyreConfigSelected", "wait 1");
             Assert.Equal(0.5f, Cars.FrontAxelRimSize, 3);
             Assert.Equal(0.45f, front.rimSize, 3);
+            Play.Run("press PanelWheelConfig.OnSupsensionSelected", "press PanelWheelConfig.OnWheelSettingsSelected", "wait 1"); // back within the fade-out
+            Assert.True(UIManager.Instance.wheelConfigPanel.tireSettingsView.gameObject.activeSelf);
         }
     
         [Fact]
@@ -226,6 +228,8 @@ namespace Tests
             Assert.Equal(new[] { ("#FFFFFF", 1), ("#FF0000", 2) }, Layers["Right"].Select(l => (l.DecalColor, l.DecalLayerOrder)));
             Play.Run("press DecalLayerViewItem.OnDeleteLayer", "wait 1");
             Assert.Equal(("#FF0000", "(2.00, 1.00)"), Cars.CarPaintData["Right"].Select(l => (l.DecalColor, l.DecalScale.ToString())).Single());
+            Play.Run(new[] { "press CarDecalsView.SetCameraView 2" }.Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnMirror", "wait 2" }).ToArray());
+            Assert.Equal(FenteRel.PaintCameraMode.Top, FenteRel.CarPaintManager.Instance.PaintCameraMode); // mirroring on the top goes back to it
         }
     
         [Fact]
