@@ -180,6 +180,8 @@ namespace Tests
             Assert.Equal(0.45f, front.rimSize, 3);
             Play.Run("press PanelWheelConfig.OnSupsensionSelected", "press PanelWheelConfig.OnWheelSettingsSelected", "wait 1"); // back within the fade-out
             Assert.True(UIManager.Instance.wheelConfigPanel.tireSettingsView.gameObject.activeSelf);
+            Play.Run("press PanelWheelConfig.OnSupsensionSelected", "wait 1", "slide suspensionSlider 0.9", "press PanelWheelConfig.OnResetTyreConfigSelected", "wait 1");
+            Assert.Equal(0.3f, front.leftWheelCollider.suspensionDistance, 3); // the default 0.5, within the range 0.1-0.3, also with the suspension view up
         }
     
         [Fact]
