@@ -375,7 +375,7 @@ namespace com.FenteRel.KingOfSteering2
             {
                 WWW w = new WWW(imageUrl);
                 yield return w;
-                if (w.texture != null)
+                if (string.IsNullOrEmpty(w.error) && w.texture != null)
                 {
                     profileImage.texture = w.texture;
                 }
