@@ -35,6 +35,8 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
 
         private bool m_CanStartAbility = true;
         private PhotonView m_View;
+        private bool m_MovingToSeat;
+        private Transform m_PrevParent;
 
         /// <summary>
         /// Cache the component references.
@@ -97,6 +99,7 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             // Disable the inventory because the vehicle will have its own UI.
             EventHandler.ExecuteEvent(m_GameObject, "AllowInventory", false);
 
+            m_MovingToSeat = true;
             StartCoroutine(MoveToDriverSeat());
         }
 
@@ -135,6 +138,18 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             // Reset the persisted properties.
             m_CanStartAbility = false;
             StopAllCoroutines();
+            if (m_MovingToSeat)
+            {
+                m_MovingToSeat = false;
+                m_Transform.SetParent(m_PrevParent);
+                m_Controller.CapsuleCollider.enabled = true;
+                if (AllowChanges())
+                {
+                    m_Controller.ForceRootMotion = false;
+                }
+                SwitchControllers(true);
+                EventHandler.ExecuteEvent(m_GameObject, "AllowInventory", true);
+            }
             // Wait briefly to allow the exit to finish before allowing an enter.
             Scheduler.Schedule(0.1f, AllowAbilityStart);
         }
@@ -286,6 +301,7 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             }
 
             m_Controller.CapsuleCollider.enabled = false;
+            m_PrevParent = m_Transform.parent;
 
             if (DataManager.Instance.gameType == DataManager.GameTye.Multiplayer)
             {
@@ -350,6 +366,7 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
             m_Transform.localRotation = tr;
 
 
+            m_MovingToSeat = false;
             SwitchControllers(false);
         }
     }
