@@ -151,6 +151,14 @@ namespace Tests
             Play.Run("press GameplayView.OnToggleInventory false", "press GameplayView.OnToggleDrivingMode", "wait 3");
             Assert.Equal(PlayerAbilityTypes.HangoutSeat, me.runningAbility);
             Assert.Same(MultiplayerGameManager.Instance.GetCar(other), me.GetAttachedCar());
+
+            Play.Run("press GameplayView.OnToggleDrivingMode", "wait 3");
+            me.transform.SetPositionAndRotation(at + Vector3.right * 1.5f, Quaternion.Euler(0, -90, 0));
+            Play.Run("press GameplayView.OnToggleDrivingMode");
+            UnityEngine.Object.Destroy(view.gameObject); // the other player leaves while this one climbs in
+            var from = me.transform.position;
+            Play.Run("wait 1", "axis Vertical 1", "wait 1", "axis Vertical 0");
+            Assert.True(Vector3.Distance(from, me.transform.position) > 1); // walks on
         }
     }
 }
