@@ -209,6 +209,7 @@ namespace Tests
             Assert.Equal(Fuel.fuelCapacity, Fuel.currentFuel, 1);
             Assert.True(GameManager.Instance.playerCar.vehicleControllerHelper.CanControll);
             Fuel.currentFuel = 0;
+            Assert.Contains("gameStatePanel (active)", Play.Run("wait 13", "show gameStatePanel")); // the revive offer runs out after 10 s
             Play.Run("wait 1", "press PanelGameOver.OnMainMenu", "wait 5");
             Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("CarGarage").isLoaded);
             Assert.Null(GameManager.Instance);
