@@ -707,7 +707,7 @@ namespace com.FenteRel.KingOfSteering2
             {
                 WWW w = new WWW(promoImageUrl);
                 yield return w;
-                if (w.texture != null)
+                if (string.IsNullOrEmpty(w.error) && w.texture != null)
                 {
                     promo.promoSprite = w.texture;
                     downloadCallback(true, promo);
