@@ -146,6 +146,10 @@ namespace Tests
             Assert.Contains("hello B", output);
             Assert.Contains("hi A", output);
             Assert.Equal("hi A", friendA.Got.Single().message);
+            friendA.Send(b, MessageType.StringMessage, "still there?"); // received while the chat is open, then answered
+            output = Play.Run("wait 1", "type messageInputField yes", "press FriendChatView.OnSendChat", "press FriendChatView.OnCloseButton",
+                "press FriendListItem.OnMessageButton", "show friendChatChatView");
+            Assert.Contains("chatMessageText: still there?", output);
 
             output = Play.Run("press FriendChatView.OnCloseButton", "press FriendListItem.OnRemoveButton", "wait 1");
             Assert.Contains("FRIEND REMOVED SUCCESSFULLY", output);
