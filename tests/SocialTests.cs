@@ -192,6 +192,9 @@ namespace Tests
             var www = new WWW("file://" + Path.Combine(uploads, "upload-avatar", b + ".jpg"));
             Play.Run("frames 1");
             Assert.Equal(Enumerable.Range(0, 512 * 256).Select(i => P(i % 512 * 2, i / 512 * 2)), www.texture.GetPixels32()); // the pattern, every other pixel
+            Kakera.Unimgpicker.TestPickedPath = Path.Combine(uploads, "picked.txt"); // a file that is no image
+            File.WriteAllText(Kakera.Unimgpicker.TestPickedPath, "not an image");
+            Assert.Contains("FAILED TO CHANGE AVATAR", Play.Run("press PlayerProfileView.OnChangeAvtarImageButton", "wait 2", "show messageView"));
             Environment.SetEnvironmentVariable("GAME_HOSTS", null);
         }
 
