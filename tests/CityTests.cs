@@ -177,6 +177,11 @@ namespace Tests
             Play.Run("goto Kia Optima(Clone) HighwayCheckPoint", "wait 1", "press InGamePopupView.OnPositiveCallBack", "wait 2");
             Assert.Equal(bounty - 100, Coins);
             Assert.False(GameManager.Instance.isPoliceChasing);
+
+            Play.Run("press GameplayView.OnTogglePoliceSiren false");
+            GameManager.Instance.SetPoliceAI(Car.transform, GameObject.Find("CheckPoint").transform); // a second chase
+            Play.Run("wait 1");
+            Assert.False(siren.isPlaying); // switched off between chases: the sirens come back off
         }
     
         [Fact]
