@@ -64,7 +64,7 @@ namespace UnityEngine.UI
                 float size = NewItemAtEnd();
                 if (size > 0)
                 {
-                    // issue #50 : Instantiantiate and Destroy cause CPU spike
+                    // Instantiantiate and Destroy cause CPU spike
                     if(threshold < size)
                     {
                         // Raising the removal threshold above the newest item size keeps the same
@@ -91,7 +91,7 @@ namespace UnityEngine.UI
                 float size = NewItemAtStart();
                 if (size > 0)
                 {
-                    // issue #50 : Instantiantiate and Destroy cause CPU spike
+                    // Instantiantiate and Destroy cause CPU spike
                     if(threshold < size)
                     {
                         threshold = size * 1.1f;
