@@ -210,18 +210,18 @@ namespace FenteRel.Extentions.EVP5
             float sideLeftInput = 0f;
             float sideRightInput = 0f;
 
-            Debug.DrawRay(origin, Quaternion.AngleAxis(25f, this.transform.up) * direction * (float)this.wideRayLength, Color.white);
-            Debug.DrawRay(origin, Quaternion.AngleAxis(-25f, this.transform.up) * direction * (float)this.wideRayLength, Color.white);
-            Debug.DrawRay(origin, Quaternion.AngleAxis(7f, this.transform.up) * direction * (float)this.tightRayLength, Color.white);
-            Debug.DrawRay(origin, Quaternion.AngleAxis(-7f, this.transform.up) * direction * (float)this.tightRayLength, Color.white);
-            Debug.DrawRay(origin, Quaternion.AngleAxis(90f, this.transform.up) * direction * (float)this.sideRayLength, Color.yellow);
-            Debug.DrawRay(origin, Quaternion.AngleAxis(-90f, this.transform.up) * direction * (float)this.sideRayLength, Color.yellow);
+            Debug.DrawRay(origin, Quaternion.AngleAxis(25f, this.transform.up) * direction * this.wideRayLength, Color.white);
+            Debug.DrawRay(origin, Quaternion.AngleAxis(-25f, this.transform.up) * direction * this.wideRayLength, Color.white);
+            Debug.DrawRay(origin, Quaternion.AngleAxis(7f, this.transform.up) * direction * this.tightRayLength, Color.white);
+            Debug.DrawRay(origin, Quaternion.AngleAxis(-7f, this.transform.up) * direction * this.tightRayLength, Color.white);
+            Debug.DrawRay(origin, Quaternion.AngleAxis(90f, this.transform.up) * direction * this.sideRayLength, Color.yellow);
+            Debug.DrawRay(origin, Quaternion.AngleAxis(-90f, this.transform.up) * direction * this.sideRayLength, Color.yellow);
             // A hit on the right-angled ray steers left, stronger when closer: halfway along the
             // ray gives -0.25. Triggers and the car's own colliders are ignored.
-            if (Physics.Raycast(origin, Quaternion.AngleAxis(25f, this.transform.up) * direction, out rayCast, (float)this.wideRayLength, (int)this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
+            if (Physics.Raycast(origin, Quaternion.AngleAxis(25f, this.transform.up) * direction, out rayCast, this.wideRayLength, this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
             {
-                Debug.DrawRay(origin, Quaternion.AngleAxis(25f, this.transform.up) * direction * (float)this.wideRayLength, Color.red);
-                wideLeftInput = Mathf.Lerp(-0.5f, 0f, rayCast.distance / (float)this.wideRayLength);
+                Debug.DrawRay(origin, Quaternion.AngleAxis(25f, this.transform.up) * direction * this.wideRayLength, Color.red);
+                wideLeftInput = Mathf.Lerp(-0.5f, 0f, rayCast.distance / this.wideRayLength);
                 wideRightRaycasting = true;
             }
             else
@@ -230,10 +230,10 @@ namespace FenteRel.Extentions.EVP5
                 wideRightRaycasting = false;
             }
 
-            if (Physics.Raycast(origin, Quaternion.AngleAxis(-25f, this.transform.up) * direction, out rayCast, (float)this.wideRayLength, (int)this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
+            if (Physics.Raycast(origin, Quaternion.AngleAxis(-25f, this.transform.up) * direction, out rayCast, this.wideRayLength, this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
             {
-                Debug.DrawRay(origin, Quaternion.AngleAxis(-25f, this.transform.up) * direction * (float)this.wideRayLength, Color.red);
-                wideRightInput = Mathf.Lerp(0.5f, 0f, rayCast.distance / (float)this.wideRayLength);
+                Debug.DrawRay(origin, Quaternion.AngleAxis(-25f, this.transform.up) * direction * this.wideRayLength, Color.red);
+                wideRightInput = Mathf.Lerp(0.5f, 0f, rayCast.distance / this.wideRayLength);
                 wideLeftRaycasting = true;
             }
             else
@@ -242,10 +242,10 @@ namespace FenteRel.Extentions.EVP5
                 wideLeftRaycasting = false;
             }
 
-            if (Physics.Raycast(origin, Quaternion.AngleAxis(7f, this.transform.up) * direction, out rayCast, (float)this.tightRayLength, (int)this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
+            if (Physics.Raycast(origin, Quaternion.AngleAxis(7f, this.transform.up) * direction, out rayCast, this.tightRayLength, this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
             {
-                Debug.DrawRay(origin, Quaternion.AngleAxis(7f, this.transform.up) * direction * (float)this.tightRayLength, Color.red);
-                leftInput = Mathf.Lerp(-1f, 0f, rayCast.distance / (float)this.tightRayLength);
+                Debug.DrawRay(origin, Quaternion.AngleAxis(7f, this.transform.up) * direction * this.tightRayLength, Color.red);
+                leftInput = Mathf.Lerp(-1f, 0f, rayCast.distance / this.tightRayLength);
                 rightRaycasting = true;
             }
             else
@@ -254,10 +254,10 @@ namespace FenteRel.Extentions.EVP5
                 rightRaycasting = false;
             }
 
-            if (Physics.Raycast(origin, Quaternion.AngleAxis(-7f, this.transform.up) * direction, out rayCast, (float)this.tightRayLength, (int)this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
+            if (Physics.Raycast(origin, Quaternion.AngleAxis(-7f, this.transform.up) * direction, out rayCast, this.tightRayLength, this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
             {
-                Debug.DrawRay(origin, Quaternion.AngleAxis(-7f, this.transform.up) * direction * (float)this.tightRayLength, Color.red);
-                rightInput = Mathf.Lerp(1f, 0f, rayCast.distance / (float)this.tightRayLength);
+                Debug.DrawRay(origin, Quaternion.AngleAxis(-7f, this.transform.up) * direction * this.tightRayLength, Color.red);
+                rightInput = Mathf.Lerp(1f, 0f, rayCast.distance / this.tightRayLength);
                 leftRaycasting = true;
 
             }
@@ -269,10 +269,10 @@ namespace FenteRel.Extentions.EVP5
 
             // Side rays are short and at full weight, so a close wall beside the car pushes
             // steering up to a full unit away from it.
-            if (Physics.Raycast(origin, Quaternion.AngleAxis(90f, this.transform.up) * direction, out rayCast, (float)this.sideRayLength, (int)this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
+            if (Physics.Raycast(origin, Quaternion.AngleAxis(90f, this.transform.up) * direction, out rayCast, this.sideRayLength, this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
             {
-                Debug.DrawRay(origin, Quaternion.AngleAxis(90f, this.transform.up) * direction * (float)this.sideRayLength, Color.red);
-                sideLeftInput = Mathf.Lerp(-1f, 0f, rayCast.distance / (float)this.sideRayLength);
+                Debug.DrawRay(origin, Quaternion.AngleAxis(90f, this.transform.up) * direction * this.sideRayLength, Color.red);
+                sideLeftInput = Mathf.Lerp(-1f, 0f, rayCast.distance / this.sideRayLength);
                 sideRightRaycasting = true;
             }
             else
@@ -281,10 +281,10 @@ namespace FenteRel.Extentions.EVP5
                 sideRightRaycasting = false;
             }
 
-            if (Physics.Raycast(origin, Quaternion.AngleAxis(-90f, this.transform.up) * direction, out rayCast, (float)this.sideRayLength, (int)this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
+            if (Physics.Raycast(origin, Quaternion.AngleAxis(-90f, this.transform.up) * direction, out rayCast, this.sideRayLength, this.obstacleLayers) && !rayCast.collider.isTrigger && rayCast.transform.root != this.transform)
             {
-                Debug.DrawRay(origin, Quaternion.AngleAxis(-90f, this.transform.up) * direction * (float)this.sideRayLength, Color.red);
-                sideRightInput = Mathf.Lerp(1f, 0f, rayCast.distance / (float)this.sideRayLength);
+                Debug.DrawRay(origin, Quaternion.AngleAxis(-90f, this.transform.up) * direction * this.sideRayLength, Color.red);
+                sideRightInput = Mathf.Lerp(1f, 0f, rayCast.distance / this.sideRayLength);
                 sideLeftRaycasting = true;
             }
             else
