@@ -25,9 +25,9 @@ public class ArabianDriftController : VPP.Extension.IDriftController
 	/// <summary>
 	/// The raw input is divided by 10000, so 10000 maps to 1.
 	/// </summary>
-	private float Steer => m_Vehicle.data.Get(Channel.Input, 0) / 10000f;
+	private float Steer => m_Vehicle.data.Get(Channel.Input, InputData.Steer) / 10000f;
 
-	private float Throttle => m_Vehicle.data.Get(Channel.Input, 1) / 10000f;
+	private float Throttle => m_Vehicle.data.Get(Channel.Input, InputData.Throttle) / 10000f;
 
 	private float Mass => m_Vehicle.cachedRigidbody.mass;
 
@@ -41,7 +41,7 @@ public class ArabianDriftController : VPP.Extension.IDriftController
 	/// The channel value is divided by 1000 to give m/s, then multiplied by 3.6 to give km/h. For
 	/// example, 20000 gives 20 m/s, which is 72 km/h.
 	/// </summary>
-	private float Speed => m_Vehicle.data.Get(Channel.Vehicle)[0] / 1000f * 3.6f;
+	private float Speed => m_Vehicle.data.Get(Channel.Vehicle)[VehicleData.Speed] / 1000f * 3.6f;
 
 	private float MaxSpeedForMotion => m_DriftConfig.maxSpeedForMotion;
 

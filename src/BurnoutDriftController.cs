@@ -25,8 +25,8 @@ public class BurnoutDriftController : IDriftController {
     /// <summary>
     /// Input channel values are integers scaled by 10000, so a raw 10000 becomes 1.0 here.
     /// </summary>
-    float Steer { get => m_Vehicle.data.Get(VehiclePhysics.Channel.Input, 0) / 10000f; }
-    float Throttle { get => m_Vehicle.data.Get(VehiclePhysics.Channel.Input, 1) / 10000f; }
+    float Steer { get => m_Vehicle.data.Get(VehiclePhysics.Channel.Input, InputData.Steer) / 10000f; }
+    float Throttle { get => m_Vehicle.data.Get(VehiclePhysics.Channel.Input, InputData.Throttle) / 10000f; }
     float Mass { get => m_Vehicle.cachedRigidbody.mass; }
     float AngularMotionForce { get => m_DriftConfig.angularMotionForce; }
     float MotionForce { get => m_DriftConfig.motionForce; }

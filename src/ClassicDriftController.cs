@@ -22,8 +22,8 @@ public class ClassicDriftController : IDriftController {
     float m_Drift;
 
     DriftConfig m_DriftConfig;
-    float Steer { get => m_Vehicle.data.Get(VehiclePhysics.Channel.Input, 0) / 10000f; }
-    float Throttle { get => m_Vehicle.data.Get(VehiclePhysics.Channel.Input, 1) / 10000f; }
+    float Steer { get => m_Vehicle.data.Get(VehiclePhysics.Channel.Input, InputData.Steer) / 10000f; }
+    float Throttle { get => m_Vehicle.data.Get(VehiclePhysics.Channel.Input, InputData.Throttle) / 10000f; }
     float Mass { get => m_Vehicle.cachedRigidbody.mass; }
     float AngularMotionForce { get => m_DriftConfig.angularMotionForce; }
     float MotionForce { get => m_DriftConfig.motionForce; }

@@ -93,8 +93,8 @@ namespace FenteRel.VPExtensions
             vehicleData = vehicle.data.Get(Channel.Vehicle);
             // The vehicle channel holds ints scaled by 1000. Abs keeps rpm and load positive while
             // reversing.
-            m_engineRpm.Set(Mathf.Abs(vehicleData[1] / 1000f));
-            m_engineLoadRatio.Set(Mathf.Abs(vehicleData[5] / 1000f));
+            m_engineRpm.Set(Mathf.Abs(vehicleData[VehicleData.EngineRpm] / 1000f));
+            m_engineLoadRatio.Set(Mathf.Abs(vehicleData[VehicleData.EngineLoad] / 1000f));
         }
 
         public void SetEngineHeat(float normalizeHit)
@@ -122,7 +122,7 @@ namespace FenteRel.VPExtensions
 
         void ProcessExhaustFire()
         {
-            if (!isExhaustFired && vehicle.data.Get(Channel.Input, 1) / 10000.0f < 0.5f
+            if (!isExhaustFired && vehicle.data.Get(Channel.Input, InputData.Throttle) / 10000.0f < 0.5f
                 && m_engineLoadRatio.Get() < 0.5f && m_engineRpm.Get() < exhaustFireCutoffRPM && m_engineRpm.Get() > exhaustFireCutoffRPM - 500.0f)
             {
                 isExhaustFired = true;
