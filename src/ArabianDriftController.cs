@@ -236,19 +236,19 @@ public class ArabianDriftController : VPP.Extension.IDriftController
 		// Skips the step until InitializeModifiers has created the modifiers.
 		if (!(m_TireFrictionModifierFront == null))
 		{
-			float num = FrictionCurve.Evaluate(Mathf.Abs(m_Drift));
+			float curveValue = FrictionCurve.Evaluate(Mathf.Abs(m_Drift));
 			// The curve value picks the stiffness: 0 gives 0.5 and 1 gives 1. Lerp clamps outside
 			// that range.
-			DifferentialSettings.powerStiffness = Mathf.Lerp(0.5f, 1f, num);
+			DifferentialSettings.powerStiffness = Mathf.Lerp(0.5f, 1f, curveValue);
 			DifferentialSettings.coastStiffness = DifferentialSettings.powerStiffness;
-			m_TireFrictionModifierRearLeft.tireFriction.settings.B = Mathf.Lerp(DefaultSettings.B, DriftSettings.B, num);
-			m_TireFrictionModifierRearLeft.tireFriction.settings.D = Mathf.Lerp(DefaultSettings.D, DriftSettings.D, num);
-			m_TireFrictionModifierRearLeft.tireFriction.settings.E = Mathf.Lerp(DefaultSettings.E, DriftSettings.E, num);
+			m_TireFrictionModifierRearLeft.tireFriction.settings.B = Mathf.Lerp(DefaultSettings.B, DriftSettings.B, curveValue);
+			m_TireFrictionModifierRearLeft.tireFriction.settings.D = Mathf.Lerp(DefaultSettings.D, DriftSettings.D, curveValue);
+			m_TireFrictionModifierRearLeft.tireFriction.settings.E = Mathf.Lerp(DefaultSettings.E, DriftSettings.E, curveValue);
 			// The right rear copies the left so both rear tyres always share the same grip.
 			m_TireFrictionModifierRearRight.tireFriction.settings.B = m_TireFrictionModifierRearLeft.tireFriction.settings.B;
 			m_TireFrictionModifierRearRight.tireFriction.settings.D = m_TireFrictionModifierRearLeft.tireFriction.settings.D;
 			m_TireFrictionModifierRearRight.tireFriction.settings.E = m_TireFrictionModifierRearLeft.tireFriction.settings.E;
-			m_TireFrictionModifierFront.tireFriction.settings.D = Mathf.Lerp(DefaultSettings.D, DriftSettings.D, num);
+			m_TireFrictionModifierFront.tireFriction.settings.D = Mathf.Lerp(DefaultSettings.D, DriftSettings.D, curveValue);
 		}
 	}
 }
