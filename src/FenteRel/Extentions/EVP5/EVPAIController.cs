@@ -118,7 +118,7 @@ namespace FenteRel.Extentions.EVP5
         {
             // Sideways part of the agent's wanted velocity in car space, scaled by 1.5, becomes
             // the steering request, e.g. x 0.4 gives 0.6.
-            float num = Mathf.Clamp(this.transform.InverseTransformDirection(this.navigator.desiredVelocity).x * 1.5f, -1f, 1f);
+            float navigationSteer = Mathf.Clamp(this.transform.InverseTransformDirection(this.navigator.desiredVelocity).x * 1.5f, -1f, 1f);
             if (this.navigator.isOnNavMesh)
             {
                 // SetDestination is only called while the agent is on the mesh; calling it
@@ -130,7 +130,7 @@ namespace FenteRel.Extentions.EVP5
             {
                 if (!this.ignoreWaypointNow)
                 {
-                    this.steerInput = Mathf.Clamp(num + this.rayInput, -1f, 1f);
+                    this.steerInput = Mathf.Clamp(navigationSteer + this.rayInput, -1f, 1f);
                 }
                 else
                 {
@@ -140,7 +140,7 @@ namespace FenteRel.Extentions.EVP5
             else
             {
                 // When reversing, steering is mirrored because the car moves backwards.
-                this.steerInput = Mathf.Clamp(num * -1f - this.rayInput, -1f, 1f);
+                this.steerInput = Mathf.Clamp(navigationSteer * -1f - this.rayInput, -1f, 1f);
             }
 
             if (this.carController.VehicleSpeed >= 150f)
@@ -155,9 +155,9 @@ namespace FenteRel.Extentions.EVP5
 
             if (this.carController.VehicleSpeed >= 10f)
             {
-                // Gas stays between 0.75 and 1 and only dips slightly for sharp turns, e.g. num 1
+                // Gas stays between 0.75 and 1 and only dips slightly for sharp turns, e.g. navigationSteer 1
                 // and no rays gives 0.9.
-                this.gasInput = Mathf.Clamp(1f - (Mathf.Abs(num / 10f) - Mathf.Abs(this.rayInput / 10f)), 0.75f, 1f);
+                this.gasInput = Mathf.Clamp(1f - (Mathf.Abs(navigationSteer / 10f) - Mathf.Abs(this.rayInput / 10f)), 0.75f, 1f);
             }
             else
             {
