@@ -234,7 +234,7 @@ public class ArabianDriftController : VPP.Extension.IDriftController
 	private void SetTireFriction()
 	{
 		// Skips the step until InitializeModifiers has created the modifiers.
-		if (!(m_TireFrictionModifierFront == null))
+		if (m_TireFrictionModifierFront != null)
 		{
 			float curveValue = FrictionCurve.Evaluate(Mathf.Abs(m_Drift));
 			// The curve value picks the stiffness: 0 gives 0.5 and 1 gives 1. Lerp clamps outside
