@@ -8,6 +8,7 @@ using FenteRel.VPExtensions;
 using TorveVel.Templates.CarConfigurations;
 using FenteRel.Extentions.EVP5;
 using UnityEngine.Events;
+using VPP.Extension;
 
 namespace com.FenteRel.KingOfSteering2
 {
@@ -302,7 +303,7 @@ namespace com.FenteRel.KingOfSteering2
         {
             needToUpdateBurnoutObject = true;            
 
-            if (SceneController.Instance.selectedSceneLevel != GameLevelScene.Tafger && DataManager.Instance.SelectedDriftMode != 3)
+            if (SceneController.Instance.selectedSceneLevel != GameLevelScene.Tafger && DataManager.Instance.SelectedDriftMode != (int)DriftMode.Burnout)
             {
                 needToUpdateBurnoutObject = false;
                 engineStallNeedleObject.SetActive(false);
@@ -525,7 +526,7 @@ namespace com.FenteRel.KingOfSteering2
             // Only Tafger or drift mode 3 can gate a stalled engine behind an ad; elsewhere the
             // engine starts directly.
             if (SceneController.Instance.selectedSceneLevel == GameLevelScene.Tafger ||
-                DataManager.Instance.SelectedDriftMode == 3)
+                DataManager.Instance.SelectedDriftMode == (int)DriftMode.Burnout)
             {
                 if (VPEngineStaller != null && VPEngineStaller.isEngineStalled)
                 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using TorveVel.Templates.CarConfigurations;
 using FenteRel.VPExtensions;
+using VPP.Extension;
 
 namespace com.FenteRel.KingOfSteering2
 {
@@ -21,7 +22,7 @@ namespace com.FenteRel.KingOfSteering2
         void UpdateCarScriptAccordingToSelectedLevel()
         {
             // If the drift mode is not tafger.
-            if (SceneController.Instance.selectedSceneLevel != GameLevelScene.Tafger && DataManager.Instance.SelectedDriftMode != 3)
+            if (SceneController.Instance.selectedSceneLevel != GameLevelScene.Tafger && DataManager.Instance.SelectedDriftMode != (int)DriftMode.Burnout)
             {
                 //Remove stuffs related to effect.
                 RemoveTafgerScripts();

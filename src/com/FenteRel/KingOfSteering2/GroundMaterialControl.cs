@@ -1,5 +1,6 @@
 using com.FenteRel.KingOfSteering2;
 using UnityEngine;
+using VPP.Extension;
 
 namespace com.FenteRel.KingOfSteering2
 {
@@ -10,7 +11,7 @@ namespace com.FenteRel.KingOfSteering2
         {
             // Burnout objects are hidden for drift mode 3 and the Tafger level, and shown
             // otherwise.
-            if (DataManager.Instance.SelectedDriftMode == 3 || SceneController.Instance.selectedSceneLevel == GameLevelScene.Tafger)
+            if (DataManager.Instance.SelectedDriftMode == (int)DriftMode.Burnout || SceneController.Instance.selectedSceneLevel == GameLevelScene.Tafger)
             {
                for(int i=0;i<burnoutObjects.Length;i++)
                 {
