@@ -15,8 +15,7 @@ namespace com.FenteRel.Network
                 case NetworkSource.UNet:
                     return new NullNetworkController();
                 case NetworkSource.PUN:
-                    INetwork network = gameObject.AddComponent<PUNController>();
-                    return network;
+                    return gameObject.AddComponent<PUNController>();
 
                 case NetworkSource.SFS2X:
                     return new NullNetworkController();
