@@ -212,8 +212,7 @@ namespace com.FenteRel.KingOfSteering2
 
         private Vector3 GetDirection()
         {
-            Vector3 direction = (target.position - thisTransform.position).normalized;
-            return direction;
+            return (target.position - thisTransform.position).normalized;
         }
 
         // Check Surroundings
