@@ -78,8 +78,7 @@ namespace com.FenteRel.KingOfSteering2
 
         public static float GetNormalSliderValue(float value, float min, float max)
         {
-            float normalizedValue = (value - min) / (max - min);
-            return normalizedValue;
+            return (value - min) / (max - min);
         }
 
         #region Life Cycle
