@@ -126,39 +126,39 @@ namespace FenteRel
                 // Steering
                 steerInput1 = (steerInput - 1) * 10000;
                 // 2 bytes (value = one int x 10K from -1.0 to 1.0)
-                inputs[Channel.Input * 10 + (int)InputData.Steering] = (int)Mathf.Lerp((float)inputs[Channel.Input * 10 + (int)InputData.Steering], steerInput1, Time.deltaTime * 2f);
+                inputs[Channel.Input * 10 + InputData.Steering] = (int)Mathf.Lerp(inputs[Channel.Input * 10 + InputData.Steering], steerInput1, Time.deltaTime * 2f);
 
                 // Throttle
                 // 1 byte (boolean value: 0 or 1)
-                inputs[Channel.Input * 10 + (int)InputData.Throttle] = (int)Mathf.Lerp((float)inputs[Channel.Input * 10 + (int)InputData.Throttle], throttleInput ? 10000 : 0, Time.deltaTime * 2f);
+                inputs[Channel.Input * 10 + InputData.Throttle] = (int)Mathf.Lerp(inputs[Channel.Input * 10 + InputData.Throttle], throttleInput ? 10000 : 0, Time.deltaTime * 2f);
 
                 // Brake
                 // 1 byte (boolean value: 0 or 1)
-                inputs[Channel.Input * 10 + (int)InputData.Brake] = (int)Mathf.Lerp((float)inputs[Channel.Input * 10 + (int)InputData.Brake], brakeInput ? 10000 : 0, Time.deltaTime * 2f);
+                inputs[Channel.Input * 10 + InputData.Brake] = (int)Mathf.Lerp(inputs[Channel.Input * 10 + InputData.Brake], brakeInput ? 10000 : 0, Time.deltaTime * 2f);
 
                 // Handbrake
                 // 1 byte (boolean value: 0 or 1)
-                inputs[Channel.Input * 10 + (int)InputData.Handbrake] = (int)Mathf.Lerp((float)inputs[Channel.Input * 10 + (int)InputData.Handbrake], handbrakeInput ? 10000 : 0, Time.deltaTime * 2f);
+                inputs[Channel.Input * 10 + InputData.Handbrake] = (int)Mathf.Lerp(inputs[Channel.Input * 10 + InputData.Handbrake], handbrakeInput ? 10000 : 0, Time.deltaTime * 2f);
 
 
                 // Clutch
                 // 1 byte (boolean value: 0 or 1)
-                inputs[Channel.Input * 10 + (int)InputData.Clutch] = (int)Mathf.Lerp((float)inputs[Channel.Input * 10 + (int)InputData.Clutch], clutchInput ? 10000 : 0, Time.deltaTime * 2f);
+                inputs[Channel.Input * 10 + InputData.Clutch] = (int)Mathf.Lerp(inputs[Channel.Input * 10 + InputData.Clutch], clutchInput ? 10000 : 0, Time.deltaTime * 2f);
 
                 
                 // Key
                 // 1 byte (0 or 1)
-                inputs[Channel.Input * 10 + (int)InputData.Key] = keyInput - 1;
+                inputs[Channel.Input * 10 + InputData.Key] = keyInput - 1;
                 
 
                 // AutoGear
                 // 1 byte (0 or 1)
-                inputs[Channel.Input * 10 + (int)InputData.AutoGear] = autogearInput - 1;
+                inputs[Channel.Input * 10 + InputData.AutoGear] = autogearInput - 1;
                 
 
                 // ManualGear
                 // 1 byte (-1, 0, 1)
-                inputs[Channel.Input * 10 + (int)InputData.ManualGear] =  manualGearInput - 1;
+                inputs[Channel.Input * 10 + InputData.ManualGear] =  manualGearInput - 1;
 
 
                 // Overwritten every step. When the last packet had no transform,
@@ -318,7 +318,7 @@ namespace FenteRel
             // Assign the received inputs to vehicle
             // Steering
             // 2 bytes (value = one int x 10K from -1.0 to 1.0)
-            int steer = inputs[Channel.Input * 10 + (int)InputData.Steering];
+            int steer = inputs[Channel.Input * 10 + InputData.Steering];
             // Only the direction is kept. Half lock and full lock send the same byte.
             if (steer == 0)
             {
@@ -331,31 +331,31 @@ namespace FenteRel
         
             // Throttle
             // 1 byte (boolean value: 0 or 1)
-            throttleInput = inputs[Channel.Input * 10 + (int)InputData.Throttle]>0;
+            throttleInput = inputs[Channel.Input * 10 + InputData.Throttle]>0;
 
             // Brake
             // 1 byte (boolean value: 0 or 1)
-            brakeInput = inputs[Channel.Input * 10 + (int)InputData.Brake] > 0;
+            brakeInput = inputs[Channel.Input * 10 + InputData.Brake] > 0;
 
             // Handbrake
             // 1 byte (boolean value: 0 or 1)
-            handbrakeInput = inputs[Channel.Input * 10 + (int)InputData.Handbrake] > 0;
+            handbrakeInput = inputs[Channel.Input * 10 + InputData.Handbrake] > 0;
 
 
             // Clutch
             // 1 byte (boolean value: 0 or 1)
-            clutchInput = inputs[Channel.Input * 10 + (int)InputData.Clutch] > 0;
+            clutchInput = inputs[Channel.Input * 10 + InputData.Clutch] > 0;
 
             // Key
             // 1 byte (0 or 1)
-            keyInput = (byte) (inputs[Channel.Input * 10 + (int)InputData.Key] + 1);
+            keyInput = (byte) (inputs[Channel.Input * 10 + InputData.Key] + 1);
 
             // AutoGear
             // 1 byte (0 or 1)
-            autogearInput = (byte) (inputs[Channel.Input * 10 + (int)InputData.AutoGear] + 1);
+            autogearInput = (byte) (inputs[Channel.Input * 10 + InputData.AutoGear] + 1);
             // ManualGear
             // 1 byte (-1, 0, 1)
-            manualGearInput = (byte) (inputs[Channel.Input * 10 + (int)InputData.ManualGear] + 1);
+            manualGearInput = (byte) (inputs[Channel.Input * 10 + InputData.ManualGear] + 1);
 
         }
 
