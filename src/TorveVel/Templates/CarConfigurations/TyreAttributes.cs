@@ -631,7 +631,7 @@ namespace TorveVel.Templates.CarConfigurations
             // Rim prefabs are numbered from 1 while selectedTyre is zero-based, so index 0 loads
             // "Rim 1" and index 4 loads "Rim 5".
             GameObject rim = Resources.Load("CarParts/CarRims/Rim " + (selectedTyre + 1)) as GameObject;
-            GameObject tire = Instantiate(rim) as GameObject;
+            GameObject tire = Instantiate(rim);
             tire.transform.parent = tyreTransform;
             tire.transform.localPosition = Vector3.zero;
             tire.transform.localEulerAngles = Vector3.zero;
