@@ -93,7 +93,7 @@ namespace com.FenteRel.KingOfSteering2
 
             // The start is captured before reparenting. SetParent keeps the world position by
             // default, so the glide starts where the highlight was.
-            Vector3 tempScvenarioCurrentPosition = currentSelectionEffect.transform.position;
+            Vector3 tempScenarioCurrentPosition = currentSelectionEffect.transform.position;
             Vector3 tempScenarioTargetPosition = selectionEffectList[currentstatisticsEffectIndex].childList[currentstatisticsTypeIndex].transform.position;
             currentSelectionEffect.transform.SetParent(selectionEffectList[currentstatisticsEffectIndex].childList[currentstatisticsTypeIndex]);
             // First sibling draws the highlight behind the tab's contents. Moving the tab to last
@@ -106,7 +106,7 @@ namespace com.FenteRel.KingOfSteering2
                 duration += Time.deltaTime * speed;
                 // duration can pass 1 on the last step, and the curve's value beyond its last key
                 // depends on its wrap mode.
-                currentSelectionEffect.transform.position = Vector3.Lerp(tempScvenarioCurrentPosition, tempScenarioTargetPosition, selectionEffectList[evaluateIndex].AnimationCurve.Evaluate(duration));
+                currentSelectionEffect.transform.position = Vector3.Lerp(tempScenarioCurrentPosition, tempScenarioTargetPosition, selectionEffectList[evaluateIndex].AnimationCurve.Evaluate(duration));
                 yield return null;
             }
             isCoroutineActive = false;
