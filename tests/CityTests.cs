@@ -42,6 +42,9 @@ namespace Tests
             Play.Run("press MainView.OnPlayClick", "press GameModeView.OnSinglePlayer", "press EnvironmentSelectionView.OnSelectDriftModes", "press DriftModeSelectionView.OnSelectCustomizeView", "wait 1",
                 "slide totalGearsSlider 8", "slide Gear8 1", "slide Gear7 0.8", "press DriftCustomizationView.OnApplyCustomizations", "press ConfirmationView.OnPossitiveReply");
             Assert.Equal(0.8f, PlayerManager.instance.playerData.DriftCustomizationsContainer.gearRatios[7]); // the eighth gear follows the seventh down
+            DataManager.Instance.tafgerCarData.tafgerExcludeCarList.Add(new CarData { carName = DataManager.Instance.CarConfig.SelectedCarName });
+            Play.Run("press DriftCustomizationView.OnClose", "press DriftModeSelectionView.OnClose", "press EnvironmentSelectionView.OnWetherSystem 1", "press EnvironmentSelectionView.OnTafgerSelect");
+            Assert.Equal(WeatherTypes.Evening, DataManager.Instance.SelectedWeather); // the night level refused this car: the chosen weather stays
         }
 
         [Fact]

@@ -242,16 +242,16 @@ namespace FenteRel.KingOfSteering2
         public void OnTafgerSelect()
         {
             if (ShowDriftModeInstructions()) return;
-            DataManager.Instance.SelectedWeather = WeatherTypes.Night;
 
-            // Excluded cars are blocked from this level with a message, before any scene is
-            // chosen.
+            // Excluded cars are blocked from this level with a message, before any scene or
+            // weather is chosen.
             if (DataManager.Instance.tafgerCarData.IsCarExcluded(DataManager.Instance.CarConfig.SelectedCarName))
             {
                 AdditiveUIManager.instance.messageView.ShowView(LocalizationManager.GetTermTranslation("CAR_IS_NOT_AVAILABLE_FOR_THIS_LEVEL"), false, 1.5f, null);
                 Debug.Log("This car in not available for this level");
                 return;
             }
+            DataManager.Instance.SelectedWeather = WeatherTypes.Night;
             if (DataManager.Instance.gameType == DataManager.GameTye.Multiplayer)
             {
                 SceneController.Instance.selectedSceneLevel = GameLevelScene.Tafger;
