@@ -1080,8 +1080,8 @@ namespace com.FenteRel.KingOfSteering2
                     CarConfig.Configs = new Dictionary<string, CarConfig>();
                     foreach (KeyValuePair<string, OldCarConfig> configPair in data.Configs)
                     {
-                        OldAxle frontAxel = configPair.Value.WheelConfig.FrontAxle;
-                        OldAxle rearAxel = configPair.Value.WheelConfig.RearAxle;
+                        OldAxle frontAxel = configPair.Value.WheelConfig?.FrontAxle;
+                        OldAxle rearAxel = configPair.Value.WheelConfig?.RearAxle;
                         // A config that fails to convert is skipped rather than aborting the whole
                         // migration. That car then falls back to whatever FixData or the defaults
                         // give it.
