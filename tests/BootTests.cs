@@ -57,6 +57,15 @@ namespace Tests
             Assert.False(Ui.termsAndConditionView.gameObject.activeSelf);
             Assert.Equal(id, PlayfabManager.Instance.PlayfabID);
             Assert.True(Loaded("CarGarage"));
+
+            var failures = 0;
+            PlayfabManager.OnPlayfabTimeReceived count = ok => failures += ok ? 0 : 1;
+            PlayfabManager.onPlayfabTimeReceived += count;
+            PlayFabServer.session = "offline"; // the server stops answering this client's time requests
+            PlayfabManager.Instance.RaiseOnPlayfabLoginDone(true, false);
+            Play.Run("wait 6");
+            PlayfabManager.onPlayfabTimeReceived -= count;
+            Assert.Equal(2, failures); // asked again 5 s later, not every frame
         }
 
         [Fact]

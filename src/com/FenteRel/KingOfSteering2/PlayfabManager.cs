@@ -1126,8 +1126,15 @@ namespace com.FenteRel.KingOfSteering2
 			else
 			{
 				RaiseOnPlayfabTimeReceived(false);
-				GetCurrentTimeFromPlayfab(OnCurrentPlayfabTimeReceived);
+				StartCoroutine(RetryCurrentPlayfabTime());
 			}
+		}
+
+		// A failed time request is sent again after a pause, not at once.
+		private IEnumerator RetryCurrentPlayfabTime()
+		{
+			yield return new WaitForSecondsRealtime(5f);
+			GetCurrentTimeFromPlayfab(OnCurrentPlayfabTimeReceived);
 		}
 
 		private IEnumerator CheckForMultipleLogin()
