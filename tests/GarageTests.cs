@@ -309,6 +309,14 @@ namespace Tests
             Play.Start(Play.DataDir); // a new start: the car on show brings its decals (uploaded with the copy) to the paint manager
             Play.Run("wait 6", "press MainView.OnGarageButton", "wait 1", "press CarSelectionView.OnCustomisationButton", "wait 2", "press PanelCarModification.OnSaveCarInCollection", "wait 2");
             Assert.Contains("CAR UPLOAD SUCCESS", Play.Run("show messageView"));
+
+            var bare = Newtonsoft.Json.JsonConvert.DeserializeObject<CarGalleryData>(gallery);
+            bare.carCollectionList["Kia Optima"].DecalData = null; // a car saved with no decal data at all
+            PlayFabServer.Find(friend.Id).Data["CarGalleryData"] = Newtonsoft.Json.JsonConvert.SerializeObject(bare);
+            UIManager.Instance.playerProfileView.ShowProfilebyId(friend.Id, "Friend");
+            Assert.Contains("CAR DATA UPDATED", Play.Run("wait 2", "press PlayerProfileView.OnCarCollectionButton", "wait 2", "press CarCollectionView.OnCopyFullCarData",
+                "press ConfirmationView.OnPossitiveReply", "wait 1", "show messageView"));
+            Assert.Equal(400, Server.Currency["KC"]); // nothing to pay for
         }
     }
 }

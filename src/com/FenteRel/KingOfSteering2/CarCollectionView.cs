@@ -203,13 +203,13 @@ namespace com.FenteRel.KingOfSteering2
 
         /// <summary>
         /// Sums the coin price of every decal in the copied car; for example three decals at 50, 0
-        /// and 20 coins cost 70. With no paid decals the callback runs at once with success and no
-        /// dialog.
+        /// and 20 coins cost 70. With no paid decals, or no decal data at all, the callback runs at
+        /// once with success and no dialog.
         /// </summary>
         void ShowCheckOutPopupForDecals(CarConfig carData, Action<bool> decalCheckOutAction)
         {
             int totalCost = 0;
-            foreach (var decalDataEntry in carData.DecalData)
+            foreach (var decalDataEntry in carData.DecalData ?? new Dictionary<string, List<DecalLayer>>())
             {
                 foreach (var trafficDecalDataEntry in decalDataEntry.Value)
                 {
