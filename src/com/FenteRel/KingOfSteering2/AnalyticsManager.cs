@@ -19,13 +19,12 @@ namespace com.FenteRel.KingOfSteering2
         {
             // The last instance to wake replaces any earlier one.
             Instance = this;
+            // The analytics backend is created here, so a LogEvent call from another Awake or
+            // Start that runs before this Start already finds it.
+            analytics = new UAnalytics();
         }
         void Start()
         {
-            // The analytics backend is created in Start, so a LogEvent call from another Awake
-            // finds it still null.
-            analytics = new UAnalytics();
-
             analytics.InitializeAnalytics();
             
         }
