@@ -217,7 +217,7 @@ namespace Tests
         {
             Customize(new[] { "click BodyPaint", "press PanelColorPicker.OnSelectColorFromPallete 2", "press PanelColorPicker.HidePanel", "click Decals", "wait 1" }
                 .Concat(PlaceDecal).Concat(new[] { "press CarDecalsPaintView.OnFlip", "press CarDecalsPaintView.OnHorizontalScale",
-                "pointer TouchArea down", "touch 100 100 200 100", "touch 99 100 201 100 moved", "touch none", "pointer TouchArea up", "wait 1", "press CarDecalsPaintView.OnMirror" }).ToArray());
+                "pointer TouchArea down", "touch 100 100 200 100", "touch 99 100 201 100 moved", "touch 99 100 200.5 110 moved", "touch none", "pointer TouchArea up", "wait 1", "press CarDecalsPaintView.OnMirror" }).ToArray());
             Assert.Equal(FenteRel.ScaleMode.Horizontal, FenteRel.CarPaintManager.Instance.ScaleMode); // a 2 px wider pinch: 1 unit wider
             Assert.Equal(Color.red, Cars.BodyPaintColor); // picking a decal leaves the body's colour
             Play.Run(new[] { "press CarDecalsPaintView.OnColorButton", "press ColorSettingsView.SetCustomColor #FF0000", "press CarDecalsPaintView.OnPaintDecal", "wait 1" }
@@ -225,6 +225,7 @@ namespace Tests
             Assert.Equal(new[] { ("#FF0000", false), ("#FFFFFF", true) }, Layers["Right"].Select(l => (l.DecalColor, l.FlipX)));
             Assert.Equal("#FF0000", Layers["Left"].Single().DecalColor);
             Assert.Equal(new[] { "(2.00, 1.00)", "(1.00, 1.00)", "(2.00, 1.00)" }, Layers["Right"].Concat(Layers["Left"]).Select(l => l.DecalScale.ToString()));
+            Assert.Equal(5.6f, Layers["Right"][0].DecalAngle, 0.1f); // the fingers twisted 5.6 degrees: so is the decal
 
             Play.Run("press DecalLayerViewItem.OnSortRight", "wait 1");
             Assert.Equal(new[] { ("#FFFFFF", 1), ("#FF0000", 2) }, Layers["Right"].Select(l => (l.DecalColor, l.DecalLayerOrder)));

@@ -183,9 +183,8 @@ namespace FenteRel.PaintSystem
 
             if (Mathf.Abs(m_SpinAngleDelta) > minSpinAngle)
             {
-                // The degree delta is converted to radians yet fed to Quaternion.Euler, which
-                // takes degrees, so the applied rotation is 1/57.3 of the finger motion.
-                m_SpinAngleDelta *= Mathf.Deg2Rad;
+                // The delta stays in degrees, as Quaternion.Euler below takes them, so the decal
+                // turns as far as the fingers do.
             }
             else
             {
