@@ -73,7 +73,7 @@ namespace Tests
         {
             Play.Start();
             ObscuredPrefs.SetString("CarConfigData", "{'SelectedCarId':1,'Configs':{'np':{'Name':'Nissan Patrol','ShortName':'NP','CarEyeId':2,"
-                + "'WheelConfig':{'RimId':3,'FrontAxle':{'RimSize':0.7},'RearAxle':{}},'CarBodyConfig':{'PaintColor':'FF0000FF'}},'lc':{'Name':'Toyota Land Cruiser'}}}"); // the Land Cruiser's has no wheels: skipped, the Nissan still converted
+                + "'WheelConfig':{'RimId':3,'FrontAxle':{'RimSize':0.7},'RearAxle':{}},'CarBodyConfig':{'PaintColor':'FF0000FF'}},'lc':{'Name':'Toyota Land Cruiser'}}}"); // the Land Cruiser's config has no wheels: skipped, the Nissan still converted
             Play.Login();
             var car = DataManager.Instance.CarConfig.Configs["Nissan Patrol"];
             Assert.Equal((1, 3, 2, "FF0000FF", 0.7f), (DataManager.Instance.CarConfig.SelectedCarId, car.WheelConfig.R_Id, car.CarEyeId, car.CarBodyConfig.B_Color, car.WheelConfig.F_Axle.R_Size));

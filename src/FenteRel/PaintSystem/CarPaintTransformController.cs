@@ -181,12 +181,9 @@ namespace FenteRel.PaintSystem
             // instead of a jump of nearly 360.
             m_SpinAngleDelta = Mathf.DeltaAngle(prevSpinAngle, m_SpinAngle);
 
-            if (Mathf.Abs(m_SpinAngleDelta) > minSpinAngle)
-            {
-                // The delta stays in degrees, as Quaternion.Euler below takes them, so the decal
-                // turns as far as the fingers do.
-            }
-            else
+            // The delta stays in degrees, as Quaternion.Euler below takes them, so the decal turns
+            // as far as the fingers do.
+            if (Mathf.Abs(m_SpinAngleDelta) <= minSpinAngle)
             {
                 // Changes within minSpinAngle are dropped to filter jitter.
                 m_SpinAngle = m_SpinAngleDelta = 0f;
